@@ -1,0 +1,17 @@
+using Game.Cameras;
+using Game.Console;
+using Game.Core;
+using Game.Diagnostics;
+using Game.Sound;
+using Game.Stencil;
+using UnityEngine;
+
+namespace Game
+{
+    /// <summary>
+    /// Empty component with no fields or behaviour.
+    /// </summary>
+    public class Main : MonoBehaviour
+    {
+    }
+}

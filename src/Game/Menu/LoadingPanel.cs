@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Game.Menu
+{
+	/// <summary>
+	/// Loading panel.
+	/// </summary>
+	public class LoadingPanel : MonoBehaviour
+	{
+	
+	}
+}

@@ -1,0 +1,12 @@
+namespace Game.Traffic
+{
+    /// <summary>
+    /// Has no members beyond an empty constructor.
+    /// </summary>
+    public class PathGenerator
+    {
+        public PathGenerator()
+        {
+        }
+    }
+}

@@ -1,0 +1,137 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+namespace SimpleJSON
+{
+	public class JSONArray : JSONNode, IEnumerable
+	{
+		private List<JSONNode> m_List = new List<JSONNode>();
+		public JSONArray() {}
+		
+		public override JSONNode this[int aIndex]
+		{
+			get
+			{ 
+				// Reading past either end returns a lazy placeholder instead of throwing.
+				if (aIndex<0 || aIndex >= m_List.Count)
+					return new JSONLazyCreator(this);
+				return m_List[aIndex]; 
+			}
+			set
+			{ 
+				// Any out-of-range index appends. Setting index 10 on a two-element array adds the
+				// value at index 2.
+				if (aIndex<0 || aIndex >= m_List.Count)
+					m_List.Add(value);
+				else
+					m_List[aIndex] = value; 
+			}
+		}
+		
+		/// <summary>
+		/// String keys are ignored: reads give a placeholder and writes append.
+		/// </summary>
+		public override JSONNode this[string aKey]
+		{
+			get{ return new JSONLazyCreator(this); }
+			set{ m_List.Add(value); }
+		}
+		
+		public override int Count
+		{
+			get { return m_List.Count; }
+		}
+
+		public override void Add(string aKey, JSONNode aItem) 
+		{ 
+			m_List.Add(aItem);
+		}
+		
+		public override JSONNode Remove(int aIndex)
+		{
+			if (aIndex < 0 || aIndex >= m_List.Count)
+				return null;
+			JSONNode tmp = m_List[aIndex];
+			m_List.RemoveAt(aIndex);
+			return tmp;
+		}
+		
+		public override JSONNode Remove(JSONNode aNode)
+		{
+			m_List.Remove(aNode);
+			return aNode;
+		}
+		
+		public override IEnumerable<JSONNode> Children
+		{
+			get 
+			{
+				foreach(JSONNode N in m_List)
+					yield return N;
+			}
+		}
+		
+		public IEnumerator GetEnumerator()
+		{
+			foreach(JSONNode N in m_List)
+				yield return N;
+		}
+		
+		public override string ToString()
+		{
+			string tmp = "[ ";
+			foreach (JSONNode N in m_List)
+			{
+				// "[ " is 2 characters, so a comma is added only once an element has been written.
+				if (tmp.Length > 2)
+					tmp += ", ";
+				tmp += N.ToString();
+			}
+			tmp += " ]";
+			return tmp;
+		}
+
+		public override string ToString (string aPrefix)
+		{
+			string tmp = "[ ";
+			foreach (JSONNode N in m_List)
+			{
+				if (tmp.Length > 3)
+					tmp += ", ";
+				tmp += "\n" + aPrefix + "   ";
+				tmp += N.ToString(aPrefix+"   ");
+			}
+			tmp += "\n" + aPrefix + "]";
+			return tmp;		
+		}
+
+		public override string ToJSON(int prefix){
+			string s = new string(' ', (prefix+1) * 2);
+			string tmp = "[ ";
+			foreach (JSONNode N in m_List)
+			{
+				if (tmp.Length > 3)
+					tmp += ", ";
+				tmp += "\n" + s;
+				tmp += N.ToJSON(prefix+1);
+				
+			}
+			tmp += "\n" + s + "]";
+			return tmp;		
+		}
+
+		/// <summary>
+		/// Layout: a tag byte, the element count as a 32-bit integer, then each child in order.
+		/// </summary>
+		public override void Serialize (System.IO.BinaryWriter aWriter)
+		{
+			aWriter.Write((byte)JSONBinaryTag.Array);
+			aWriter.Write(m_List.Count);
+			for(int i = 0;i < m_List.Count;i++)
+			{
+				m_List[i].Serialize(aWriter);
+			}
+		}
+	}
+}
