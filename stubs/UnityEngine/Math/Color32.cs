@@ -1,0 +1,118 @@
+// Stand-in for the Unity engine: UnityEngine.Color32 (value type with Unity's semantics).
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+	/// <summary>RGBA colour with one byte per component; converts implicitly to and from Color.</summary>
+	public struct Color32 : IEquatable<Color32>, IFormattable
+	{
+		public byte r;
+		public byte g;
+		public byte b;
+		public byte a;
+
+		public Color32(byte r, byte g, byte b, byte a)
+		{
+			this.r = r;
+			this.g = g;
+			this.b = b;
+			this.a = a;
+		}
+
+		public byte this[int index]
+		{
+			get
+			{
+				switch (index)
+				{
+					case 0: return r;
+					case 1: return g;
+					case 2: return b;
+					case 3: return a;
+					default: throw new IndexOutOfRangeException("Invalid Color32 index(" + index + ")!");
+				}
+			}
+			set
+			{
+				switch (index)
+				{
+					case 0: r = value; break;
+					case 1: g = value; break;
+					case 2: b = value; break;
+					case 3: a = value; break;
+					default: throw new IndexOutOfRangeException("Invalid Color32 index(" + index + ")!");
+				}
+			}
+		}
+
+		/// <summary>Each component is clamped to 0..1, scaled by 255 and rounded.</summary>
+		public static implicit operator Color32(Color c)
+		{
+			return new Color32(
+				(byte)Mathf.Round(Mathf.Clamp01(c.r) * 255f),
+				(byte)Mathf.Round(Mathf.Clamp01(c.g) * 255f),
+				(byte)Mathf.Round(Mathf.Clamp01(c.b) * 255f),
+				(byte)Mathf.Round(Mathf.Clamp01(c.a) * 255f));
+		}
+
+		public static implicit operator Color(Color32 c)
+		{
+			return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+		}
+
+		public static Color32 Lerp(Color32 a, Color32 b, float t)
+		{
+			t = Mathf.Clamp01(t);
+			return LerpUnclamped(a, b, t);
+		}
+
+		public static Color32 LerpUnclamped(Color32 a, Color32 b, float t)
+		{
+			return new Color32(
+				(byte)(a.r + (b.r - a.r) * t),
+				(byte)(a.g + (b.g - a.g) * t),
+				(byte)(a.b + (b.b - a.b) * t),
+				(byte)(a.a + (b.a - a.a) * t));
+		}
+
+		public override bool Equals(object other)
+		{
+			if (!(other is Color32))
+			{
+				return false;
+			}
+			return Equals((Color32)other);
+		}
+
+		public bool Equals(Color32 other)
+		{
+			return r == other.r && g == other.g && b == other.b && a == other.a;
+		}
+
+		public override int GetHashCode()
+		{
+			return r | (g << 8) | (b << 16) | (a << 24);
+		}
+
+		public override string ToString()
+		{
+			return ToString(null, null);
+		}
+
+		public string ToString(string format)
+		{
+			return ToString(format, null);
+		}
+
+		public string ToString(string format, IFormatProvider formatProvider)
+		{
+			if (formatProvider == null)
+			{
+				formatProvider = CultureInfo.InvariantCulture;
+			}
+			return "RGBA(" + r.ToString(format, formatProvider) + ", " + g.ToString(format, formatProvider) + ", "
+				+ b.ToString(format, formatProvider) + ", " + a.ToString(format, formatProvider) + ")";
+		}
+	}
+}

@@ -1,0 +1,50 @@
+// Stand-in for the Unity engine: UnityEngine.Ray (value type with Unity's semantics).
+using System;
+
+namespace UnityEngine
+{
+	/// <summary>Half-line from origin along direction; the direction is always stored normalised.</summary>
+	public struct Ray : IFormattable
+	{
+		Vector3 m_Origin;
+		Vector3 m_Direction;
+
+		public Ray(Vector3 origin, Vector3 direction)
+		{
+			m_Origin = origin;
+			m_Direction = direction.normalized;
+		}
+
+		public Vector3 origin
+		{
+			get { return m_Origin; }
+			set { m_Origin = value; }
+		}
+
+		public Vector3 direction
+		{
+			get { return m_Direction; }
+			set { m_Direction = value.normalized; }
+		}
+
+		public Vector3 GetPoint(float distance)
+		{
+			return m_Origin + m_Direction * distance;
+		}
+
+		public override string ToString()
+		{
+			return ToString(null, null);
+		}
+
+		public string ToString(string format)
+		{
+			return ToString(format, null);
+		}
+
+		public string ToString(string format, IFormatProvider formatProvider)
+		{
+			return "Origin: " + m_Origin.ToString(format, formatProvider) + ", Dir: " + m_Direction.ToString(format, formatProvider);
+		}
+	}
+}

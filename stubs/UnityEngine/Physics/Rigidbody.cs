@@ -1,0 +1,206 @@
+// Stand-in for the Unity engine: Rigidbody (a body moved by its velocity and turned by its angular velocity
+// in the physics step, slowed by its drag; forces change the velocities), ForceMode, RigidbodyInterpolation.
+namespace UnityEngine
+{
+	public enum ForceMode
+	{
+		Force = 0,
+		Impulse = 1,
+		VelocityChange = 2,
+		Acceleration = 5
+	}
+
+	public enum RigidbodyInterpolation
+	{
+		None = 0,
+		Interpolate = 1,
+		Extrapolate = 2
+	}
+
+	public class Rigidbody : Component
+	{
+		// Unity's default limit on the angular speed, in radians per second.
+		const float MaxAngularVelocity = 7f;
+
+		float bodyMass = 1f;
+		[System.NonSerialized] Vector3 linearVelocity;
+		[System.NonSerialized] Vector3 spin;
+		bool kinematic;
+		bool gravity = true;
+		float linearDrag;
+		float spinDrag = 0.05f;
+		Vector3 massCenter;
+		RigidbodyInterpolation interpolationMode;
+		bool collisions = true;
+
+		public Rigidbody()
+		{
+			Physics.Register(this);
+		}
+
+		public float mass
+		{
+			get { return bodyMass; }
+			set { bodyMass = Mathf.Max(value, 1e-7f); }
+		}
+
+		public Vector3 velocity
+		{
+			get { return linearVelocity; }
+			set { linearVelocity = value; }
+		}
+
+		// Radians per second about a world axis.
+		public Vector3 angularVelocity
+		{
+			get { return spin; }
+			set { spin = value; }
+		}
+
+		public bool isKinematic
+		{
+			get { return kinematic; }
+			set { kinematic = value; }
+		}
+
+		// Kept as data: the stand-in applies no gravity, as no script relies on bodies falling.
+		public bool useGravity
+		{
+			get { return gravity; }
+			set { gravity = value; }
+		}
+
+		public float drag
+		{
+			get { return linearDrag; }
+			set { linearDrag = value; }
+		}
+
+		public float angularDrag
+		{
+			get { return spinDrag; }
+			set { spinDrag = value; }
+		}
+
+		// In the body's local space.
+		public Vector3 centerOfMass
+		{
+			get { return massCenter; }
+			set { massCenter = value; }
+		}
+
+		public RigidbodyInterpolation interpolation
+		{
+			get { return interpolationMode; }
+			set { interpolationMode = value; }
+		}
+
+		// Off: the body's colliders take no part in trigger and collision messages.
+		public bool detectCollisions
+		{
+			get { return collisions; }
+			set { collisions = value; }
+		}
+
+		public void AddForce(Vector3 force)
+		{
+			AddForce(force, ForceMode.Force);
+		}
+
+		public void AddForce(Vector3 force, ForceMode mode)
+		{
+			if (kinematic)
+				return;
+			linearVelocity += VelocityChange(force, mode);
+		}
+
+		public void AddForceAtPosition(Vector3 force, Vector3 position)
+		{
+			AddForceAtPosition(force, position, ForceMode.Force);
+		}
+
+		// The force moves the body and, off its centre of mass, turns it too.
+		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)
+		{
+			if (kinematic)
+				return;
+			Vector3 change = VelocityChange(force, mode);
+			linearVelocity += change;
+			Vector3 arm = position - transform.TransformPoint(massCenter);
+			spin += Vector3.Cross(arm, change) * (bodyMass / Inertia());
+		}
+
+		Vector3 VelocityChange(Vector3 force, ForceMode mode)
+		{
+			switch (mode)
+			{
+				case ForceMode.Force:
+					return force * (Time.fixedDeltaTime / bodyMass);
+				case ForceMode.Acceleration:
+					return force * Time.fixedDeltaTime;
+				case ForceMode.Impulse:
+					return force / bodyMass;
+				default:
+					return force;
+			}
+		}
+
+		// A scalar moment of inertia from the box enclosing the body's colliders (a solid box's formula).
+		float Inertia()
+		{
+			bool any = false;
+			Bounds all = new Bounds();
+			foreach (Collider c in GetComponentsInChildren<Collider>())
+			{
+				if (c.attachedRigidbody != this)
+					continue;
+				if (any)
+					all.Encapsulate(c.bounds);
+				else
+					all = c.bounds;
+				any = true;
+			}
+			float sizeSq = any ? all.size.sqrMagnitude : 3f;
+			return bodyMass * Mathf.Max(sizeSq, 0.01f) / 12f;
+		}
+
+		// The velocity of the body's point at a world position.
+		internal Vector3 GetVelocityAt(Vector3 position)
+		{
+			return linearVelocity + Vector3.Cross(spin, position - transform.TransformPoint(massCenter));
+		}
+
+		internal bool Live
+		{
+			get { return !destroyed && owner != null && owner.activeInHierarchy; }
+		}
+
+		// One physics step: drag, then the move by the velocities.
+		internal void Step(float step)
+		{
+			if (kinematic)
+				return;
+			linearVelocity *= Mathf.Clamp01(1f - linearDrag * step);
+			spin *= Mathf.Clamp01(1f - spinDrag * step);
+			if (spin.sqrMagnitude > MaxAngularVelocity * MaxAngularVelocity)
+				spin = spin.normalized * MaxAngularVelocity;
+			Transform t = transform;
+			if (linearVelocity != Vector3.zero)
+				t.position += linearVelocity * step;
+			float speed = spin.magnitude;
+			if (speed > 1e-6f)
+			{
+				Quaternion turn = Quaternion.AngleAxis(speed * step * Mathf.Rad2Deg, spin / speed);
+				Vector3 pivot = t.TransformPoint(massCenter);
+				t.rotation = turn * t.rotation;
+				t.position += pivot - t.TransformPoint(massCenter);
+			}
+		}
+
+		internal override void MarkDestroyed()
+		{
+			base.MarkDestroyed();
+			Physics.Unregister(this);
+		}
+	}
+}
