@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using Game.Model;
 using UnityEngine;
 
 namespace Dorrotra {

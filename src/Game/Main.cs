@@ -1,9 +1,6 @@
 using Game.Cameras;
 using Game.Console;
 using Game.Core;
-using Game.Diagnostics;
-using Game.Sound;
-using Game.Stencil;
 using UnityEngine;
 
 namespace Game

@@ -5,6 +5,7 @@ using Easing;
 using Game.Core;
 using Game.User;
 using Game.Server;
+using Version = Game.Core.Version;
 
 namespace Game.Menu
 {

@@ -14,7 +14,7 @@ namespace Game.Server
     public void Execute(ServerCallDelegate serverCallDelegate)
     {
       // Answers after three seconds of game timer time, imitating network delay.
-      timer = TimerManager.CreateTimer(3f);
+      timer = TimerManager.CreateTimer(3f, 1);
       timer.Elapsed += (object sender, TimerArgs e) =>
       {
         // Cleared first so a later Cancel does not destroy a timer that has already fired.
@@ -61,7 +61,7 @@ namespace Game.Server
     }
     public void Execute(ServerCallDelegate serverCallDelegate)
     {
-      timer = TimerManager.CreateTimer(3f);
+      timer = TimerManager.CreateTimer(3f, 1);
       timer.Elapsed += (object sender, TimerArgs e) =>
       {
         timer = null;
@@ -105,7 +105,7 @@ namespace Game.Server
     }
     public void Execute(ServerCallDelegate serverCallDelegate)
     {
-      timer = TimerManager.CreateTimer(3f);
+      timer = TimerManager.CreateTimer(3f, 1);
       timer.Elapsed += (object sender, TimerArgs e) =>
       {
         timer = null;
@@ -143,7 +143,7 @@ namespace Game.Server
     }
     public void Execute(ServerCallDelegate serverCallDelegate)
     {
-      timer = TimerManager.CreateTimer(3f);
+      timer = TimerManager.CreateTimer(3f, 1);
       timer.Elapsed += (object sender, TimerArgs e) =>
       {
         timer = null;

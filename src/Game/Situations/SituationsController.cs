@@ -193,7 +193,7 @@ namespace Game.Situations
 		
 		private void ShowCurrentSituationInfo()
 		{
-			CoreController.Instance.gameplay.gameplayGUI.dangerousSituationWindow.OpenWindow(true, false, currentSituationType);
+			CoreController.Instance.gameplay.gameplayGUI.dangerousSituationWindow.OpenWindow(true, false, currentSituationType, null);
 		}
 		
 		private void HideCurrentSituationInfo()
@@ -213,7 +213,7 @@ namespace Game.Situations
 		
 		private void LoadMainMenu()
 		{
-			Loader.LoadLevel("MainMenu");
+			Loader.LoadLevel("MainMenu", false);
 		}
 		
 		/// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using slider;
 
 namespace Game.Situations
 {

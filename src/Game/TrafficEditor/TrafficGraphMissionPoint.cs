@@ -1,7 +1,6 @@
 using UnityEngine;
 using Game.TrafficSimulator;
 using Game.Traffic;
-using Game.IntersectionSimulator;
 
 namespace Game.TrafficEditor {
     /// <summary>

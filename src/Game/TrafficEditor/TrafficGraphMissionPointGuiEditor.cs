@@ -3,6 +3,7 @@ using UnityEngine;
 using Game.Core;
 using Game.Traffic;
 using Object = UnityEngine.Object;
+using MissionPoint = Game.Traffic.MissionPoint;
 
 namespace Game.TrafficEditor
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Game.Core;
 using Game.Utils;
-using Game.Gameplay;
 
 namespace Game.TrafficSimulator
 {	

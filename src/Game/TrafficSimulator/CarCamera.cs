@@ -1,7 +1,6 @@
 using UnityEngine;
 using Game.Core;
 using Game.Traffic;
-using Game.Gameplay.CarPassenger;
 
 namespace Game.TrafficSimulator
 {

@@ -162,8 +162,7 @@ namespace Game.TrafficSimulator {
 				            out finalVelocity,
 				            out edgeDistance,
 			                out angleBetweenPoints,
-			                out finalAngleBetweenPoints,
-			                out inaccuracy);
+			                out finalAngleBetweenPoints);
 
 
 

@@ -548,7 +548,7 @@ namespace Game.TrafficSimulator
 
             if (pavements.Count == 0)
             {
-                pavement = null;
+                pavement = default(Pavement);
                 return Vector3.zero;
             }
 

@@ -3,7 +3,6 @@ using System.Collections;
 using Game.Core;
 using Game.Utils;
 using Easing;
-using Game.GUI;
 
 namespace Game.Tutorial
 {

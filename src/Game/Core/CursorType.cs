@@ -1,0 +1,9 @@
+namespace Game.Core
+{
+	public enum CursorType
+	{
+		Visible,
+		Hidden,
+		AutoHide
+	}
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Game.Core
+{
+    public interface IMissionSaver
+    {
+        bool SaveMissions(List<Mission> missions, string filepath);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Game.Core
+{
+	public enum MapPOIType
+	{
+		SimpleMissionStart,
+		ComplexMissionStart,
+		MissionTarget,
+		Cinema
+	}
+}

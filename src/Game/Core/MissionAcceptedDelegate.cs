@@ -1,0 +1,4 @@
+namespace Game.Core
+{
+	public delegate void MissionAcceptedDelegate(bool accepted);
+}

@@ -1,0 +1,4 @@
+namespace Game.Menu
+{
+	public delegate void PopupCloseDelegateYesNo(bool yes);
+}

@@ -1,0 +1,9 @@
+namespace Game.Server
+{
+	public interface IServerCall
+	{
+		void Execute(ServerCallDelegate serverCallDelegate);
+
+		void Cancel();
+	}
+}

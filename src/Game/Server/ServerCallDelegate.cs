@@ -1,0 +1,4 @@
+namespace Game.Server
+{
+	public delegate void ServerCallDelegate(bool success, ServerError error, ResponseData responseData);
+}

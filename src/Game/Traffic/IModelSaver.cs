@@ -1,0 +1,7 @@
+namespace Game.Traffic
+{
+    public interface IModelSaver
+    {
+        bool SaveModel(Model model, string filepath);
+    }
+}

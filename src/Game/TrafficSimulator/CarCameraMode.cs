@@ -1,0 +1,13 @@
+namespace Game.TrafficSimulator
+{
+	public enum CarCameraMode
+	{
+		FollowClose,
+		FollowDistant,
+		DriverLook,
+		FlyIn,
+		TopDown,
+		Free,
+		UserFree
+	}
+}

@@ -1,0 +1,10 @@
+namespace Game.TrafficSimulator
+{
+	public enum CarIndicatorsState
+	{
+		Off,
+		Left,
+		Right,
+		Both
+	}
+}

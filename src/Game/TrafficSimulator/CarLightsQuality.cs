@@ -1,0 +1,9 @@
+namespace Game.TrafficSimulator
+{
+	public enum CarLightsQuality
+	{
+		Low,
+		Medium,
+		High
+	}
+}

@@ -1,0 +1,10 @@
+namespace Game.TrafficSimulator
+{
+	public enum CarLightsState
+	{
+		Off,
+		On,
+		Daytime,
+		MainBeamHeadlights
+	}
+}

@@ -1,0 +1,8 @@
+namespace Game.TrafficSimulator
+{
+	public enum PedestrianAnimationType
+	{
+		DefaultMale,
+		DefaultFemale
+	}
+}

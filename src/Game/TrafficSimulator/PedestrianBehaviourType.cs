@@ -1,0 +1,8 @@
+namespace Game.TrafficSimulator
+{
+	public enum PedestrianBehaviourType
+	{
+		Default,
+		Empty
+	}
+}

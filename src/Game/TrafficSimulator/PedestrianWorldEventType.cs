@@ -1,0 +1,7 @@
+namespace Game.TrafficSimulator
+{
+	public enum PedestrianWorldEventType
+	{
+		TrafficAccident
+	}
+}

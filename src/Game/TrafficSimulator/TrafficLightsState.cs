@@ -1,0 +1,12 @@
+namespace Game.TrafficSimulator
+{
+	public enum TrafficLightsState
+	{
+		TurnedOff,
+		Red,
+		Orange,
+		Green,
+		OrangeRed,
+		FlashingOrange
+	}
+}

@@ -1,0 +1,5 @@
+using Game.Server;
+
+namespace Game.User {
+public delegate void UserActionDelegate(bool success, ServerError error);
+}

@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// Base of the SE framework's event arguments.
+/// </summary>
+public class SEGlobalEventArgs : EventArgs
+{
+	public SEGlobalEventArgs()
+	{
+	}
+}

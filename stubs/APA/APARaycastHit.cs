@@ -1,0 +1,9 @@
+// Replacement for APA Raycast (a third-party collider-free mesh raycast, not in the repository): APARaycastHit, what a ray hit.
+using UnityEngine;
+
+public class APARaycastHit
+{
+	public Transform transform;
+	public Vector3 point;
+	public float distance;
+}

@@ -1,0 +1,15 @@
+// Replacement for SimpleJSON's JSONBinaryTag (third-party library, not in the repository): the tag byte that
+// starts each node in the binary form written by JSONNode.Serialize.
+namespace SimpleJSON
+{
+	public enum JSONBinaryTag
+	{
+		Array = 1,
+		Class = 2,
+		Value = 3,
+		IntValue = 4,
+		DoubleValue = 5,
+		BoolValue = 6,
+		FloatValue = 7
+	}
+}
