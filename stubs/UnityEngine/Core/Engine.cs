@@ -82,7 +82,6 @@ namespace UnityEngine
 			Physics.Reset();
 			Application.Reset();
 			RenderSettings.Reset();
-			QualitySettings.Reset();
 		}
 
 		// Runs a builder with the lifecycle held: objects it creates get Awake and OnEnable once it is done,

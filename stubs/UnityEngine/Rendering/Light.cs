@@ -120,130 +120,30 @@ namespace UnityEngine
 	}
 
 	// Unity's default quality levels; a level sets the values that depend on it.
+	// The quality level is kept in PlayerPrefs, as the Unity player keeps it between runs.
 	public static class QualitySettings
 	{
+		const string Key = "UnityGraphicsQuality";
 		static readonly string[] levelNames = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
-		static readonly float[] levelShadowDistance = { 15f, 20f, 20f, 40f, 70f, 150f };
-		static readonly int[] levelAntiAliasing = { 0, 0, 0, 0, 2, 2 };
-		static readonly int[] levelPixelLights = { 0, 0, 1, 2, 3, 4 };
-		static readonly ShadowQuality[] levelShadows = { ShadowQuality.Disable, ShadowQuality.Disable, ShadowQuality.HardOnly, ShadowQuality.All, ShadowQuality.All, ShadowQuality.All };
-		static readonly int[] levelShadowCascades = { 1, 1, 1, 2, 2, 4 };
-		static readonly int[] levelTextureLimit = { 1, 0, 0, 0, 0, 0 };
-		static readonly int[] levelVSync = { 0, 0, 0, 1, 1, 1 };
-		static readonly float[] levelLodBias = { 0.3f, 0.4f, 0.7f, 1f, 1.5f, 2f };
 
 		// The standalone player starts at Fantastic, Unity's default for the platform.
 		const int DefaultLevel = 5;
-
-		static int level = DefaultLevel;
 
 		public static string[] names
 		{
 			get { return (string[])levelNames.Clone(); }
 		}
 
-		public static float shadowDistance { get; set; }
-
-		public static int antiAliasing { get; set; }
-
-		public static int pixelLightCount { get; set; }
-
-		public static ShadowQuality shadows { get; set; }
-
-		public static ShadowProjection shadowProjection { get; set; } = ShadowProjection.StableFit;
-
-		public static int shadowCascades { get; set; }
-
-		public static int masterTextureLimit { get; set; }
-
-		public static int vSyncCount { get; set; }
-
-		public static float lodBias { get; set; }
-
-		public static int maximumLODLevel { get; set; }
-
-		public static bool softParticles { get; set; }
-
-		public static AnisotropicFiltering anisotropicFiltering { get; set; } = AnisotropicFiltering.ForceEnable;
-
-		static QualitySettings()
-		{
-			Apply(DefaultLevel);
-		}
-
-		static void Apply(int index)
-		{
-			level = index;
-			shadowDistance = levelShadowDistance[index];
-			antiAliasing = levelAntiAliasing[index];
-			pixelLightCount = levelPixelLights[index];
-			shadows = levelShadows[index];
-			shadowCascades = levelShadowCascades[index];
-			masterTextureLimit = levelTextureLimit[index];
-			vSyncCount = levelVSync[index];
-			lodBias = levelLodBias[index];
-			softParticles = index >= 4;
-		}
-
 		public static int GetQualityLevel()
 		{
-			return level;
-		}
-
-		public static void SetQualityLevel(int index)
-		{
-			SetQualityLevel(index, true);
+			return PlayerPrefs.GetInt(Key, DefaultLevel);
 		}
 
 		// An index out of range is ignored, as Unity does.
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges)
 		{
-			if (index < 0 || index >= levelNames.Length)
-				return;
-			Apply(index);
+			if (index >= 0 && index < levelNames.Length)
+				PlayerPrefs.SetInt(Key, index);
 		}
-
-		public static void IncreaseLevel()
-		{
-			IncreaseLevel(false);
-		}
-
-		public static void IncreaseLevel(bool applyExpensiveChanges)
-		{
-			SetQualityLevel(Math.Min(level + 1, levelNames.Length - 1), applyExpensiveChanges);
-		}
-
-		public static void DecreaseLevel()
-		{
-			DecreaseLevel(false);
-		}
-
-		public static void DecreaseLevel(bool applyExpensiveChanges)
-		{
-			SetQualityLevel(Math.Max(level - 1, 0), applyExpensiveChanges);
-		}
-
-		// The player's starting level (Engine.Reset).
-		internal static void Reset()
-		{
-			Apply(DefaultLevel);
-			shadowProjection = ShadowProjection.StableFit;
-			maximumLODLevel = 0;
-			anisotropicFiltering = AnisotropicFiltering.ForceEnable;
-		}
-	}
-
-	public enum ShadowQuality
-	{
-		Disable = 0,
-		HardOnly = 1,
-		All = 2
-	}
-
-	public enum AnisotropicFiltering
-	{
-		Disable = 0,
-		Enable = 1,
-		ForceEnable = 2
 	}
 }
