@@ -16,10 +16,11 @@ namespace Player
 			Engine.RegisterScene("Bootloader", Bootloader);
 			Engine.RegisterScene("MainMenu", MainMenu);
 			Engine.RegisterScene("Loader", Loader);
-			Engine.RegisterScene("Garage", () => { });
-			Engine.RegisterScene("city-v-03", () => { });
-			Engine.RegisterScene("Tutorial", () => { });
-			Engine.RegisterScene("Matrix", () => { });
+			Engine.RegisterScene("Garage", Garage);
+			Engine.RegisterScene("city-v-03", () => City("city-v-03"));
+			Engine.RegisterScene("Tutorial", () => City("Tutorial"));
+			Engine.RegisterScene("Matrix", () => City("Matrix"));
+			RegisterDemos();
 		}
 
 		// Every scene has one: it creates the persistent AudioController and CursorController once.

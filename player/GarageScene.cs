@@ -1,0 +1,10 @@
+// The Garage scene.
+namespace Player
+{
+	public static partial class Scenes
+	{
+		static void Garage()
+		{
+		}
+	}
+}
