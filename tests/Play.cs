@@ -37,8 +37,9 @@ namespace Tests
 				}).ToArray();
 		}
 
-		// A new game: nothing left from an earlier one; the server's URLs point at the given port.
-		public static void Start(int serverPort = 1, string scene = "Bootloader", string data = null)
+		// A new game: nothing left from an earlier one; the server's URLs point at the given port. A test that
+		// starts in a later scene sets what the scenes before it would have set (a preset, a login) in setup.
+		public static void Start(int serverPort = 1, string scene = "Bootloader", string data = null, Action setup = null)
 		{
 			foreach ((FieldInfo f, object v) in statics)
 				f.SetValue(null, v);
@@ -48,6 +49,7 @@ namespace Tests
 			Host.DataFolder = data ?? Path.Combine(root, "data");
 			Output = new StringBuilder();
 			Host.Out = new StringWriter(Output);
+			setup?.Invoke();
 			Host.Start(scene);
 		}
 
