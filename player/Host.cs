@@ -26,6 +26,12 @@ namespace Player
 		{
 			Engine.Reset();
 			Application.persistentDataPath = DataFolder;
+			// The game saves its files on the desktop; a machine without one gets a folder in the data folder.
+			if (!Directory.Exists(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Desktop")))
+			{
+				Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", System.IO.Path.Combine(DataFolder, "Desktop"));
+				Directory.CreateDirectory(System.IO.Path.Combine(DataFolder, "Desktop"));
+			}
 			UnityEngine.Random.InitState(1);
 			Scenes.Register();
 			Engine.LoadScene(firstScene);

@@ -28,6 +28,7 @@ namespace Player
 		{
 			AudioController prefab = Kit.Fill(Kit.Prefab("AudioController", typeof(AudioSource)).AddComponent<AudioController>());
 			prefab.mainMusic = prefab.GetComponent<AudioSource>();
+			prefab.mainMusic.clip = new AudioClip("Music", 120f);
 			prefab.fxSource = Kit.Add<AudioSource>("FX", prefab.transform);
 			Kit.Add<AudioControllerProxy>("AudioControllerProxy").audioControllerPrefab = prefab;
 			if (UnityEngine.Object.FindObjectOfType<CursorController>() == null)

@@ -420,7 +420,7 @@ namespace Game.TrafficSimulator
 				}
 				case PedestrianAnimationType.DefaultFemale:
 				{
-					name = "DefaultMalePedestrianAnimation";
+					name = "DefaultFemalePedestrianAnimation";
 					break;
 				}
 			}

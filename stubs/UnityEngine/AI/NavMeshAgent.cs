@@ -146,10 +146,13 @@ namespace UnityEngine.AI
 			set { stopped = value; }
 		}
 
+		// A new destination sets a stopped agent going again (the legacy Stop/Resume pair's agent, which the
+		// scripts stop and then send on with a destination, as their SimpleNavAgent does).
 		public bool SetDestination(Vector3 target)
 		{
 			this.target = target;
 			pathSet = true;
+			stopped = false;
 			return true;
 		}
 

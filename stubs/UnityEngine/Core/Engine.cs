@@ -295,11 +295,21 @@ namespace UnityEngine
 			}
 		}
 
+		// The message's method per script type, so that a frame asks each type once, not each script.
+		static readonly Dictionary<string, Dictionary<Type, MethodInfo>> messageMethods = new Dictionary<string, Dictionary<Type, MethodInfo>>();
+
 		static void Broadcast(string message)
 		{
+			if (!messageMethods.TryGetValue(message, out Dictionary<Type, MethodInfo> methods))
+				messageMethods[message] = methods = new Dictionary<Type, MethodInfo>();
 			foreach (Component c in scripts.ToArray())
-				if (c.started && Runs(c) && Messages.HasMessage(c, message))
-					Messages.Call(c, message);
+			{
+				Type type = c.GetType();
+				if (!methods.TryGetValue(type, out MethodInfo m))
+					methods[type] = m = Messages.FindParameterless(type, message);
+				if (m != null && c.started && Runs(c))
+					Messages.Invoke(c, m, null);
+			}
 		}
 
 		// Physics callbacks and other engine messages for one component (an active, enabled script).

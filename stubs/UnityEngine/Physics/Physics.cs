@@ -267,7 +267,7 @@ namespace UnityEngine
 
 		static bool Accepts(Collider c, int layerMask)
 		{
-			return c.Live && (layerMask & (1 << c.gameObject.layer)) != 0;
+			return (layerMask & (1 << c.gameObject.layer)) != 0 && c.Live;
 		}
 
 		// Every collider box the ray (or, with a radius, the swept sphere) meets within maxDistance.
@@ -280,7 +280,7 @@ namespace UnityEngine
 			for (int i = 0; i < colliders.Count; i++)
 			{
 				Collider c = colliders[i];
-				if (!Accepts(c, layerMask))
+				if (!Accepts(c, layerMask) || Misses(c, origin, direction, radius, maxDistance))
 					continue;
 				if (!c.GetShape().Intersect(origin, direction, radius, out float distance, out Vector3 normal, out bool inside))
 					continue;
@@ -297,6 +297,20 @@ namespace UnityEngine
 				hits.Add(new RaycastHit(c, origin + direction * distance - normal * radius, normal, distance));
 			}
 			return hits;
+		}
+
+		// Whether the ray surely misses the collider: its box lies within a sphere around the transform's
+		// position (the box's centre offset plus its half diagonal), and the ray passes that sphere by.
+		static bool Misses(Collider c, Vector3 origin, Vector3 direction, float radius, float maxDistance)
+		{
+			Transform t = c.transform;
+			c.LocalBox(t.lossyScale, out Vector3 center, out Vector3 half);
+			float r = center.magnitude + half.magnitude + radius;
+			Vector3 v = t.position - origin;
+			float along = Vector3.Dot(v, direction);
+			if (along < -r || along - r > maxDistance)
+				return true;
+			return v.sqrMagnitude - along * along > r * r;
 		}
 
 		static bool Nearest(List<RaycastHit> hits, out RaycastHit hitInfo)
