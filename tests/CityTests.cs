@@ -288,7 +288,6 @@ namespace Tests
 			Assert.True(ambient.isPlaying);
 			Assert.True(Player.carAudio.engineAudio.isPlaying);
 			Assert.Contains(Sim.Cars, c => c.carSound.engineAudio.isPlaying);
-			Assert.False(audio.mainMusic.isPlaying);
 			Play.Do("key LeftIndicator", "wait 0.2");
 			Assert.True(audio.fxSource.isPlaying, "the indicator ticks");
 			Play.Do("key RightIndicator", "wait 1.5");
@@ -307,7 +306,11 @@ namespace Tests
 			Play.Do("wait 5", "click Canvas/MenuPanel/TopLevel/Setup", "wait 1.5", "click Canvas/MenuPanel/Setup/Audio", "wait 1.5",
 				"click Canvas/LeftPanel/AudioSetup/Sounds", "click Canvas/LeftPanel/AudioSetup/Back", "wait 1.5",
 				"click Canvas/MenuPanel/Setup/Back", "wait 1.5");
+			AudioSource music = AudioController.Instance.mainMusic;
+			Assert.True(music.isPlaying, "the menu's music");
 			Menu("DevelButton", "Devel/Matrix");
+			Play.Do("wait 12");
+			Assert.False(music.isPlaying, "the music fades out in the game");
 			Assert.False(GameObject.Find("City/AmbientCity").GetComponent<AudioSource>().isPlaying);
 			Assert.False(Player.carAudio.engineAudio.isPlaying);
 			Play.Do("key LeftIndicator", "wait 0.2");
