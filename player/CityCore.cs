@@ -1,7 +1,6 @@
 // The CoreController prefab of the game scenes: the simulator with its loader, pedestrians, static cars and AI
 // car prefabs; the traffic editor with its camera and object prefabs; gameplay (car camera, walking, GUI,
-// violations, situations, missions); the developer console with SimulatorConsole; and the prefabs the
-// CoreController instantiates (SituationsController, CarConfigurator).
+// violations, situations, missions); the developer console with SimulatorConsole.
 using Game.Cameras;
 using Game.Core;
 using Game.Situations;
@@ -156,33 +155,6 @@ namespace Player
 			commands.simulator = controller.simulator;
 			commands.simulatorLoader = controller.simulator.GetComponent<SimulatorLoader>();
 			return console;
-		}
-
-		// The replay of dangerous situations: its GUI and one object per scenario.
-		static SituationsController CitySituations()
-		{
-			GameObject go = Kit.Prefab("SituationsController");
-			SituationsController situations = go.AddComponent<SituationsController>();
-			Canvas canvas = Kit.UI<Canvas>("SituationsGUI", go.transform);
-			SituationsGUI gui = Kit.Fill(canvas.gameObject.AddComponent<SituationsGUI>());
-			gui.canvas = canvas;
-			gui.cameraSelection = Kit.UI<CameraSelection>("CameraSelection", canvas.transform);
-			situations.situationsGUI = gui;
-			situations.simpleScenario = Kit.Add<SimpleScenario>("Simple", go.transform);
-			situations.closeDistance = Kit.Add<CloseDistanceScenario>("CloseDistance", go.transform);
-			situations.rightOfWay = Kit.Add<RightOfWayScenario>("RightOfWay", go.transform);
-			situations.drivingInTheOpposite = Kit.Add<DrivingInTheOppositeScenario>("DrivingInTheOpposite", go.transform);
-			situations.overtaking = Kit.Add<OvertakingScenario>("Overtaking", go.transform);
-			situations.noWinker = Kit.Add<NoWinkerScenario>("NoWinker", go.transform);
-			situations.pedestrian = Kit.Add<PedestrianScenario>("Pedestrian", go.transform);
-			return situations;
-		}
-
-		// The car configurator window: every panel and value field it reads, filled in depth.
-		static CarConfigurator CityCarConfigurator()
-		{
-			Canvas canvas = Kit.UI<Canvas>("CarConfigurator", Kit.Prefab("CarConfiguratorPrefab").transform);
-			return CityFillDeep(canvas.gameObject.AddComponent<CarConfigurator>());
 		}
 
 		// Kit.Fill, and each empty field of one of the game's component types gets a fresh child with that

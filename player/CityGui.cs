@@ -51,8 +51,6 @@ namespace Player
 			ViolationsConsole violations = Kit.UI<ViolationsConsole>("ViolationsConsole", windows);
 			violations.messagePrefab = CityWindow<ViolationConsoleMessage>("Message", violations.transform);
 			gui.violationsConsole = violations;
-			gui.dangerousSituationWindow = CityWindow<DangerousSituationWindow>("DangerousSituationWindow", windows);
-			gui.dangerousSituationWindow.continueButton.onClick.AddPersistentListener<bool>(gui.dangerousSituationWindow.CloseWindow, true);
 			gui.fineWindow = CityWindow<FineWindow>("FineWindow", windows);
 
 			PopupMessage popup = CityWindow<PopupMessage>("PopupMessage", windows);
@@ -61,29 +59,8 @@ namespace Player
 			popup.noButton.onClick.AddPersistentListener(popup.No);
 			gui.popupMessage = popup;
 
-			QuizWindow quiz = CityWindow<QuizWindow>("QuizWindow", windows);
-			quiz.questionPanel = CityWindow<QuestionPanel>("QuestionPanel", quiz.transform);
-			quiz.questionPanel.answerButtons = new Button[4];
-			for (int i = 0; i < 4; i++)
-			{
-				quiz.questionPanel.answerButtons[i] = CityButton("Answer" + i, quiz.questionPanel.transform, "");
-				quiz.questionPanel.answerButtons[i].onClick.AddPersistentListener<int>(quiz.questionPanel.AnswerButtonHandler, i);
-			}
-			gui.quizWindow = quiz;
-
-			CinemaWindow cinema = CityWindow<CinemaWindow>("CinemaWindow", Kit.Prefab("CinemaWindowPrefab", typeof(RectTransform), typeof(Canvas)).transform);
-			CityButton("Back", cinema.transform, "ZPET").onClick.AddPersistentListener(cinema.BackButtonHandler);
-			CityButton("Video", cinema.moviesList.transform, "VIDEO").onClick.AddPersistentListener(cinema.VideoClickHandler);
-			gui.cinemaWindowPrefab = cinema;
+			CitySituationWindows(gui, windows);
 			return gui;
-		}
-
-		// The probability panel of dangerous situations (console "show situations"), one row per situation.
-		static DangerousSituationsSetup CitySituationsSetup(Transform canvas)
-		{
-			DangerousSituationsSetup setup = Kit.Fill(Kit.UI<DangerousSituationsSetup>("DangerousSituationsSetup", canvas));
-			setup.situationSetupPrefab = CityWindow<DangerousSituationSetup>("Row", setup.backgroundPanel);
-			return setup;
 		}
 
 		static T CityWindow<T>(string name, Transform parent) where T : Component
