@@ -45,11 +45,11 @@ namespace Player
 			loader.lightsControllerPrefab = Kit.Prefab("LightsController").AddComponent<LightsController>();
 
 			simulator.aiCarPrefabs = Kit.Add<AICarPrefabs>("AICarPrefabs", go.transform);
-			simulator.aiCarPrefabs.aiCarPrefabs = new[] { CityAICar("AICarSkodaOctaviaCombi") };
+			simulator.aiCarPrefabs.aiCarPrefabs = new[] { CityAICar("AICarSkodaOctaviaCombi"), CityAICar("AICarSkodaFabia") };
 			simulator.staticCarsController = Kit.Add<StaticCarsController>("StaticCars", go.transform);
 			StaticCarPrefabs statics = simulator.staticCarsController.gameObject.AddComponent<StaticCarPrefabs>();
 			statics.group0 = new[] { CityStaticCar("SkodaOctaviaCombi") };
-			statics.group1 = statics.group0;
+			statics.group1 = new[] { CityStaticCar("SkodaFabia") };
 			statics.group2 = new StaticCarModel[0];
 			simulator.staticCarsController.staticCarPrefabs = statics;
 			simulator.pedestriansController = CityPedestrians(go.transform);

@@ -35,7 +35,7 @@ namespace Player
 			CoreControllerProxy proxy = Kit.Add<CoreControllerProxy>("CoreControllerProxy");
 			proxy.coreControllerPrefab = CityCore(daytime);
 			proxy.playerCarPrefabs = Kit.Add<PlayerCarPrefabs>("PlayerCarPrefabs");
-			proxy.playerCarPrefabs.playerCarPrefabs = new[] { CityPlayerCar("SkodaOctaviaCombi") };
+			proxy.playerCarPrefabs.playerCarPrefabs = new[] { CityPlayerCar("SkodaOctaviaCombi"), CityPlayerCar("SkodaFabia") };
 			proxy.buildings = buildings;
 			proxy.initialMode = CoreMode.Gameplay;
 			proxy.levelFile = proxy.areasFile = proxy.missionsFile = proxy.carsProfile = proxy.staticCarsProfile = proxy.playerCar = "";

@@ -72,7 +72,7 @@ namespace Tests
 			Play.Start(scene: "city-v-03", setup: () => CoreControllerProxy.PresetAsGameplay());
 			Play.Do("wait 3");
 			Assert.Equal(68, Sim.TrafficModel.Graph.Edges.Count);
-			Assert.Equal(20, Sim.NumberOfCars);
+			Assert.Equal(30, Sim.NumberOfCars);
 			Assert.Equal(60, Sim.pedestriansController.NumberOfPedestrians);
 			Assert.Equal(30, UnityEngine.Object.FindObjectsOfType<StaticCarModel>().Length);
 			Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<MissionCheckpoint>());
@@ -101,7 +101,7 @@ namespace Tests
 			for (int s = 0; s < 100; s++)
 			{
 				Play.Do("wait 0.5");
-				Assert.Equal(20, Sim.NumberOfCars);
+				Assert.Equal(30, Sim.NumberOfCars);
 				cycle.Add(lights[0].State);
 				foreach (AICar car in Sim.Cars)
 				{
@@ -173,10 +173,16 @@ namespace Tests
 			Play.Do("console warp to; position -150,0,138.25; rotation 270");
 			for (int i = 0; i < 80 && !Sim.Cars.Any(c => (c.transform.position - Player.transform.position).magnitude < 8f); i++)
 				Play.Do("wait 0.5");
-			Play.Do("hold Vertical 1 1.5", "wait 0.5");
+			for (int i = 0; i < 30 && !Sim.Cars.Any(c => c.Crashed); i++)
+				Play.Do("hold Vertical 1 0.1");
 			Assert.Contains(Sim.Cars, c => c.Crashed);
-			Pedestrian runner = Walkers().First(w => w.model.GetComponent<Animator>().GetBool("Run"));
-			Assert.True((At(runner) - Player.transform.position).magnitude < 40f);
+			Vector3 accident = Player.transform.position;
+			Play.Do("wait 0.2");
+			Pedestrian runner = Walkers().Where(w => (At(w) - accident).magnitude < 30f && w.model.GetComponent<Animator>().GetBool("Run"))
+				.OrderBy(w => (At(w) - accident).magnitude).Last();
+			float seconds = ((At(runner) - accident).magnitude - 10f) / runner.navigationAgent.GetComponent<UnityEngine.AI.NavMeshAgent>().speed;
+			Play.Do("wait " + (seconds + 0.3f).ToString(System.Globalization.CultureInfo.InvariantCulture));
+			Assert.True((At(runner) - accident).magnitude < 10.5f, "the walker runs to the accident");
 
 			// Far from every walker, they are culled back around the player.
 			Vector3 far = new Vector3(100f, 0f, 152f);
