@@ -1,5 +1,6 @@
 // The player's host: scene registration, the frame loop and the user's commands.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -25,6 +26,7 @@ namespace Player
 		public static void Start(string firstScene = "Bootloader")
 		{
 			Engine.Reset();
+			touches.Clear();
 			Application.persistentDataPath = DataFolder;
 			// The game saves its files on the desktop; a machine without one gets a folder in the data folder.
 			if (!Directory.Exists(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Desktop")))
@@ -55,6 +57,14 @@ namespace Player
 					break;
 				case "hold":
 					Hold(rest.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+					break;
+				case "press":
+				case "release":
+					Set(rest, words[0] == "press", 1f);
+					Engine.Frame();
+					break;
+				case "touch":
+					Touch(rest.Split(' ', StringSplitOptions.RemoveEmptyEntries));
 					break;
 				case "mouse":
 					string[] xy = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -123,6 +133,41 @@ namespace Player
 				Input.SetButton(name, on);
 			else
 				Input.SetAxis(name, on ? value : (float?)null);
+		}
+
+		static readonly Dictionary<int, Touch> touches = new Dictionary<int, Touch>();
+
+		// touch <finger> <x> <y> puts a finger down or moves it; touch <finger> up lifts it. One frame runs.
+		static void Touch(string[] args)
+		{
+			int finger = int.Parse(args[0]);
+			bool down = touches.TryGetValue(finger, out Touch t);
+			if (args[1] == "up")
+				t.phase = TouchPhase.Ended;
+			else
+			{
+				Vector2 at = new Vector2(Number(args[1]), Number(args[2]));
+				t.deltaPosition = down ? at - t.position : Vector2.zero;
+				t.phase = down ? TouchPhase.Moved : TouchPhase.Began;
+				t.position = at;
+				t.fingerId = finger;
+				t.tapCount = 1;
+			}
+			t.deltaTime = Engine.FrameDelta;
+			touches[finger] = t;
+			Input.SetTouches(touches.Values.ToArray());
+			Engine.Frame();
+			foreach (int id in touches.Keys.ToArray())
+			{
+				Touch held = touches[id];
+				held.phase = TouchPhase.Stationary;
+				held.deltaPosition = Vector2.zero;
+				if (touches[id].phase == TouchPhase.Ended)
+					touches.Remove(id);
+				else
+					touches[id] = held;
+			}
+			Input.SetTouches(touches.Values.ToArray());
 		}
 
 		public static GameObject Find(string path)

@@ -80,6 +80,14 @@ public class SEApplication
 	/// </summary>
 	static Dictionary<Type, SEAppComponent> appComponents = new Dictionary<Type, SEAppComponent>();
 	
+	// The components the framework's own scripts ask for (SETouchable, SELocalizedText, SETextLocalization).
+	static SEApplication()
+	{
+		AddAppComponent<SETouchFocus>();
+		AddAppComponent<SETextLocalization>();
+		AddAppComponent<SELocale>();
+	}
+	
 	public SEApplication()
 	{
 	}

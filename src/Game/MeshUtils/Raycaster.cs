@@ -15,7 +15,7 @@ namespace Game.MeshUtils
 
     public List<GameObject> Raycast()
     {
-      layermask = LayerMask.GetMask(new string[] { "Buildings" });
+      layermask = LayerMask.GetMask(new string[] { "Buildings", "Raycast" });
 
       List<GameObject> gameObjects = new List<GameObject>();
       // A zero or negative step would never finish the loops, so it returns an empty list.
