@@ -121,7 +121,12 @@ namespace Player
 			Vector3[] at = { new Vector3(-79.5f, 0f, 148f), new Vector3(-67f, 0f, 144.5f), new Vector3(-70.5f, 0f, 132f), new Vector3(-83f, 0f, 135.5f) };
 			for (int i = 0; i < at.Length; i++)
 			{
-				GameObject go = CityAt("TrafficLights" + (i + 1), city, at[i].x, at[i].y, at[i].z);
+				GameObject go = CityAt("TrafficLights" + (i + 1), city, at[i].x, at[i].y, at[i].z, typeof(BoxCollider));
+				// The box the editor's mouse picks the lights by (a trigger, so nothing runs into it).
+				BoxCollider pick = go.GetComponent<BoxCollider>();
+				pick.isTrigger = true;
+				pick.center = new Vector3(0f, 1.8f, 0f);
+				pick.size = new Vector3(0.6f, 3.6f, 0.6f);
 				CityBox("Pole", go.transform, new Vector3(0f, 1.5f, 0f), new Vector3(0.2f, 3f, 0.2f));
 				TrafficLights lights = go.AddComponent<TrafficLights>();
 				lights.id = i + 1;

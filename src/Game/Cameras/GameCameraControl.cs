@@ -5,7 +5,7 @@ namespace Game.Cameras
 {
 	/// <summary>
 	/// Free camera of the traffic editor (and of the simulator-only view). Horizontal/Vertical (WASD
-	/// or the arrows) move it over the ground at its height, a right-button drag turns it, the wheel
+	/// or the arrows) move it over the ground at its height, a middle-button drag turns it, the wheel
 	/// moves it along its view (or, when orthographic, changes the view size). Keys and mouse are
 	/// ignored while the console is shown.
 	/// </summary>
@@ -53,7 +53,7 @@ namespace Game.Cameras
 
 		private void ProcessMouseInput()
 		{
-			if (Input.GetMouseButton(1))
+			if (Input.GetMouseButton(2))
 			{
 				horizontalRotation += Input.GetAxis("Mouse X") * mouseSensitivity * MouseUtils.PlatformSensitivityMultiplier;
 				// Subtracted so that moving the mouse up looks up.

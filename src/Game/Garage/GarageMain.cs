@@ -232,7 +232,12 @@ namespace Game.Garage {
                     newCarSetups.Add(carSetups[i]);
                 }
             }
+            CarSetup selectedCar = UserManager.Instance.UserProfile.SelectedCar;
             UserManager.Instance.UserProfile.Cars = newCarSetups;
+            // The selection follows its car; a sold selected car gives way to the first one.
+            if (selectedCar == null || !UserManager.Instance.UserProfile.SwitchCar(selectedCar.CarType)) {
+                UserManager.Instance.UserProfile.SelectedCarIndex = 0;
+            }
             CarConfig carConfig = CarsConfig.GetCarConfig(carPoint.CurrentCarType);
             // The selling price goes back to the account and the shown car returns to its default
             // color.

@@ -501,19 +501,18 @@ namespace Game.TrafficEditor
 				AddMissionPoint(missionPoint);
 			}
 
-			foreach (Edge edge in modelToMerge.Graph.Edges)
-			{
-				edge.Id += edgeIdShift;
-				trafficEditor.trafficModel.Graph.Edges.Add(edge);
-				AddEdge(edge);
-			}
-
-			// Edges are added before nodes here, unlike in RebuildFromModel.
 			foreach (Node node in modelToMerge.Graph.Nodes)
 			{
 				node.Id += nodeIdShift;
 				trafficEditor.trafficModel.Graph.Nodes.Add(node);
 				AddNode(node);
+			}
+
+			foreach (Edge edge in modelToMerge.Graph.Edges)
+			{
+				edge.Id += edgeIdShift;
+				trafficEditor.trafficModel.Graph.Edges.Add(edge);
+				AddEdge(edge);
 			}
 
 			foreach (Trigger trigger in modelToMerge.Triggers)
