@@ -28,21 +28,22 @@ namespace Player
 			gui.positionLabel = Kit.UI("PositionLabel", hud);
 			gui.positionText = Kit.Text("Text", gui.positionLabel.transform);
 
-			MissionWindow mission = CityWindow<MissionWindow>("MissionWindow", windows);
-			mission.acceptButton.onClick.AddPersistentListener(mission.AcceptButtonHandler);
-			mission.declineButton.onClick.AddPersistentListener(mission.DeclineButtonHandler);
+			MissionWindow mission = CityWindow<MissionWindow>("MissionWindow", windows, "NOVA MISE");
+			CityLabel(mission.acceptButton, "PRIJMOUT").onClick.AddPersistentListener(mission.AcceptButtonHandler);
+			CityLabel(mission.declineButton, "ODMITNOUT").onClick.AddPersistentListener(mission.DeclineButtonHandler);
 			gui.missionWindow = mission;
-			gui.missionCompletedWindow = CityWindow<MissionCompletedWindow>("MissionCompletedWindow", windows);
-			gui.missionCompletedWindow.continueButton.onClick.AddPersistentListener(gui.missionCompletedWindow.ContinueButtonHandler);
-			gui.missionFailedWindow = CityWindow<MissionFailedWindow>("MissionFailedWindow", windows);
-			gui.missionFailedWindow.continueButton.onClick.AddPersistentListener(gui.missionFailedWindow.ContinueButtonHandler);
+			gui.missionCompletedWindow = CityWindow<MissionCompletedWindow>("MissionCompletedWindow", windows, "MISE SPLNENA");
+			CityLabel(gui.missionCompletedWindow.continueButton, "POKRACOVAT").onClick.AddPersistentListener(gui.missionCompletedWindow.ContinueButtonHandler);
+			gui.missionFailedWindow = CityWindow<MissionFailedWindow>("MissionFailedWindow", windows, "MISE NESPLNENA");
+			CityLabel(gui.missionFailedWindow.continueButton, "POKRACOVAT").onClick.AddPersistentListener(gui.missionFailedWindow.ContinueButtonHandler);
 			gui.missionStepConsole = CityWindow<MissionStepConsole>("MissionStepConsole", windows);
 			gui.stopWatch = CityWindow<StopWatch>("StopWatch", windows);
 
-			MenuWindow menu = CityWindow<MenuWindow>("MenuWindow", windows);
+			MenuWindow menu = CityWindow<MenuWindow>("MenuWindow", windows, "MENU");
 			menu.menuMap = CityWindow<MenuMap>("MenuMap", menu.transform);
-			menu.firstSelectedButton.onClick.AddPersistentListener(menu.CloseWindow);
-			menu.cancelMissionButton.onClick.AddPersistentListener(menu.EndMission);
+			CityLabel(menu.firstSelectedButton, "POKRACOVAT").onClick.AddPersistentListener(menu.CloseWindow);
+			CityLabel(menu.cancelMissionButton, "UKONCIT MISI").onClick.AddPersistentListener(menu.EndMission);
+			Kit.Text("Text", menu.generalObjectives.transform, "JEZDETE PODLE PRAVIDEL A PLNTE MISE OZNACENE NA MAPE.");
 			CityButton("EndGame", menu.transform, "UKONCIT HRU").onClick.AddPersistentListener(menu.EndGame);
 			gui.menuWindow = menu;
 			gui.menuButton = CityButton("MenuButton", hud, "MENU");
@@ -54,18 +55,29 @@ namespace Player
 			gui.fineWindow = CityWindow<FineWindow>("FineWindow", windows);
 
 			PopupMessage popup = CityWindow<PopupMessage>("PopupMessage", windows);
-			popup.closeButton.onClick.AddPersistentListener(popup.Close);
-			popup.yesButton.onClick.AddPersistentListener(popup.Yes);
-			popup.noButton.onClick.AddPersistentListener(popup.No);
+			CityLabel(popup.closeButton, "OK").onClick.AddPersistentListener(popup.Close);
+			CityLabel(popup.yesButton, "ANO").onClick.AddPersistentListener(popup.Yes);
+			CityLabel(popup.noButton, "NE").onClick.AddPersistentListener(popup.No);
 			gui.popupMessage = popup;
 
 			CitySituationWindows(gui, windows);
 			return gui;
 		}
 
-		static T CityWindow<T>(string name, Transform parent) where T : Component
+		static T CityWindow<T>(string name, Transform parent, string title = null) where T : Component
 		{
-			return Kit.Fill(Kit.UI<T>(name, parent));
+			T window = Kit.UI<T>(name, parent);
+			if (title != null)
+				Kit.Text("Title", window.transform, title);
+			return Kit.Fill(window);
+		}
+
+		// A label on a button that Kit.Fill made.
+		static Button CityLabel(Button button, string label)
+		{
+			button.targetGraphic = button.gameObject.AddComponent<Image>();
+			Kit.Text("Text", button.transform, label);
+			return button;
 		}
 
 		static Button CityButton(string name, Transform parent, string label)

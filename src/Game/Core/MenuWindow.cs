@@ -49,6 +49,7 @@ namespace Game.Core
       EventSystem.current.SetSelectedGameObject(null);
       EventSystem.current.SetSelectedGameObject(firstSelectedButton.gameObject);
 
+      menuMap.Target = CoreController.Instance.gameplay.gameplayGUI.minimap.Target;
       menuMap.ForceUpdate();
     }
 

@@ -60,12 +60,10 @@ namespace Game.Core
             return xmlText.ToString();
         }
 
-        /// <summary>
-        /// Writes no Id element, while the loader requires one.
-        /// </summary>
         private void GenerateMission(StringBuilder xmlText, Mission mission, int leadingSpaces)
         {
             GenerateSpaces(xmlText, leadingSpaces); xmlText.AppendLine("<Mission>");
+            GenerateCustomTag(xmlText, "Id", mission.Id.ToString(), leadingSpaces + TabSize, false);
             GenerateMissionPoint(xmlText, "StartPoint", mission.StartPoint, leadingSpaces + TabSize);
             // Free-text fields are wrapped in CDATA so markup characters survive; a value
             // containing "]]>" would end the section early.

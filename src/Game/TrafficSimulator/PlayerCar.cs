@@ -556,15 +556,12 @@ public class PlayerCar : MonoBehaviour
 			else if (currentSpeedKmh > currentEdge.ComputedSpeedLimit)
 			{
 				float d = currentSpeedKmh - currentEdge.ComputedSpeedLimit;
-				// The bands leave gaps: a difference above 19 and below 20, or above 36 and below
-				// 40, keeps level 0. Because speed is floored and the limit is compared in whole
-				// numbers, only the gap from 37 to 39 can occur with integer limits.
 				int sLevel = 0;
 				if (d >= 40)
 				{
 					sLevel = 4;
 				}
-				else if (d >= 20 && d <= 36)
+				else if (d >= 20 && d < 40)
 				{
 					sLevel = 3;
 				}

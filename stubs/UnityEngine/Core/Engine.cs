@@ -145,6 +145,7 @@ namespace UnityEngine
 			Time.BeginFrame(FrameDelta);
 			RunStarts();
 			fixedAccumulator += Time.deltaTime;
+			Physics.BeginSteps();
 			while (fixedAccumulator >= Time.fixedDeltaTime)
 			{
 				fixedAccumulator -= Time.fixedDeltaTime;
@@ -154,6 +155,7 @@ namespace UnityEngine
 				Time.inFixedTimeStep = false;
 				ResumeCoroutines(y => y is WaitForFixedUpdate);
 			}
+			Physics.EndSteps(fixedAccumulator / Time.fixedDeltaTime);
 			Broadcast("Update");
 			RunInvokes();
 			ResumeCoroutines(y => !(y is WaitForEndOfFrame) && !(y is WaitForFixedUpdate));

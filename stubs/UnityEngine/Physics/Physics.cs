@@ -65,6 +65,21 @@ namespace UnityEngine
 
 		// The step -------------------------------------------------------------------------------------
 
+		// Around a frame's steps: interpolated bodies back to their physics poses, then shown between them.
+		internal static void BeginSteps()
+		{
+			foreach (Rigidbody body in bodies.ToArray())
+				if (body.Live)
+					body.BeginSteps();
+		}
+
+		internal static void EndSteps(float t)
+		{
+			foreach (Rigidbody body in bodies.ToArray())
+				if (body.Live)
+					body.EndSteps(t);
+		}
+
 		public static void Simulate(float step)
 		{
 			foreach (Rigidbody body in bodies.ToArray())

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: Rigidbody (a body moved by its velocity and turned by its angular velocity
-// in the physics step, slowed by its drag; forces change the velocities), ForceMode, RigidbodyInterpolation.
+// in the physics step, slowed by its drag; forces change the velocities; with Interpolate the transform shows,
+// each frame, the pose between the last two steps), ForceMode, RigidbodyInterpolation.
 namespace UnityEngine
 {
 	public enum ForceMode
@@ -32,6 +33,10 @@ namespace UnityEngine
 		Vector3 massCenter;
 		RigidbodyInterpolation interpolationMode;
 		bool collisions = true;
+		// Interpolate: the poses before and after the last step, and the pose shown this frame.
+		[System.NonSerialized] bool posed;
+		[System.NonSerialized] Vector3 fromPosition, toPosition, shownPosition;
+		[System.NonSerialized] Quaternion fromRotation, toRotation, shownRotation;
 
 		public Rigidbody()
 		{
@@ -175,11 +180,44 @@ namespace UnityEngine
 			get { return !destroyed && owner != null && owner.activeInHierarchy; }
 		}
 
+		// Before a frame's steps: an interpolated body goes back to its physics pose, unless a script has
+		// moved it since it was shown (a teleport, which becomes the physics pose). A body that stops
+		// interpolating (made kinematic) stays at its physics pose.
+		internal void BeginSteps()
+		{
+			Transform t = transform;
+			if (posed && t.position == shownPosition && t.rotation == shownRotation)
+			{
+				t.position = toPosition;
+				t.rotation = toRotation;
+			}
+			else if (interpolationMode == RigidbodyInterpolation.Interpolate && !kinematic)
+			{
+				fromPosition = toPosition = t.position;
+				fromRotation = toRotation = t.rotation;
+			}
+			posed = interpolationMode == RigidbodyInterpolation.Interpolate && !kinematic;
+		}
+
+		// After a frame's steps: an interpolated body shows the pose at t (0..1) between the last two steps.
+		internal void EndSteps(float t)
+		{
+			if (!posed || kinematic)
+				return;
+			transform.position = shownPosition = Vector3.Lerp(fromPosition, toPosition, t);
+			transform.rotation = shownRotation = Quaternion.Slerp(fromRotation, toRotation, t);
+		}
+
 		// One physics step: drag, then the move by the velocities.
 		internal void Step(float step)
 		{
 			if (kinematic)
 				return;
+			if (posed)
+			{
+				fromPosition = transform.position;
+				fromRotation = transform.rotation;
+			}
 			linearVelocity *= Mathf.Clamp01(1f - linearDrag * step);
 			spin *= Mathf.Clamp01(1f - spinDrag * step);
 			if (spin.sqrMagnitude > MaxAngularVelocity * MaxAngularVelocity)
@@ -194,6 +232,11 @@ namespace UnityEngine
 				Vector3 pivot = t.TransformPoint(massCenter);
 				t.rotation = turn * t.rotation;
 				t.position += pivot - t.TransformPoint(massCenter);
+			}
+			if (posed)
+			{
+				toPosition = t.position;
+				toRotation = t.rotation;
 			}
 		}
 
