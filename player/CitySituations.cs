@@ -1,72 +1,269 @@
-// The dangerous situations' replay and probability panel, the car configurator, and the GUI's quiz,
-// cinema and dangerous-situation windows.
-using Game.Cameras;
+// The dangerous situations' replay (the SituationsController prefab with its GUI and one object per
+// scenario) and probability panel, the car configurator, the GUI's quiz, cinema and dangerous-situation
+// windows, and the game scene's objects of the cameras and the cinema: the CinematicCamera that trigger
+// scripts drive, the cinema checkpoint on Severni street, and the walking avatar's controls.
+using System.Collections.Generic;
+using System.Reflection;
 using Game.Core;
-using Game.Menu;
 using Game.Situations;
-using Game.TrafficEditor;
 using Game.TrafficSimulator;
-using UnityEngine.UI;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace Player
 {
 	public static partial class Scenes
 	{
-		// The replay of dangerous situations: its GUI and one object per scenario.
+		// The replay of dangerous situations: its GUI and one object per scenario. The scenario objects are
+		// named after their scripts: the trigger scripts of Config/ScenarioLevels find them by these names
+		// (Target=CloseDistanceScenario...), and a walker of the city is named "Pedestrian".
 		static SituationsController CitySituations()
 		{
+			CitySceneObjects();
 			GameObject go = Kit.Prefab("SituationsController");
 			SituationsController situations = go.AddComponent<SituationsController>();
 			Canvas canvas = Kit.UI<Canvas>("SituationsGUI", go.transform);
-			SituationsGUI gui = Kit.Fill(canvas.gameObject.AddComponent<SituationsGUI>());
+			SituationsGUI gui = canvas.gameObject.AddComponent<SituationsGUI>();
 			gui.canvas = canvas;
-			gui.cameraSelection = Kit.UI<CameraSelection>("CameraSelection", canvas.transform);
 			situations.situationsGUI = gui;
-			situations.simpleScenario = Kit.Add<SimpleScenario>("Simple", go.transform);
-			situations.closeDistance = Kit.Add<CloseDistanceScenario>("CloseDistance", go.transform);
-			situations.rightOfWay = Kit.Add<RightOfWayScenario>("RightOfWay", go.transform);
-			situations.drivingInTheOpposite = Kit.Add<DrivingInTheOppositeScenario>("DrivingInTheOpposite", go.transform);
-			situations.overtaking = Kit.Add<OvertakingScenario>("Overtaking", go.transform);
-			situations.noWinker = Kit.Add<NoWinkerScenario>("NoWinker", go.transform);
-			situations.pedestrian = Kit.Add<PedestrianScenario>("Pedestrian", go.transform);
+			gui.prevButton = CityButton("Prev", canvas.transform, "PREDCHOZI");
+			gui.prevButton.onClick.AddPersistentListener(situations.PrevSituation);
+			gui.playButton = CityButton("Play", canvas.transform, "PREHRAT");
+			gui.playButton.onClick.AddPersistentListener(situations.PlaySituation);
+			gui.nextButton = CityButton("Next", canvas.transform, "DALSI");
+			gui.nextButton.onClick.AddPersistentListener(situations.NextSituation);
+			CityButton("Stop", canvas.transform, "ZASTAVIT").onClick.AddPersistentListener(situations.StopSituation);
+			CityButton("Menu", canvas.transform, "HLAVNI MENU").onClick.AddPersistentListener(situations.ExitToMainMenu);
+
+			CameraSelection selection = Kit.UI<CameraSelection>("CameraSelection", canvas.transform);
+			ToggleGroup group = selection.gameObject.AddComponent<ToggleGroup>();
+			CitySelectionToggle(selection, group, "DriverLook", "RIDIC", selection.SetDriverLook, false);
+			CitySelectionToggle(selection, group, "CarLook", "AUTO", selection.SetCarLook, false);
+			CitySelectionToggle(selection, group, "CinematicLook", "KAMERA", selection.SetCinematicLook, true);
+			gui.cameraSelection = selection;
+
+			situations.simpleScenario = CityScenario<SimpleScenario>(go.transform);
+			situations.closeDistance = CityScenario<CloseDistanceScenario>(go.transform);
+			situations.rightOfWay = CityScenario<RightOfWayScenario>(go.transform);
+			situations.drivingInTheOpposite = CityScenario<DrivingInTheOppositeScenario>(go.transform);
+			situations.overtaking = CityScenario<OvertakingScenario>(go.transform);
+			situations.noWinker = CityScenario<NoWinkerScenario>(go.transform);
+			situations.pedestrian = CityScenario<PedestrianScenario>(go.transform);
 			return situations;
 		}
 
-		// The car configurator window: every panel and value field it reads, filled in depth.
-		static CarConfigurator CityCarConfigurator()
+		// One of the camera selection's three toggles (0 driver, 1 car, 2 cinematic; the selection starts at 2).
+		static void CitySelectionToggle(CameraSelection selection, ToggleGroup group, string name, string label, UnityEngine.Events.UnityAction<bool> handler, bool on)
 		{
-			Canvas canvas = Kit.UI<Canvas>("CarConfigurator", Kit.Prefab("CarConfiguratorPrefab").transform);
-			return CityFillDeep(canvas.gameObject.AddComponent<CarConfigurator>());
+			Toggle toggle = Kit.UI<Toggle>(name, selection.transform);
+			Kit.Text(name + "Text", toggle.transform, label);
+			toggle.isOn = on;
+			toggle.group = group;
+			toggle.onValueChanged.AddPersistentListener(handler);
 		}
 
-		// The probability panel of dangerous situations (console "show situations"), one row per situation.
+		// A scenario's object, inactive until the controller switches to it.
+		static T CityScenario<T>(Transform controller) where T : SituationScenario
+		{
+			T scenario = Kit.Add<T>(typeof(T).Name, controller);
+			scenario.gameObject.SetActive(false);
+			return scenario;
+		}
+
+		// The scene's objects of the cameras and the cinema (not part of the CoreController prefab).
+		static void CitySceneObjects()
+		{
+			// The object the levels' trigger scripts drive (Target=CinematicCamera;Method=StartCamera|StopCamera).
+			Kit.Add<CinematicCameraScriptController>("CinematicCamera");
+
+			// The cinema on Severni street, west of Skolni: a trigger across both lanes; the player's car
+			// that drives in is stopped and the cinema window opens.
+			GameObject cinema = CityAt("CinemaCheckpoint", null, -200f, 0f, 280f, typeof(BoxCollider));
+			BoxCollider box = cinema.GetComponent<BoxCollider>();
+			box.isTrigger = true;
+			box.center = new Vector3(0f, 1.5f, 0f);
+			box.size = new Vector3(4f, 3f, 9f);
+			cinema.AddComponent<CinemaCheckpoint>();
+		}
+
+		// The walking avatar's controls, as the first-person controller prefab has them: the axes and WASD
+		// walk it (FPSInputController drives its CharacterMotor), the mouse turns it and tilts its camera.
+		static void CityWalking(FPSAvatar avatar)
+		{
+			if (avatar.GetComponent<FPSInputController>() == null)
+				avatar.gameObject.AddComponent<FPSInputController>();
+			if (avatar.GetComponent<SmoothMouseLook>() == null)
+				avatar.gameObject.AddComponent<SmoothMouseLook>().axes = SmoothMouseLook.RotationAxes.MouseX;
+			if (avatar.avatarCamera.GetComponent<SmoothMouseLook>() == null)
+				avatar.avatarCamera.gameObject.AddComponent<SmoothMouseLook>().axes = SmoothMouseLook.RotationAxes.MouseY;
+		}
+
+		// The car configurator window: the panels of wheels, engine and sound with a field per value, the
+		// file name, and its buttons.
+		static CarConfigurator CityCarConfigurator()
+		{
+			GameObject go = Kit.Prefab("CarConfigurator", typeof(RectTransform), typeof(Canvas));
+			CarConfigurator configurator = go.AddComponent<CarConfigurator>();
+			configurator.window = Kit.UI<RectTransform>("Window", go.transform);
+			Transform window = configurator.window;
+			Kit.Text("Title", window, "KONFIGURACE AUTA");
+			configurator.wheelsPanel = CityConfigPanel<CarConfiguratorWheelsPanel>("Wheels", window);
+			configurator.enginePanel = CityConfigPanel<CarConfiguratorEnginePanel>("Engine", window);
+			configurator.audioPanel = CityConfigPanel<CarConfiguratorAudioPanel>("Audio", window);
+			configurator.filenameInput = Kit.Input("FileName", window);
+			configurator.filenameInput.text = "auto";
+			CityButton("WheelsButton", window, "KOLA").onClick.AddPersistentListener(configurator.WheelsButtonHandler);
+			CityButton("EngineButton", window, "MOTOR").onClick.AddPersistentListener(configurator.EngineButtonHandler);
+			CityButton("AudioButton", window, "ZVUK").onClick.AddPersistentListener(configurator.AudioButtonHandler);
+			CityButton("Apply", window, "POUZIT").onClick.AddPersistentListener(configurator.ApplyButtonHandler);
+			CityButton("Save", window, "ULOZIT").onClick.AddPersistentListener(configurator.SaveButtonHandler);
+			CityButton("Load", window, "NACIST").onClick.AddPersistentListener(configurator.LoadButtonHandler);
+			CityButton("Close", window, "ZAVRIT").onClick.AddPersistentListener(configurator.CloseButtonHandler);
+			return configurator;
+		}
+
+		// The ranges of the configurator's sliders (those of the vehicle controller's inspector).
+		static readonly Dictionary<string, Vector2> CitySliderRanges = new Dictionary<string, Vector2>
+		{
+			{ "tireFriction", new Vector2(0f, 2f) }, { "antiRoll", new Vector2(0f, 0.99f) }, { "maxSteerAngle", new Vector2(0f, 89f) },
+			{ "forceCurveShape", new Vector2(-1f, 1f) }, { "tcRatio", new Vector2(0f, 1f) }, { "absRatio", new Vector2(0f, 1f) },
+			{ "espRatio", new Vector2(0f, 1f) },
+		};
+
+		// A configurator panel: each public field gets its part, named after the field.
+		static T CityConfigPanel<T>(string name, Transform parent) where T : Component
+		{
+			T panel = Kit.UI<T>(name, parent);
+			Transform t = panel.transform;
+			foreach (FieldInfo f in typeof(T).GetFields())
+			{
+				object part = null;
+				if (f.FieldType == typeof(InputField))
+					part = Kit.Input(f.Name, t);
+				else if (f.FieldType == typeof(Toggle))
+					part = CityToggle(f.Name, t);
+				else if (f.FieldType == typeof(CarConfiguratorValuePanel))
+				{
+					CarConfiguratorValuePanel value = Kit.UI<CarConfiguratorValuePanel>(f.Name, t);
+					value.input = Kit.Input("Input", value.transform);
+					part = value;
+				}
+				else if (f.FieldType == typeof(CarConfiguratorSliderPanel))
+				{
+					CarConfiguratorSliderPanel slider = Kit.UI<CarConfiguratorSliderPanel>(f.Name, t);
+					slider.slider = Kit.Slider("Slider", slider.transform, CitySliderRanges[f.Name].x, CitySliderRanges[f.Name].y);
+					slider.slider.onValueChanged.AddPersistentListener(slider.SliderValueChanged);
+					slider.input = Kit.Input("Input", slider.transform);
+					slider.input.onValueChanged.AddPersistentListener(slider.InputValueChanged);
+					slider.input.onEndEdit.AddPersistentListener(slider.InputValueEnd);
+					part = slider;
+				}
+				else if (f.FieldType == typeof(CarConfiguratorBrakeModePanel))
+				{
+					CarConfiguratorBrakeModePanel mode = Kit.UI<CarConfiguratorBrakeModePanel>(f.Name, t);
+					ToggleGroup group = mode.gameObject.AddComponent<ToggleGroup>();
+					mode.ratioToggle = CityToggle("Ratio", mode.transform);
+					mode.ratioToggle.group = group;
+					mode.slipToggle = CityToggle("Slip", mode.transform);
+					mode.slipToggle.group = group;
+					part = mode;
+				}
+				else if (f.FieldType == typeof(CarConfiguratorWheelConfig))
+					part = CityConfigPanel<CarConfiguratorWheelConfig>(f.Name, t);
+				if (part != null)
+					f.SetValue(panel, part);
+			}
+			return panel;
+		}
+
+		static Toggle CityToggle(string name, Transform parent)
+		{
+			Toggle toggle = Kit.UI<Toggle>(name, parent);
+			Kit.Text("Label", toggle.transform, name);
+			return toggle;
+		}
+
+		// The probability panel of dangerous situations (console "show situations", "hide situations"): one
+		// row per situation with its type, state and probability in percent; Apply sets the typed values.
 		static DangerousSituationsSetup CitySituationsSetup(Transform canvas)
 		{
-			DangerousSituationsSetup setup = Kit.Fill(Kit.UI<DangerousSituationsSetup>("DangerousSituationsSetup", canvas));
-			setup.situationSetupPrefab = CityWindow<DangerousSituationSetup>("Row", setup.backgroundPanel);
+			DangerousSituationsSetup setup = Kit.UI<DangerousSituationsSetup>("DangerousSituationsSetup", canvas);
+			setup.backgroundPanel = Kit.UI<RectTransform>("Background", setup.transform);
+			Kit.Text("Title", setup.backgroundPanel, "NEBEZPECNE SITUACE: PRAVDEPODOBNOST %");
+			DangerousSituationSetup row = Kit.UI<DangerousSituationSetup>("Row", setup.backgroundPanel);
+			row.typeText = Kit.Text("Type", row.transform);
+			row.stateText = Kit.Text("State", row.transform);
+			row.probInput = Kit.Input("Probability", row.transform);
+			setup.situationSetupPrefab = row;
+			CityButton("Apply", setup.transform, "POUZIT").onClick.AddPersistentListener(setup.ApplyProbabilities);
 			return setup;
 		}
 
 		// The windows of the quiz, the cinema and the dangerous situations that GameplayGUI opens.
 		static void CitySituationWindows(GameplayGUI gui, Transform windows)
 		{
-			gui.dangerousSituationWindow = CityWindow<DangerousSituationWindow>("DangerousSituationWindow", windows);
-			gui.dangerousSituationWindow.continueButton.onClick.AddPersistentListener<bool>(gui.dangerousSituationWindow.CloseWindow, true);
-			QuizWindow quiz = CityWindow<QuizWindow>("QuizWindow", windows);
-			quiz.questionPanel = CityWindow<QuestionPanel>("QuestionPanel", quiz.transform);
-			quiz.questionPanel.answerButtons = new Button[4];
-			for (int i = 0; i < 4; i++)
+			CityWalking(gui.transform.parent.GetComponent<Gameplay>().fpsController.fpsAvatar);
+
+			DangerousSituationWindow situation = Kit.UI<DangerousSituationWindow>("DangerousSituationWindow", windows);
+			situation.continueButton = CityButton("Continue", situation.transform, "POKRACOVAT");
+			situation.continueButton.onClick.AddPersistentListener<bool>(situation.CloseWindow, true);
+			gui.dangerousSituationWindow = Kit.Fill(situation);
+			situation.gameObject.SetActive(false);
+
+			QuizWindow quiz = Kit.UI<QuizWindow>("QuizWindow", windows);
+			Kit.Text("Title", quiz.transform, "KVIZ Z PRAVIDEL");
+			quiz.counterText = Kit.Text("Counter", quiz.transform);
+			QuestionPanel panel = Kit.UI<QuestionPanel>("QuestionPanel", quiz.transform);
+			panel.questionText = Kit.Text("Question", panel.transform);
+			panel.answerButtons = new Button[3];
+			for (int i = 0; i < panel.answerButtons.Length; i++)
 			{
-				quiz.questionPanel.answerButtons[i] = CityButton("Answer" + i, quiz.questionPanel.transform, "");
-				quiz.questionPanel.answerButtons[i].onClick.AddPersistentListener<int>(quiz.questionPanel.AnswerButtonHandler, i);
+				panel.answerButtons[i] = CityButton("Answer" + i, panel.transform, "");
+				panel.answerButtons[i].onClick.AddPersistentListener<int>(panel.AnswerButtonHandler, i);
 			}
+			quiz.questionPanel = panel;
+			CityButton("Continue", quiz.transform, "POKRACOVAT").onClick.AddPersistentListener(quiz.ContinueButtonHandler);
+			quiz.gameObject.SetActive(false);
 			gui.quizWindow = quiz;
 
-			CinemaWindow cinema = CityWindow<CinemaWindow>("CinemaWindow", Kit.Prefab("CinemaWindowPrefab", typeof(RectTransform), typeof(Canvas)).transform);
-			CityButton("Back", cinema.transform, "ZPET").onClick.AddPersistentListener(cinema.BackButtonHandler);
-			CityButton("Video", cinema.moviesList.transform, "VIDEO").onClick.AddPersistentListener(cinema.VideoClickHandler);
-			gui.cinemaWindowPrefab = cinema;
+			gui.cinemaWindowPrefab = CityCinemaWindow();
+		}
+
+		// The cinema window (a prefab GameplayGUI instantiates): the list of videos, the screen that plays one
+		// (a click on it stops it), the cover that fades in while it plays, and Back.
+		static CinemaWindow CityCinemaWindow()
+		{
+			GameObject go = Kit.Prefab("CinemaWindow", typeof(RectTransform), typeof(Canvas));
+			CinemaWindow cinema = go.AddComponent<CinemaWindow>();
+			Kit.Text("Title", go.transform, "KINO AUTOSKOLY");
+			cinema.cover = Kit.UI<Image>("Cover", go.transform);
+			RectTransform screen = Kit.UI<RectTransform>("Screen", go.transform);
+			screen.sizeDelta = new Vector2(960f, 540f);
+			cinema.player = Kit.UI<RawImage>("Player", screen);
+			Kit.Text("Caption", cinema.player.transform, "PREHRAVA SE VIDEO (KLIKNUTIM ZASTAVITE)");
+			CityClick(cinema.player.gameObject, cinema.VideoClickHandler);
+			cinema.moviesList = Kit.UI("Movies", go.transform, typeof(ScrollRect));
+			string[] titles = { "Bezpecna vzdalenost", "Prednost v jizde", "Chodci na prechodu" };
+			for (int i = 0; i < titles.Length; i++)
+			{
+				CinemaVideoPanel video = Kit.UI<CinemaVideoPanel>("Video" + i, cinema.moviesList.transform);
+				video.image = video.gameObject.AddComponent<Image>();
+				video.text = Kit.Text("Title", video.transform, titles[i]);
+				video.video = new MovieTexture(1280, 720, 60f + 30f * i);
+				video.video.name = titles[i];
+				CityClick(video.gameObject, video.PointerClickHandler);
+			}
+			CityButton("Back", go.transform, "ZPET").onClick.AddPersistentListener(cinema.BackButtonHandler);
+			return cinema;
+		}
+
+		// An event trigger that calls the handler on a click, as the inspector wires it.
+		static void CityClick(GameObject go, UnityEngine.Events.UnityAction handler)
+		{
+			EventTrigger.Entry entry = new EventTrigger.Entry { eventID = EventTriggerType.PointerClick };
+			entry.callback.AddPersistentListener(handler);
+			go.AddComponent<EventTrigger>().triggers.Add(entry);
 		}
 	}
 }

@@ -21,6 +21,7 @@ namespace Player
 			Engine.RegisterScene("Tutorial", () => City("Tutorial"));
 			Engine.RegisterScene("Matrix", () => City("Matrix"));
 			RegisterDemos();
+			RegisterSituationScenes();
 		}
 
 		// Every scene has one: it creates the persistent AudioController and CursorController once.

@@ -46,7 +46,7 @@ namespace Game.Core {
 		}
 
 		void Awake () {
-			Release ();
+			if (dangerousSituation == null) Release ();
 		}
 
 		void Update () {

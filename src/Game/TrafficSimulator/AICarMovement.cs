@@ -73,6 +73,7 @@ namespace Game.TrafficSimulator
             maxBreaking = -5;
             maxSpeed = 50*KmhToMs;
 			targetSpeed = maxSpeed;
+			tempMaxSpeed = -1;
 			speedFactor = Random.Range(-0.2f, 0.2f);
 			panicBreaking = false;
 			panicBreakingLocked = false;

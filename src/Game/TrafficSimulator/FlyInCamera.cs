@@ -54,9 +54,8 @@ namespace Game.TrafficSimulator
 			hashtable2.Add ("easetype", iTween.EaseType.easeInOutCubic);
 			iTween.RotateTo (gameObject, hashtable2);
 			
-			// The finish event is timed with Invoke, not with the tween's own completion, so it
-			// still fires after the interval if the tween is cancelled, unless CancelInvoke is
-			// called.
+			// The finish event is timed with Invoke, not with the tween's own completion;
+			// CancelFlyIn cancels it with the tweens.
 			if (isFlyIn)
 				Invoke ("OnFlyInFinished", interval);
 			else
@@ -67,6 +66,7 @@ namespace Game.TrafficSimulator
 		{
 			iTween.StopByName (moveName);
 			iTween.StopByName (rotateName);
+			CancelInvoke ();
 		}
 	}
 }
