@@ -41,6 +41,7 @@ namespace Tests
 		// starts in a later scene sets what the scenes before it would have set (a preset, a login) in setup.
 		public static void Start(int serverPort = 1, string scene = "Bootloader", string data = null, Action setup = null)
 		{
+			Engine.Reset();
 			foreach ((FieldInfo f, object v) in statics)
 				f.SetValue(null, v);
 			string root = Path.Combine(Path.GetTempPath(), "program-tests", Guid.NewGuid().ToString("N"));

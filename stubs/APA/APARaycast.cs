@@ -41,8 +41,6 @@ public static class APARaycast
 			{
 				nearest = distance;
 				hit.transform = renderer.transform;
-				hit.distance = distance;
-				hit.point = ray.origin + direction * distance;
 			}
 		}
 		return hit.transform != null;

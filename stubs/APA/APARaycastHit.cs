@@ -4,6 +4,4 @@ using UnityEngine;
 public class APARaycastHit
 {
 	public Transform transform;
-	public Vector3 point;
-	public float distance;
 }

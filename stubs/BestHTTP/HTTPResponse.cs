@@ -16,12 +16,6 @@ namespace BestHTTP
 
 		public int StatusCode { get; private set; }
 
-		// 2xx, and 304 (Not Modified), as BestHTTP counts them; any other status still gives a response.
-		public bool IsSuccess
-		{
-			get { return (StatusCode >= 200 && StatusCode < 300) || StatusCode == 304; }
-		}
-
 		public byte[] Data { get; private set; }
 
 		// The body decoded as UTF-8, once; a leading byte order mark is dropped, so that the text parses as XML.

@@ -4,29 +4,13 @@ using UnityEngine;
 namespace HighlightingSystem
 {
 	/// <summary>
-	/// Nothing is drawn; the state the game sets is kept so that it can be observed: whether the
-	/// object is constantly highlighted and in which colour.
+	/// Nothing is drawn; the state the game sets is kept: whether the object is constantly
+	/// highlighted and in which colour.
 	/// </summary>
 	public class Highlighter : MonoBehaviour
 	{
 		private bool constant;
 		private Color constantColor = Color.yellow;
-
-		/// <summary>
-		/// Whether the constant highlight is on.
-		/// </summary>
-		public bool constantly
-		{
-			get { return constant; }
-		}
-
-		/// <summary>
-		/// The colour of the constant highlight.
-		/// </summary>
-		public Color color
-		{
-			get { return constantColor; }
-		}
 
 		public void ConstantParams(Color color)
 		{

@@ -46,12 +46,6 @@ namespace UnityEngine.AI
 			get { return pathStatus; }
 		}
 
-		public void ClearCorners()
-		{
-			points = new Vector3[0];
-			pathStatus = NavMeshPathStatus.PathInvalid;
-		}
-
 		internal void Set(Vector3[] corners, NavMeshPathStatus status)
 		{
 			points = corners;

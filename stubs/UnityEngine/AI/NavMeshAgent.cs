@@ -24,7 +24,6 @@ namespace UnityEngine.AI
 		[NonSerialized] bool pathSet;
 		[NonSerialized] bool stopped;
 		[NonSerialized] float remaining;
-		[NonSerialized] Vector3 currentVelocity;
 
 		public float speed
 		{
@@ -88,18 +87,6 @@ namespace UnityEngine.AI
 			set { agentAutoTraverseOffMeshLink = value; }
 		}
 
-		public bool updatePosition
-		{
-			get { return agentUpdatePosition; }
-			set { agentUpdatePosition = value; }
-		}
-
-		public bool updateRotation
-		{
-			get { return agentUpdateRotation; }
-			set { agentUpdateRotation = value; }
-		}
-
 		public int avoidancePriority
 		{
 			get { return agentAvoidancePriority; }
@@ -123,27 +110,10 @@ namespace UnityEngine.AI
 			get { return pathSet; }
 		}
 
-		// Paths are found at once.
-		public bool pathPending
-		{
-			get { return false; }
-		}
-
 		// The straight-line distance left to the destination; 0 without a path.
 		public float remainingDistance
 		{
 			get { return pathSet ? Vector3.Distance(transform.position, target) : remaining; }
-		}
-
-		public Vector3 velocity
-		{
-			get { return currentVelocity; }
-		}
-
-		public bool isStopped
-		{
-			get { return stopped; }
-			set { stopped = value; }
 		}
 
 		// A new destination sets a stopped agent going again (the legacy Stop/Resume pair's agent, which the
@@ -160,7 +130,6 @@ namespace UnityEngine.AI
 		public void Stop()
 		{
 			stopped = true;
-			currentVelocity = Vector3.zero;
 		}
 
 		public void Resume()
@@ -172,7 +141,6 @@ namespace UnityEngine.AI
 		{
 			pathSet = false;
 			remaining = 0f;
-			currentVelocity = Vector3.zero;
 		}
 
 		public bool Warp(Vector3 newPosition)
@@ -190,10 +158,7 @@ namespace UnityEngine.AI
 		void Update()
 		{
 			if (!pathSet || stopped)
-			{
-				currentVelocity = Vector3.zero;
 				return;
-			}
 			Transform t = transform;
 			Vector3 position = t.position;
 			Vector3 toTarget = target - position;
@@ -209,7 +174,6 @@ namespace UnityEngine.AI
 			bool arrives = stepLength >= distance - stopAt;
 			if (arrives)
 				stepLength = distance - stopAt;
-			currentVelocity = direction * (stepLength / Time.deltaTime);
 			if (agentUpdatePosition)
 				t.position = position + direction * stepLength;
 			if (agentUpdateRotation)
@@ -222,7 +186,6 @@ namespace UnityEngine.AI
 		{
 			pathSet = false;
 			remaining = distance;
-			currentVelocity = Vector3.zero;
 		}
 
 		// Turns towards the direction of travel (on the ground plane) by at most angularSpeed this frame.

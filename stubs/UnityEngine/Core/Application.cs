@@ -22,16 +22,6 @@ namespace UnityEngine
 			get { return RuntimePlatform.WindowsPlayer; }
 		}
 
-		public static bool isEditor
-		{
-			get { return false; }
-		}
-
-		public static bool isPlaying
-		{
-			get { return true; }
-		}
-
 		// The folder of PlayerPrefs and the game's saved files; the host sets it.
 		public static string persistentDataPath
 		{
@@ -43,16 +33,6 @@ namespace UnityEngine
 				return dataFolder;
 			}
 			set { dataFolder = value; }
-		}
-
-		public static string loadedLevelName
-		{
-			get { return Engine.LoadedScene; }
-		}
-
-		public static int loadedLevel
-		{
-			get { return Engine.LoadedSceneIndex; }
 		}
 
 		public static void LoadLevel(string name)

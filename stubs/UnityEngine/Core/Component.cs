@@ -34,11 +34,6 @@ namespace UnityEngine
 			set { owner.tag = value; }
 		}
 
-		public bool CompareTag(string tag)
-		{
-			return owner.tag == tag;
-		}
-
 		// Whether Unity would run this component's OnEnable/Update: Behaviours follow their enabled flag.
 		internal virtual bool IsEnabled
 		{
@@ -50,24 +45,9 @@ namespace UnityEngine
 			return owner.GetComponent<T>();
 		}
 
-		public Component GetComponent(Type type)
-		{
-			return owner.GetComponent(type);
-		}
-
-		public Component GetComponent(string type)
-		{
-			return owner.GetComponent(type);
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return owner.GetComponents<T>();
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			return owner.GetComponents(type);
 		}
 
 		public T GetComponentInChildren<T>()
@@ -80,11 +60,6 @@ namespace UnityEngine
 			return owner.GetComponentInChildren<T>(includeInactive);
 		}
 
-		public Component GetComponentInChildren(Type type)
-		{
-			return owner.GetComponentInChildren(type);
-		}
-
 		public T[] GetComponentsInChildren<T>()
 		{
 			return owner.GetComponentsInChildren<T>();
@@ -95,54 +70,9 @@ namespace UnityEngine
 			return owner.GetComponentsInChildren<T>(includeInactive);
 		}
 
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			return owner.GetComponentsInChildren(type, includeInactive);
-		}
-
 		public T GetComponentInParent<T>()
 		{
 			return owner.GetComponentInParent<T>();
-		}
-
-		public Component GetComponentInParent(Type type)
-		{
-			return owner.GetComponentInParent(type);
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			return owner.GetComponentsInParent<T>(includeInactive);
-		}
-
-		public void SendMessage(string methodName)
-		{
-			owner.SendMessage(methodName);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			owner.SendMessage(methodName, value);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			owner.SendMessage(methodName, options);
-		}
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			owner.SendMessage(methodName, value, options);
-		}
-
-		public void SendMessageUpwards(string methodName)
-		{
-			owner.SendMessageUpwards(methodName);
-		}
-
-		public void SendMessageUpwards(string methodName, object value)
-		{
-			owner.SendMessageUpwards(methodName, value);
 		}
 
 		public void SendMessageUpwards(string methodName, SendMessageOptions options)
@@ -153,26 +83,6 @@ namespace UnityEngine
 		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
 		{
 			owner.SendMessageUpwards(methodName, value, options);
-		}
-
-		public void BroadcastMessage(string methodName)
-		{
-			owner.BroadcastMessage(methodName);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			owner.BroadcastMessage(methodName, parameter);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			owner.BroadcastMessage(methodName, options);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			owner.BroadcastMessage(methodName, parameter, options);
 		}
 	}
 
@@ -205,13 +115,6 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout { get; set; } = true;
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
-
 		public void Invoke(string methodName, float time)
 		{
 			Engine.AddInvoke(this, methodName, time, -1f);
@@ -245,44 +148,6 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			return Engine.StartCoroutine(this, routine);
-		}
-
-		public Coroutine StartCoroutine(string methodName)
-		{
-			return StartCoroutine(methodName, null);
-		}
-
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			IEnumerator routine = Messages.CallForEnumerator(this, methodName, value);
-			if (routine == null)
-			{
-				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-				return null;
-			}
-			Coroutine c = StartCoroutine(routine);
-			c.methodName = methodName;
-			return c;
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			Engine.StopCoroutines(this, c => c == routine);
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			Engine.StopCoroutines(this, c => c.root == routine);
-		}
-
-		public void StopCoroutine(string methodName)
-		{
-			Engine.StopCoroutines(this, c => c.methodName == methodName);
-		}
-
-		public void StopAllCoroutines()
-		{
-			Engine.StopCoroutines(this, c => true);
 		}
 	}
 }

@@ -5,11 +5,6 @@ namespace UnityEngine
 {
 	public static class Debug
 	{
-		public static bool isDebugBuild
-		{
-			get { return true; }
-		}
-
 		static void Write(LogType type, object message)
 		{
 			string text = message == null ? "Null" : message.ToString();
@@ -24,22 +19,7 @@ namespace UnityEngine
 			Write(LogType.Log, message);
 		}
 
-		public static void Log(object message, Object context)
-		{
-			Write(LogType.Log, message);
-		}
-
-		public static void LogFormat(string format, params object[] args)
-		{
-			Write(LogType.Log, string.Format(format, args));
-		}
-
 		public static void LogWarning(object message)
-		{
-			Write(LogType.Warning, message);
-		}
-
-		public static void LogWarning(object message, Object context)
 		{
 			Write(LogType.Warning, message);
 		}
@@ -49,37 +29,16 @@ namespace UnityEngine
 			Write(LogType.Error, message);
 		}
 
-		public static void LogError(object message, Object context)
-		{
-			Write(LogType.Error, message);
-		}
-
 		public static void LogException(Exception exception)
 		{
 			Write(LogType.Exception, exception.ToString());
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end)
-		{
 		}
 
 		public static void DrawLine(Vector3 start, Vector3 end, Color color)
 		{
 		}
 
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir)
-		{
-		}
-
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration)
 		{
 		}
 	}

@@ -40,11 +40,6 @@ namespace UnityEngine
 
 		public static bool QuitRequested { get; internal set; }
 
-		public static IEnumerable<string> SceneNames
-		{
-			get { return scenes.Keys; }
-		}
-
 		// Called after each frame; the host hooks in what must happen between frames.
 		public static event Action FrameEnded;
 
@@ -149,10 +144,8 @@ namespace UnityEngine
 			while (fixedAccumulator >= Time.fixedDeltaTime)
 			{
 				fixedAccumulator -= Time.fixedDeltaTime;
-				Time.inFixedTimeStep = true;
 				Broadcast("FixedUpdate");
 				Physics.Simulate(Time.fixedDeltaTime);
-				Time.inFixedTimeStep = false;
 				ResumeCoroutines(y => y is WaitForFixedUpdate);
 			}
 			Physics.EndSteps(fixedAccumulator / Time.fixedDeltaTime);
@@ -523,9 +516,7 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal readonly MonoBehaviour owner;
-		internal readonly IEnumerator root;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-		internal string methodName;
 		internal object waitingFor;
 		internal float waitStart;
 		internal int startedFrame = -1;
@@ -534,7 +525,6 @@ namespace UnityEngine
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			this.owner = owner;
-			root = routine;
 			stack.Push(routine);
 		}
 	}
@@ -566,10 +556,6 @@ namespace UnityEngine
 		public bool isDone { get; private set; }
 
 		public float progress { get; private set; }
-
-		public bool allowSceneActivation { get; set; } = true;
-
-		public int priority { get; set; }
 
 		internal void Complete()
 		{

@@ -51,8 +51,6 @@ namespace UnityEngine
 
 		public int layer { get; set; }
 
-		public bool isStatic { get; set; }
-
 		public bool activeSelf
 		{
 			get { return active; }
@@ -76,11 +74,6 @@ namespace UnityEngine
 			bool was = activeInHierarchy;
 			active = value;
 			Engine.ActivationChanged(this, was);
-		}
-
-		public bool CompareTag(string tag)
-		{
-			return this.tag == tag;
 		}
 
 		internal void AttachComponent(Component c)
@@ -121,22 +114,9 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components)
-				if (!c.destroyed && c.GetType().Name == type)
-					return c;
-			return null;
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return components.Where(c => !c.destroyed).OfType<T>().ToArray();
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
 		}
 
 		public T GetComponentInChildren<T>()
@@ -149,11 +129,6 @@ namespace UnityEngine
 			return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 		}
 
-		public Component GetComponentInChildren(Type type)
-		{
-			return GetComponentsInChildren(type, false).FirstOrDefault();
-		}
-
 		public T[] GetComponentsInChildren<T>()
 		{
 			return GetComponentsInChildren<T>(false);
@@ -164,11 +139,6 @@ namespace UnityEngine
 			List<T> found = new List<T>();
 			CollectInChildren(found, includeInactive);
 			return found.ToArray();
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			return GetComponentsInChildren<Component>(includeInactive).Where(c => type.IsInstanceOfType(c)).ToArray();
 		}
 
 		void CollectInChildren<T>(List<T> found, bool includeInactive)
@@ -193,36 +163,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public Component GetComponentInParent(Type type)
-		{
-			for (Transform t = transform; t != null; t = t.parent)
-			{
-				Component c = t.gameObject.GetComponent(type);
-				if (c != null)
-					return c;
-			}
-			return null;
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			List<T> found = new List<T>();
-			for (Transform t = transform; t != null; t = t.parent)
-				if (includeInactive || t.gameObject.activeInHierarchy)
-					found.AddRange(t.gameObject.GetComponents<T>());
-			return found.ToArray();
-		}
-
-		public void SendMessage(string methodName)
-		{
-			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		}
-
 		public void SendMessage(string methodName, SendMessageOptions options)
 		{
 			SendMessage(methodName, null, options);
@@ -232,16 +172,6 @@ namespace UnityEngine
 		{
 			if (!Messages.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver && activeInHierarchy)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void SendMessageUpwards(string methodName)
-		{
-			SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessageUpwards(string methodName, object value)
-		{
-			SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver);
 		}
 
 		public void SendMessageUpwards(string methodName, SendMessageOptions options)
@@ -256,16 +186,6 @@ namespace UnityEngine
 				received |= Messages.Send(t.gameObject, methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver && activeInHierarchy)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void BroadcastMessage(string methodName)
-		{
-			BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
 		}
 
 		public void BroadcastMessage(string methodName, SendMessageOptions options)
@@ -307,16 +227,6 @@ namespace UnityEngine
 				return null;
 			}
 			return all.FirstOrDefault(go => !go.destroyed && go.name == name && go.activeInHierarchy);
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			return FindGameObjectsWithTag(tag).FirstOrDefault();
 		}
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: Input, driven by the host. The host presses and releases keys, mouse
 // buttons and named buttons, sets axes, the mouse position and touches; "down" and "up" last one frame.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -13,7 +12,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		static readonly HashSet<string> buttonsHeld = new HashSet<string>();
 		static readonly HashSet<string> buttonsDown = new HashSet<string>();
-		static readonly HashSet<string> buttonsUp = new HashSet<string>();
 		static Vector3 mouse;
 		static Vector3 mouseDelta;
 		static Touch[] currentTouches = new Touch[0];
@@ -40,34 +38,9 @@ namespace UnityEngine
 			get { return mouse; }
 		}
 
-		public static Vector2 mouseScrollDelta
-		{
-			get { return new Vector2(0f, GetAxis("Mouse ScrollWheel")); }
-		}
-
 		public static Touch[] touches
 		{
 			get { return (Touch[])currentTouches.Clone(); }
-		}
-
-		public static int touchCount
-		{
-			get { return currentTouches.Length; }
-		}
-
-		public static Touch GetTouch(int index)
-		{
-			return currentTouches[index];
-		}
-
-		public static bool anyKey
-		{
-			get { return held.Count > 0 || buttonsHeld.Count > 0; }
-		}
-
-		public static bool anyKeyDown
-		{
-			get { return down.Count > 0 || buttonsDown.Count > 0; }
 		}
 
 		public static bool GetKey(KeyCode key)
@@ -83,21 +56,6 @@ namespace UnityEngine
 		public static bool GetKeyUp(KeyCode key)
 		{
 			return up.Contains(key);
-		}
-
-		public static bool GetKey(string name)
-		{
-			return TryKey(name, out KeyCode k) && GetKey(k);
-		}
-
-		public static bool GetKeyDown(string name)
-		{
-			return TryKey(name, out KeyCode k) && GetKeyDown(k);
-		}
-
-		static bool TryKey(string name, out KeyCode key)
-		{
-			return Enum.TryParse(name.Replace(" ", ""), true, out key);
 		}
 
 		public static bool GetMouseButton(int button)
@@ -134,11 +92,6 @@ namespace UnityEngine
 			return buttonsDown.Contains(buttonName) || AnyKey(buttonName, down);
 		}
 
-		public static bool GetButtonUp(string buttonName)
-		{
-			return buttonsUp.Contains(buttonName) || AnyKey(buttonName, up);
-		}
-
 		public static float GetAxis(string axisName)
 		{
 			if (axes.TryGetValue(axisName, out float value))
@@ -172,11 +125,6 @@ namespace UnityEngine
 			return v;
 		}
 
-		public static void ResetInputAxes()
-		{
-			axes.Clear();
-		}
-
 		// Host side ----------------------------------------------------------------------------------
 
 		// Presses (true) or releases (false) a key or a mouse button (KeyCode.Mouse0...).
@@ -193,8 +141,8 @@ namespace UnityEngine
 		{
 			if (pressed && buttonsHeld.Add(name))
 				buttonsDown.Add(name);
-			else if (!pressed && buttonsHeld.Remove(name))
-				buttonsUp.Add(name);
+			else if (!pressed)
+				buttonsHeld.Remove(name);
 		}
 
 		public static bool IsButtonName(string name)
@@ -228,7 +176,6 @@ namespace UnityEngine
 			down.Clear();
 			up.Clear();
 			buttonsDown.Clear();
-			buttonsUp.Clear();
 			mouseDelta = Vector3.zero;
 		}
 

@@ -1,8 +1,7 @@
 // Stand-in for the Unity engine: finds and calls script methods by name, as Unity does for its messages
-// (Awake, Update, ...), SendMessage, Invoke and StartCoroutine(string). Private methods count; a method
-// declared lower in the class hierarchy hides one of the same name above it.
+// (Awake, Update, ...), SendMessage and Invoke. Private methods count; a method declared lower in the class
+// hierarchy hides one of the same name above it.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -43,11 +42,6 @@ namespace UnityEngine
 				if (m.GetParameters().Length == 0)
 					return m;
 			return null;
-		}
-
-		internal static bool HasMessage(Component c, string name)
-		{
-			return FindParameterless(c.GetType(), name) != null;
 		}
 
 		// Calls a parameterless message if the component has it; an exception is logged, as Unity does.
@@ -118,14 +112,6 @@ namespace UnityEngine
 				Invoke(c, m, args);
 			}
 			return received;
-		}
-
-		internal static IEnumerator CallForEnumerator(MonoBehaviour b, string name, object value)
-		{
-			MethodInfo m = Pick(b.GetType(), name, value, out object[] args);
-			if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-				return null;
-			return Invoke(b, m, args) as IEnumerator;
 		}
 	}
 }

@@ -16,11 +16,6 @@ namespace UnityEngine
 			return Load(path, typeof(Object));
 		}
 
-		public static T Load<T>(string path) where T : Object
-		{
-			return Load(path, typeof(T)) as T;
-		}
-
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			string full = Path.Combine(Root, path);
@@ -52,11 +47,6 @@ namespace UnityEngine
 		public string text
 		{
 			get { return content; }
-		}
-
-		public byte[] bytes
-		{
-			get { return System.Text.Encoding.UTF8.GetBytes(content); }
 		}
 
 		public override string ToString()

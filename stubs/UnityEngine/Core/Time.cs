@@ -25,13 +25,6 @@ namespace UnityEngine
 			get { return unscaledTime; }
 		}
 
-		public static float timeSinceLevelLoad
-		{
-			get { return time; }
-		}
-
-		internal static bool inFixedTimeStep;
-
 		public static float timeScale
 		{
 			get { return scale; }

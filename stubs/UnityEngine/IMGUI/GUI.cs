@@ -84,9 +84,6 @@ namespace UnityEngine
 		public static int depth { get; set; }
 		public static bool changed { get; set; }
 
-		// The window last given focus by FocusWindow (-1 for none).
-		internal static int focusedWindow = -1;
-
 		// Host side ---------------------------------------------------------------------------------
 
 		// The controls of the last finished frame, in drawing order (empty before the first frame).
@@ -165,7 +162,6 @@ namespace UnityEngine
 			active = new Dictionary<int, HostInput>();
 			currentWindow = -1;
 			scrollDepth = 0;
-			focusedWindow = -1;
 			defaultSkin = new GUISkin();
 			currentSkin = defaultSkin;
 			color = Color.white;
@@ -294,39 +290,9 @@ namespace UnityEngine
 			return DoText("TextField", position, text, -1);
 		}
 
-		public static string TextField(Rect position, string text, int maxLength)
-		{
-			return DoText("TextField", position, text, maxLength);
-		}
-
-		public static string TextField(Rect position, string text, GUIStyle style)
-		{
-			return DoText("TextField", position, text, -1);
-		}
-
-		public static string TextField(Rect position, string text, int maxLength, GUIStyle style)
-		{
-			return DoText("TextField", position, text, maxLength);
-		}
-
 		public static string TextArea(Rect position, string text)
 		{
 			return DoText("TextArea", position, text, -1);
-		}
-
-		public static string TextArea(Rect position, string text, int maxLength)
-		{
-			return DoText("TextArea", position, text, maxLength);
-		}
-
-		public static string TextArea(Rect position, string text, GUIStyle style)
-		{
-			return DoText("TextArea", position, text, -1);
-		}
-
-		public static string TextArea(Rect position, string text, int maxLength, GUIStyle style)
-		{
-			return DoText("TextArea", position, text, maxLength);
 		}
 
 		// A field returns the text it was given unless the host typed into it; typed text is cut to
@@ -355,17 +321,7 @@ namespace UnityEngine
 			return DoWindow(id, clientRect, func, text);
 		}
 
-		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text, GUIStyle style)
-		{
-			return DoWindow(id, clientRect, func, text);
-		}
-
 		public static Rect ModalWindow(int id, Rect clientRect, WindowFunction func, string text)
-		{
-			return DoWindow(id, clientRect, func, text);
-		}
-
-		public static Rect ModalWindow(int id, Rect clientRect, WindowFunction func, string text, GUIStyle style)
 		{
 			return DoWindow(id, clientRect, func, text);
 		}
@@ -404,7 +360,6 @@ namespace UnityEngine
 
 		public static void FocusWindow(int windowID)
 		{
-			focusedWindow = windowID;
 		}
 
 		// Scroll views -------------------------------------------------------------------------------

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: IMGUI styles and skins (GUIStyle, GUIStyleState, GUISkin, TextAnchor,
-// FontStyle). Plain data: the scripts mutate the skin's shared styles in place.
+// Stand-in for the Unity engine: IMGUI styles and skins (GUIStyle, GUIStyleState, GUISkin, TextAnchor).
+// Plain data: the scripts mutate the skin's shared styles in place.
 using System;
 using System.Collections.Generic;
 
@@ -16,14 +16,6 @@ namespace UnityEngine
 		LowerLeft = 6,
 		LowerCenter = 7,
 		LowerRight = 8
-	}
-
-	public enum FontStyle
-	{
-		Normal = 0,
-		Bold = 1,
-		Italic = 2,
-		BoldAndItalic = 3
 	}
 
 	// The look of a style in one state (normal, hover, active, focused and their "on" forms).
@@ -54,8 +46,6 @@ namespace UnityEngine
 		public GUIStyleState onFocused { get; set; }
 
 		public TextAnchor alignment { get; set; }
-		public int fontSize { get; set; }
-		public FontStyle fontStyle { get; set; }
 		public bool wordWrap { get; set; }
 
 		public GUIStyle()

@@ -53,11 +53,6 @@ namespace UnityEngine
 			extents += new Vector3(amount, amount, amount);
 		}
 
-		public void Expand(Vector3 amount)
-		{
-			extents += amount * .5f;
-		}
-
 		/// <summary>True when the boxes overlap or touch.</summary>
 		public bool Intersects(Bounds bounds)
 		{
@@ -65,22 +60,6 @@ namespace UnityEngine
 			return (aMin.x <= bMax.x) && (aMax.x >= bMin.x)
 				&& (aMin.y <= bMax.y) && (aMax.y >= bMin.y)
 				&& (aMin.z <= bMax.z) && (aMax.z >= bMin.z);
-		}
-
-		/// <summary>True when point is inside the box or on its surface.</summary>
-		public bool Contains(Vector3 point)
-		{
-			Vector3 aMin = min, aMax = max;
-			return point.x >= aMin.x && point.x <= aMax.x
-				&& point.y >= aMin.y && point.y <= aMax.y
-				&& point.z >= aMin.z && point.z <= aMax.z;
-		}
-
-		/// <summary>Squared distance from point to the box; 0 inside it.</summary>
-		public float SqrDistance(Vector3 point)
-		{
-			Vector3 closest = ClosestPoint(point);
-			return (point - closest).sqrMagnitude;
 		}
 
 		/// <summary>The point of the box nearest to point (point itself when inside).</summary>
@@ -125,11 +104,6 @@ namespace UnityEngine
 		public override string ToString()
 		{
 			return ToString(null, null);
-		}
-
-		public string ToString(string format)
-		{
-			return ToString(format, null);
 		}
 
 		public string ToString(string format, IFormatProvider formatProvider)

@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		public const float PI = (float)Math.PI;
 		public const float Infinity = float.PositiveInfinity;
-		public const float NegativeInfinity = float.NegativeInfinity;
 		public const float Deg2Rad = PI * 2F / 360F;
 		public const float Rad2Deg = 1F / Deg2Rad;
 
@@ -24,18 +23,12 @@ namespace UnityEngine
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static int Abs(int value) { return Math.Abs(value); }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
-		public static float Exp(float power) { return (float)Math.Exp(power); }
-		public static float Log(float f, float p) { return (float)Math.Log(f, p); }
-		public static float Log(float f) { return (float)Math.Log(f); }
-		public static float Log10(float f) { return (float)Math.Log10(f); }
 		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
 		public static float Floor(float f) { return (float)Math.Floor(f); }
 
 		/// <summary>Rounds half to even, like System.Math.Round (2.5 -> 2, 3.5 -> 4).</summary>
 		public static float Round(float f) { return (float)Math.Round(f); }
-		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 
 		/// <summary>Rounds half to even, like System.Math.Round (2.5 -> 2, 3.5 -> 4).</summary>
@@ -46,83 +39,11 @@ namespace UnityEngine
 
 		public static float Min(float a, float b) { return a < b ? a : b; }
 
-		public static float Min(params float[] values)
-		{
-			int len = values.Length;
-			if (len == 0)
-			{
-				return 0;
-			}
-			float m = values[0];
-			for (int i = 1; i < len; i++)
-			{
-				if (values[i] < m)
-				{
-					m = values[i];
-				}
-			}
-			return m;
-		}
-
 		public static int Min(int a, int b) { return a < b ? a : b; }
-
-		public static int Min(params int[] values)
-		{
-			int len = values.Length;
-			if (len == 0)
-			{
-				return 0;
-			}
-			int m = values[0];
-			for (int i = 1; i < len; i++)
-			{
-				if (values[i] < m)
-				{
-					m = values[i];
-				}
-			}
-			return m;
-		}
 
 		public static float Max(float a, float b) { return a > b ? a : b; }
 
-		public static float Max(params float[] values)
-		{
-			int len = values.Length;
-			if (len == 0)
-			{
-				return 0;
-			}
-			float m = values[0];
-			for (int i = 1; i < len; i++)
-			{
-				if (values[i] > m)
-				{
-					m = values[i];
-				}
-			}
-			return m;
-		}
-
 		public static int Max(int a, int b) { return a > b ? a : b; }
-
-		public static int Max(params int[] values)
-		{
-			int len = values.Length;
-			if (len == 0)
-			{
-				return 0;
-			}
-			int m = values[0];
-			for (int i = 1; i < len; i++)
-			{
-				if (values[i] > m)
-				{
-					m = values[i];
-				}
-			}
-			return m;
-		}
 
 		public static float Clamp(float value, float min, float max)
 		{
@@ -169,11 +90,6 @@ namespace UnityEngine
 			return a + (b - a) * Clamp01(t);
 		}
 
-		public static float LerpUnclamped(float a, float b, float t)
-		{
-			return a + (b - a) * t;
-		}
-
 		/// <summary>Like Lerp, but goes the short way round when the angles wrap at 360 degrees.</summary>
 		public static float LerpAngle(float a, float b, float t)
 		{
@@ -194,60 +110,6 @@ namespace UnityEngine
 			return current + Sign(target - current) * maxDelta;
 		}
 
-		public static float MoveTowardsAngle(float current, float target, float maxDelta)
-		{
-			float deltaAngle = DeltaAngle(current, target);
-			if (-maxDelta < deltaAngle && deltaAngle < maxDelta)
-			{
-				return target;
-			}
-			target = current + deltaAngle;
-			return MoveTowards(current, target, maxDelta);
-		}
-
-		public static float SmoothStep(float from, float to, float t)
-		{
-			t = Clamp01(t);
-			t = -2.0F * t * t * t + 3.0F * t * t;
-			return to * t + from * (1F - t);
-		}
-
-		/// <summary>
-		/// Unity's critically damped spring; deltaTime must be given (this stand-in's Mathf does not
-		/// read the frame clock).
-		/// </summary>
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-		{
-			smoothTime = Max(0.0001F, smoothTime);
-			float omega = 2F / smoothTime;
-
-			float x = omega * deltaTime;
-			float exp = 1F / (1F + x + 0.48F * x * x + 0.235F * x * x * x);
-			float change = current - target;
-			float originalTo = target;
-
-			float maxChange = maxSpeed * smoothTime;
-			change = Clamp(change, -maxChange, maxChange);
-			target = current - change;
-
-			float temp = (currentVelocity + omega * change) * deltaTime;
-			currentVelocity = (currentVelocity - omega * temp) * exp;
-			float output = target + (change + temp) * exp;
-
-			if (originalTo - current > 0.0F == output > originalTo)
-			{
-				output = originalTo;
-				currentVelocity = (output - originalTo) / deltaTime;
-			}
-			return output;
-		}
-
-		public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-		{
-			target = current + DeltaAngle(current, target);
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, deltaTime);
-		}
-
 		public static bool Approximately(float a, float b)
 		{
 			return Abs(b - a) < Max(0.000001f * Max(Abs(a), Abs(b)), Epsilon * 8);
@@ -257,12 +119,6 @@ namespace UnityEngine
 		public static float Repeat(float t, float length)
 		{
 			return Clamp(t - Floor(t / length) * length, 0.0f, length);
-		}
-
-		public static float PingPong(float t, float length)
-		{
-			t = Repeat(t, length * 2F);
-			return length - Abs(t - length);
 		}
 
 		public static float InverseLerp(float a, float b, float value)

@@ -27,54 +27,13 @@ namespace UnityEngine
 			this.w = w;
 		}
 
-		public float this[int index]
-		{
-			get
-			{
-				switch (index)
-				{
-					case 0: return x;
-					case 1: return y;
-					case 2: return z;
-					case 3: return w;
-					default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-				}
-			}
-			set
-			{
-				switch (index)
-				{
-					case 0: x = value; break;
-					case 1: y = value; break;
-					case 2: z = value; break;
-					case 3: w = value; break;
-					default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-				}
-			}
-		}
-
 		public static Quaternion identity { get { return identityQuaternion; } }
-
-		public void Set(float newX, float newY, float newZ, float newW)
-		{
-			x = newX;
-			y = newY;
-			z = newZ;
-			w = newW;
-		}
 
 		/// <summary>Euler angles in degrees, each in 0..360.</summary>
 		public Vector3 eulerAngles
 		{
 			get { return MakePositive(ToEulerRad(this) * Mathf.Rad2Deg); }
 			set { this = Euler(value); }
-		}
-
-		public Quaternion normalized { get { return Normalize(this); } }
-
-		public void Normalize()
-		{
-			this = Normalize(this);
 		}
 
 		public static Quaternion Normalize(Quaternion q)
@@ -133,22 +92,6 @@ namespace UnityEngine
 			return new Quaternion((float)(axis.x * s), (float)(axis.y * s), (float)(axis.z * s), (float)Math.Cos(half));
 		}
 
-		public void ToAngleAxis(out float angle, out Vector3 axis)
-		{
-			Quaternion q = Normalize(this);
-			double w = Math.Max(-1.0, Math.Min(1.0, q.w));
-			angle = (float)(2.0 * Math.Acos(w)) * Mathf.Rad2Deg;
-			double s = Math.Sqrt(1.0 - w * w);
-			if (s > 0.00001)
-			{
-				axis = new Vector3((float)(q.x / s), (float)(q.y / s), (float)(q.z / s));
-			}
-			else
-			{
-				axis = new Vector3(1F, 0F, 0F);
-			}
-		}
-
 		/// <summary>Shortest rotation turning fromDirection onto toDirection.</summary>
 		public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
 		{
@@ -202,11 +145,6 @@ namespace UnityEngine
 			return new Quaternion((float)(cx / qMag), (float)(cy / qMag), (float)(cz / qMag), (float)(qw / qMag));
 		}
 
-		public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection)
-		{
-			this = FromToRotation(fromDirection, toDirection);
-		}
-
 		public static Quaternion LookRotation(Vector3 forward)
 		{
 			return LookRotation(forward, Vector3.up);
@@ -243,16 +181,6 @@ namespace UnityEngine
 			double uz = fx * ry - fy * rx;
 			// Rotation matrix with columns right, up, forward.
 			return FromMatrix(rx, ux, fx, ry, uy, fy, rz, uz, fz);
-		}
-
-		public void SetLookRotation(Vector3 view)
-		{
-			this = LookRotation(view);
-		}
-
-		public void SetLookRotation(Vector3 view, Vector3 up)
-		{
-			this = LookRotation(view, up);
 		}
 
 		/// <summary>Normalised linear interpolation along the shorter arc, t clamped to 0..1.</summary>
@@ -513,11 +441,6 @@ namespace UnityEngine
 		public override string ToString()
 		{
 			return ToString(null, null);
-		}
-
-		public string ToString(string format)
-		{
-			return ToString(format, null);
 		}
 
 		public string ToString(string format, IFormatProvider formatProvider)

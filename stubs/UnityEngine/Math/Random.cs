@@ -5,21 +5,11 @@ namespace UnityEngine
 {
 	/// <summary>
 	/// Global pseudo-random generator: Xorshift128 seeded as Unity does in InitState. At start-up it
-	/// is seeded from the clock, as in Unity; the host calls InitState (or sets state) to get
-	/// repeatable runs. Not thread-safe, like Unity's (main thread only).
+	/// is seeded from the clock, as in Unity; the host calls InitState to get repeatable runs. Not
+	/// thread-safe, like Unity's (main thread only).
 	/// </summary>
 	public static class Random
 	{
-		/// <summary>The generator's full state, to save and restore a sequence.</summary>
-		[Serializable]
-		public struct State
-		{
-			public int s0;
-			public int s1;
-			public int s2;
-			public int s3;
-		}
-
 		static uint s0;
 		static uint s1;
 		static uint s2;
@@ -37,26 +27,6 @@ namespace UnityEngine
 			s1 = s0 * 1812433253U + 1U;
 			s2 = s1 * 1812433253U + 1U;
 			s3 = s2 * 1812433253U + 1U;
-		}
-
-		public static State state
-		{
-			get
-			{
-				State st;
-				st.s0 = (int)s0;
-				st.s1 = (int)s1;
-				st.s2 = (int)s2;
-				st.s3 = (int)s3;
-				return st;
-			}
-			set
-			{
-				s0 = (uint)value.s0;
-				s1 = (uint)value.s1;
-				s2 = (uint)value.s2;
-				s3 = (uint)value.s3;
-			}
 		}
 
 		static uint NextUInt()
@@ -121,17 +91,6 @@ namespace UnityEngine
 				Vector3 direction = onUnitSphere;
 				float length = Mathf.Pow(value, 1.0f / 3.0f);
 				return direction * length;
-			}
-		}
-
-		/// <summary>Random point inside (or on) the unit circle, uniformly distributed.</summary>
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				float angle = Range(0.0f, 2.0f * Mathf.PI);
-				float radius = Mathf.Sqrt(value);
-				return new Vector2(radius * Mathf.Cos(angle), radius * Mathf.Sin(angle));
 			}
 		}
 	}

@@ -37,11 +37,6 @@ namespace UnityEngine
 			return ToString(null, null);
 		}
 
-		public string ToString(string format)
-		{
-			return ToString(format, null);
-		}
-
 		public string ToString(string format, IFormatProvider formatProvider)
 		{
 			return "Origin: " + m_Origin.ToString(format, formatProvider) + ", Dir: " + m_Direction.ToString(format, formatProvider);

@@ -19,93 +19,10 @@ namespace UnityEngine
 			m_Height = height;
 		}
 
-		public Rect(Vector2 position, Vector2 size)
-		{
-			m_XMin = position.x;
-			m_YMin = position.y;
-			m_Width = size.x;
-			m_Height = size.y;
-		}
-
-		public Rect(Rect source)
-		{
-			m_XMin = source.m_XMin;
-			m_YMin = source.m_YMin;
-			m_Width = source.m_Width;
-			m_Height = source.m_Height;
-		}
-
-		public static Rect zero { get { return new Rect(0.0f, 0.0f, 0.0f, 0.0f); } }
-
-		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax)
-		{
-			return new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
-		}
-
-		public void Set(float x, float y, float width, float height)
-		{
-			m_XMin = x;
-			m_YMin = y;
-			m_Width = width;
-			m_Height = height;
-		}
-
 		public float x { get { return m_XMin; } set { m_XMin = value; } }
 		public float y { get { return m_YMin; } set { m_YMin = value; } }
 		public float width { get { return m_Width; } set { m_Width = value; } }
 		public float height { get { return m_Height; } set { m_Height = value; } }
-
-		public Vector2 position
-		{
-			get { return new Vector2(m_XMin, m_YMin); }
-			set
-			{
-				m_XMin = value.x;
-				m_YMin = value.y;
-			}
-		}
-
-		public Vector2 center
-		{
-			get { return new Vector2(x + m_Width / 2f, y + m_Height / 2f); }
-			set
-			{
-				m_XMin = value.x - m_Width / 2f;
-				m_YMin = value.y - m_Height / 2f;
-			}
-		}
-
-		/// <summary>Setting min keeps max where it is.</summary>
-		public Vector2 min
-		{
-			get { return new Vector2(xMin, yMin); }
-			set
-			{
-				xMin = value.x;
-				yMin = value.y;
-			}
-		}
-
-		/// <summary>Setting max keeps min where it is.</summary>
-		public Vector2 max
-		{
-			get { return new Vector2(xMax, yMax); }
-			set
-			{
-				xMax = value.x;
-				yMax = value.y;
-			}
-		}
-
-		public Vector2 size
-		{
-			get { return new Vector2(m_Width, m_Height); }
-			set
-			{
-				m_Width = value.x;
-				m_Height = value.y;
-			}
-		}
 
 		/// <summary>Setting xMin keeps xMax where it is (the width changes).</summary>
 		public float xMin
@@ -143,85 +60,6 @@ namespace UnityEngine
 			set { m_Height = value - m_YMin; }
 		}
 
-		/// <summary>Min edges are inside, max edges are outside.</summary>
-		public bool Contains(Vector2 point)
-		{
-			return (point.x >= xMin) && (point.x < xMax) && (point.y >= yMin) && (point.y < yMax);
-		}
-
-		/// <summary>Tests x and y only; z is ignored.</summary>
-		public bool Contains(Vector3 point)
-		{
-			return (point.x >= xMin) && (point.x < xMax) && (point.y >= yMin) && (point.y < yMax);
-		}
-
-		public bool Contains(Vector3 point, bool allowInverse)
-		{
-			if (!allowInverse)
-			{
-				return Contains(point);
-			}
-			bool xAxis = false;
-			if (width < 0f && (point.x <= xMin) && (point.x > xMax) || width >= 0f && (point.x >= xMin) && (point.x < xMax))
-			{
-				xAxis = true;
-			}
-			bool yAxis = false;
-			if (height < 0f && (point.y <= yMin) && (point.y > yMax) || height >= 0f && (point.y >= yMin) && (point.y < yMax))
-			{
-				yAxis = true;
-			}
-			return xAxis && yAxis;
-		}
-
-		static Rect OrderMinMax(Rect rect)
-		{
-			if (rect.xMin > rect.xMax)
-			{
-				float temp = rect.xMin;
-				rect.xMin = rect.xMax;
-				rect.xMax = temp;
-			}
-			if (rect.yMin > rect.yMax)
-			{
-				float temp = rect.yMin;
-				rect.yMin = rect.yMax;
-				rect.yMax = temp;
-			}
-			return rect;
-		}
-
-		/// <summary>True when the rectangles share some area (touching edges do not count).</summary>
-		public bool Overlaps(Rect other)
-		{
-			return (other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax);
-		}
-
-		public bool Overlaps(Rect other, bool allowInverse)
-		{
-			Rect self = this;
-			if (allowInverse)
-			{
-				self = OrderMinMax(self);
-				other = OrderMinMax(other);
-			}
-			return self.Overlaps(other);
-		}
-
-		public static Vector2 NormalizedToPoint(Rect rectangle, Vector2 normalizedRectCoordinates)
-		{
-			return new Vector2(
-				Mathf.Lerp(rectangle.x, rectangle.xMax, normalizedRectCoordinates.x),
-				Mathf.Lerp(rectangle.y, rectangle.yMax, normalizedRectCoordinates.y));
-		}
-
-		public static Vector2 PointToNormalized(Rect rectangle, Vector2 point)
-		{
-			return new Vector2(
-				Mathf.InverseLerp(rectangle.x, rectangle.xMax, point.x),
-				Mathf.InverseLerp(rectangle.y, rectangle.yMax, point.y));
-		}
-
 		/// <summary>Exact comparison of position and size.</summary>
 		public static bool operator ==(Rect lhs, Rect rhs)
 		{
@@ -255,11 +93,6 @@ namespace UnityEngine
 		public override string ToString()
 		{
 			return ToString(null, null);
-		}
-
-		public string ToString(string format)
-		{
-			return ToString(format, null);
 		}
 
 		public string ToString(string format, IFormatProvider formatProvider)

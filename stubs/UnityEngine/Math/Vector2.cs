@@ -12,11 +12,6 @@ namespace UnityEngine
 		public float y;
 
 		static readonly Vector2 zeroVector = new Vector2(0F, 0F);
-		static readonly Vector2 oneVector = new Vector2(1F, 1F);
-		static readonly Vector2 upVector = new Vector2(0F, 1F);
-		static readonly Vector2 downVector = new Vector2(0F, -1F);
-		static readonly Vector2 leftVector = new Vector2(-1F, 0F);
-		static readonly Vector2 rightVector = new Vector2(1F, 0F);
 
 		public Vector2(float x, float y)
 		{
@@ -47,17 +42,6 @@ namespace UnityEngine
 		}
 
 		public static Vector2 zero { get { return zeroVector; } }
-		public static Vector2 one { get { return oneVector; } }
-		public static Vector2 up { get { return upVector; } }
-		public static Vector2 down { get { return downVector; } }
-		public static Vector2 left { get { return leftVector; } }
-		public static Vector2 right { get { return rightVector; } }
-
-		public void Set(float newX, float newY)
-		{
-			x = newX;
-			y = newY;
-		}
 
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
 
@@ -110,45 +94,9 @@ namespace UnityEngine
 			return (float)Math.Acos(dot) * Mathf.Rad2Deg;
 		}
 
-		public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
-		}
-
-		public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t)
-		{
-			return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
-		}
-
-		public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
-		{
-			float toVectorX = target.x - current.x;
-			float toVectorY = target.y - current.y;
-			float sqDist = toVectorX * toVectorX + toVectorY * toVectorY;
-			if (sqDist == 0F || (maxDistanceDelta >= 0F && sqDist <= maxDistanceDelta * maxDistanceDelta))
-			{
-				return target;
-			}
-			float dist = (float)Math.Sqrt(sqDist);
-			return new Vector2(current.x + toVectorX / dist * maxDistanceDelta, current.y + toVectorY / dist * maxDistanceDelta);
-		}
-
 		public static Vector2 Scale(Vector2 a, Vector2 b)
 		{
 			return new Vector2(a.x * b.x, a.y * b.y);
-		}
-
-		public void Scale(Vector2 scale)
-		{
-			x *= scale.x;
-			y *= scale.y;
-		}
-
-		public static Vector2 Reflect(Vector2 inDirection, Vector2 inNormal)
-		{
-			float factor = -2F * Dot(inNormal, inDirection);
-			return new Vector2(factor * inNormal.x + inDirection.x, factor * inNormal.y + inDirection.y);
 		}
 
 		public static Vector2 Min(Vector2 lhs, Vector2 rhs)
@@ -161,17 +109,6 @@ namespace UnityEngine
 			return new Vector2(Mathf.Max(lhs.x, rhs.x), Mathf.Max(lhs.y, rhs.y));
 		}
 
-		public static Vector2 ClampMagnitude(Vector2 vector, float maxLength)
-		{
-			float sqrMag = vector.sqrMagnitude;
-			if (sqrMag > maxLength * maxLength)
-			{
-				float mag = (float)Math.Sqrt(sqrMag);
-				return new Vector2(vector.x / mag * maxLength, vector.y / mag * maxLength);
-			}
-			return vector;
-		}
-
 		public static Vector2 operator +(Vector2 a, Vector2 b)
 		{
 			return new Vector2(a.x + b.x, a.y + b.y);
@@ -182,27 +119,12 @@ namespace UnityEngine
 			return new Vector2(a.x - b.x, a.y - b.y);
 		}
 
-		public static Vector2 operator *(Vector2 a, Vector2 b)
-		{
-			return new Vector2(a.x * b.x, a.y * b.y);
-		}
-
-		public static Vector2 operator /(Vector2 a, Vector2 b)
-		{
-			return new Vector2(a.x / b.x, a.y / b.y);
-		}
-
 		public static Vector2 operator -(Vector2 a)
 		{
 			return new Vector2(-a.x, -a.y);
 		}
 
 		public static Vector2 operator *(Vector2 a, float d)
-		{
-			return new Vector2(a.x * d, a.y * d);
-		}
-
-		public static Vector2 operator *(float d, Vector2 a)
 		{
 			return new Vector2(a.x * d, a.y * d);
 		}
@@ -257,11 +179,6 @@ namespace UnityEngine
 		public override string ToString()
 		{
 			return ToString(null, null);
-		}
-
-		public string ToString(string format)
-		{
-			return ToString(format, null);
 		}
 
 		public string ToString(string format, IFormatProvider formatProvider)

@@ -15,26 +15,14 @@ namespace UnityEngine
 		static readonly Vector3 zeroVector = new Vector3(0F, 0F, 0F);
 		static readonly Vector3 oneVector = new Vector3(1F, 1F, 1F);
 		static readonly Vector3 upVector = new Vector3(0F, 1F, 0F);
-		static readonly Vector3 downVector = new Vector3(0F, -1F, 0F);
-		static readonly Vector3 leftVector = new Vector3(-1F, 0F, 0F);
 		static readonly Vector3 rightVector = new Vector3(1F, 0F, 0F);
 		static readonly Vector3 forwardVector = new Vector3(0F, 0F, 1F);
-		static readonly Vector3 backVector = new Vector3(0F, 0F, -1F);
-		static readonly Vector3 positiveInfinityVector = new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity);
-		static readonly Vector3 negativeInfinityVector = new Vector3(float.NegativeInfinity, float.NegativeInfinity, float.NegativeInfinity);
 
 		public Vector3(float x, float y, float z)
 		{
 			this.x = x;
 			this.y = y;
 			this.z = z;
-		}
-
-		public Vector3(float x, float y)
-		{
-			this.x = x;
-			this.y = y;
-			this.z = 0F;
 		}
 
 		public float this[int index]
@@ -64,20 +52,8 @@ namespace UnityEngine
 		public static Vector3 zero { get { return zeroVector; } }
 		public static Vector3 one { get { return oneVector; } }
 		public static Vector3 up { get { return upVector; } }
-		public static Vector3 down { get { return downVector; } }
-		public static Vector3 left { get { return leftVector; } }
 		public static Vector3 right { get { return rightVector; } }
 		public static Vector3 forward { get { return forwardVector; } }
-		public static Vector3 back { get { return backVector; } }
-		public static Vector3 positiveInfinity { get { return positiveInfinityVector; } }
-		public static Vector3 negativeInfinity { get { return negativeInfinityVector; } }
-
-		public void Set(float newX, float newY, float newZ)
-		{
-			x = newX;
-			y = newY;
-			z = newZ;
-		}
 
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 
@@ -111,11 +87,6 @@ namespace UnityEngine
 		public static float Magnitude(Vector3 vector)
 		{
 			return (float)Math.Sqrt(vector.x * vector.x + vector.y * vector.y + vector.z * vector.z);
-		}
-
-		public static float SqrMagnitude(Vector3 vector)
-		{
-			return vector.x * vector.x + vector.y * vector.y + vector.z * vector.z;
 		}
 
 		public static float Dot(Vector3 lhs, Vector3 rhs)
@@ -162,67 +133,9 @@ namespace UnityEngine
 			return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
 		}
 
-		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-		{
-			float toVectorX = target.x - current.x;
-			float toVectorY = target.y - current.y;
-			float toVectorZ = target.z - current.z;
-			float sqdist = toVectorX * toVectorX + toVectorY * toVectorY + toVectorZ * toVectorZ;
-			if (sqdist == 0F || (maxDistanceDelta >= 0F && sqdist <= maxDistanceDelta * maxDistanceDelta))
-			{
-				return target;
-			}
-			float dist = (float)Math.Sqrt(sqdist);
-			return new Vector3(
-				current.x + toVectorX / dist * maxDistanceDelta,
-				current.y + toVectorY / dist * maxDistanceDelta,
-				current.z + toVectorZ / dist * maxDistanceDelta);
-		}
-
-		public static Vector3 Project(Vector3 vector, Vector3 onNormal)
-		{
-			float sqrMag = Dot(onNormal, onNormal);
-			if (sqrMag < Mathf.Epsilon)
-			{
-				return zero;
-			}
-			float dot = Dot(vector, onNormal);
-			return new Vector3(onNormal.x * dot / sqrMag, onNormal.y * dot / sqrMag, onNormal.z * dot / sqrMag);
-		}
-
-		public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
-		{
-			float sqrMag = Dot(planeNormal, planeNormal);
-			if (sqrMag < Mathf.Epsilon)
-			{
-				return vector;
-			}
-			float dot = Dot(vector, planeNormal);
-			return new Vector3(
-				vector.x - planeNormal.x * dot / sqrMag,
-				vector.y - planeNormal.y * dot / sqrMag,
-				vector.z - planeNormal.z * dot / sqrMag);
-		}
-
-		public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal)
-		{
-			float factor = -2F * Dot(inNormal, inDirection);
-			return new Vector3(
-				factor * inNormal.x + inDirection.x,
-				factor * inNormal.y + inDirection.y,
-				factor * inNormal.z + inDirection.z);
-		}
-
 		public static Vector3 Scale(Vector3 a, Vector3 b)
 		{
 			return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-		}
-
-		public void Scale(Vector3 scale)
-		{
-			x *= scale.x;
-			y *= scale.y;
-			z *= scale.z;
 		}
 
 		public static Vector3 Min(Vector3 lhs, Vector3 rhs)
@@ -233,17 +146,6 @@ namespace UnityEngine
 		public static Vector3 Max(Vector3 lhs, Vector3 rhs)
 		{
 			return new Vector3(Mathf.Max(lhs.x, rhs.x), Mathf.Max(lhs.y, rhs.y), Mathf.Max(lhs.z, rhs.z));
-		}
-
-		public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
-		{
-			float sqrmag = vector.sqrMagnitude;
-			if (sqrmag > maxLength * maxLength)
-			{
-				float mag = (float)Math.Sqrt(sqrmag);
-				return new Vector3(vector.x / mag * maxLength, vector.y / mag * maxLength, vector.z / mag * maxLength);
-			}
-			return vector;
 		}
 
 		public static Vector3 operator +(Vector3 a, Vector3 b)
@@ -313,11 +215,6 @@ namespace UnityEngine
 		public override string ToString()
 		{
 			return ToString(null, null);
-		}
-
-		public string ToString(string format)
-		{
-			return ToString(format, null);
 		}
 
 		public string ToString(string format, IFormatProvider formatProvider)

@@ -12,163 +12,12 @@ namespace UnityEngine
 		public float z;
 		public float w;
 
-		static readonly Vector4 zeroVector = new Vector4(0F, 0F, 0F, 0F);
-		static readonly Vector4 oneVector = new Vector4(1F, 1F, 1F, 1F);
-
 		public Vector4(float x, float y, float z, float w)
 		{
 			this.x = x;
 			this.y = y;
 			this.z = z;
 			this.w = w;
-		}
-
-		public Vector4(float x, float y, float z)
-		{
-			this.x = x;
-			this.y = y;
-			this.z = z;
-			this.w = 0F;
-		}
-
-		public Vector4(float x, float y)
-		{
-			this.x = x;
-			this.y = y;
-			this.z = 0F;
-			this.w = 0F;
-		}
-
-		public float this[int index]
-		{
-			get
-			{
-				switch (index)
-				{
-					case 0: return x;
-					case 1: return y;
-					case 2: return z;
-					case 3: return w;
-					default: throw new IndexOutOfRangeException("Invalid Vector4 index!");
-				}
-			}
-			set
-			{
-				switch (index)
-				{
-					case 0: x = value; break;
-					case 1: y = value; break;
-					case 2: z = value; break;
-					case 3: w = value; break;
-					default: throw new IndexOutOfRangeException("Invalid Vector4 index!");
-				}
-			}
-		}
-
-		public static Vector4 zero { get { return zeroVector; } }
-		public static Vector4 one { get { return oneVector; } }
-
-		public void Set(float newX, float newY, float newZ, float newW)
-		{
-			x = newX;
-			y = newY;
-			z = newZ;
-			w = newW;
-		}
-
-		public float magnitude { get { return (float)Math.Sqrt(Dot(this, this)); } }
-
-		public float sqrMagnitude { get { return Dot(this, this); } }
-
-		public Vector4 normalized { get { return Normalize(this); } }
-
-		public void Normalize()
-		{
-			this = Normalize(this);
-		}
-
-		public static Vector4 Normalize(Vector4 a)
-		{
-			float mag = (float)Math.Sqrt(Dot(a, a));
-			if (mag > kEpsilon)
-			{
-				return a / mag;
-			}
-			return zero;
-		}
-
-		public static float Dot(Vector4 a, Vector4 b)
-		{
-			return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-		}
-
-		public static float Distance(Vector4 a, Vector4 b)
-		{
-			return (a - b).magnitude;
-		}
-
-		public static Vector4 Lerp(Vector4 a, Vector4 b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			return LerpUnclamped(a, b, t);
-		}
-
-		public static Vector4 LerpUnclamped(Vector4 a, Vector4 b, float t)
-		{
-			return new Vector4(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t);
-		}
-
-		public static Vector4 Scale(Vector4 a, Vector4 b)
-		{
-			return new Vector4(a.x * b.x, a.y * b.y, a.z * b.z, a.w * b.w);
-		}
-
-		public void Scale(Vector4 scale)
-		{
-			x *= scale.x;
-			y *= scale.y;
-			z *= scale.z;
-			w *= scale.w;
-		}
-
-		public static Vector4 Min(Vector4 lhs, Vector4 rhs)
-		{
-			return new Vector4(Mathf.Min(lhs.x, rhs.x), Mathf.Min(lhs.y, rhs.y), Mathf.Min(lhs.z, rhs.z), Mathf.Min(lhs.w, rhs.w));
-		}
-
-		public static Vector4 Max(Vector4 lhs, Vector4 rhs)
-		{
-			return new Vector4(Mathf.Max(lhs.x, rhs.x), Mathf.Max(lhs.y, rhs.y), Mathf.Max(lhs.z, rhs.z), Mathf.Max(lhs.w, rhs.w));
-		}
-
-		public static Vector4 operator +(Vector4 a, Vector4 b)
-		{
-			return new Vector4(a.x + b.x, a.y + b.y, a.z + b.z, a.w + b.w);
-		}
-
-		public static Vector4 operator -(Vector4 a, Vector4 b)
-		{
-			return new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w);
-		}
-
-		public static Vector4 operator -(Vector4 a)
-		{
-			return new Vector4(-a.x, -a.y, -a.z, -a.w);
-		}
-
-		public static Vector4 operator *(Vector4 a, float d)
-		{
-			return new Vector4(a.x * d, a.y * d, a.z * d, a.w * d);
-		}
-
-		public static Vector4 operator *(float d, Vector4 a)
-		{
-			return new Vector4(a.x * d, a.y * d, a.z * d, a.w * d);
-		}
-
-		public static Vector4 operator /(Vector4 a, float d)
-		{
-			return new Vector4(a.x / d, a.y / d, a.z / d, a.w / d);
 		}
 
 		/// <summary>True when the vectors are closer than 1e-5 (Unity's approximate equality).</summary>
@@ -185,26 +34,6 @@ namespace UnityEngine
 		public static bool operator !=(Vector4 lhs, Vector4 rhs)
 		{
 			return !(lhs == rhs);
-		}
-
-		public static implicit operator Vector4(Vector3 v)
-		{
-			return new Vector4(v.x, v.y, v.z, 0F);
-		}
-
-		public static implicit operator Vector3(Vector4 v)
-		{
-			return new Vector3(v.x, v.y, v.z);
-		}
-
-		public static implicit operator Vector4(Vector2 v)
-		{
-			return new Vector4(v.x, v.y, 0F, 0F);
-		}
-
-		public static implicit operator Vector2(Vector4 v)
-		{
-			return new Vector2(v.x, v.y);
 		}
 
 		public override bool Equals(object other)
@@ -229,11 +58,6 @@ namespace UnityEngine
 		public override string ToString()
 		{
 			return ToString(null, null);
-		}
-
-		public string ToString(string format)
-		{
-			return ToString(format, null);
 		}
 
 		public string ToString(string format, IFormatProvider formatProvider)

@@ -208,18 +208,6 @@ namespace UnityEngine
 		Vector3 sphereCenter = Vector3.zero;
 		float sphereRadius = 0.5f;
 
-		public Vector3 center
-		{
-			get { return sphereCenter; }
-			set { sphereCenter = value; }
-		}
-
-		public float radius
-		{
-			get { return sphereRadius; }
-			set { sphereRadius = value; }
-		}
-
 		internal override void LocalBox(Vector3 scale, out Vector3 center, out Vector3 half)
 		{
 			center = Vector3.Scale(sphereCenter, scale);
@@ -253,13 +241,6 @@ namespace UnityEngine
 			set { capsuleHeight = value; }
 		}
 
-		// The axis of the capsule's height: 0 = X, 1 = Y, 2 = Z.
-		public int direction
-		{
-			get { return capsuleDirection; }
-			set { capsuleDirection = value; }
-		}
-
 		internal override void LocalBox(Vector3 scale, out Vector3 center, out Vector3 half)
 		{
 			center = Vector3.Scale(capsuleCenter, scale);
@@ -278,14 +259,6 @@ namespace UnityEngine
 	// A mesh collider counts as the box of its object's mesh (the MeshFilter's mesh bounds), or a unit box.
 	public class MeshCollider : Collider
 	{
-		bool isConvex;
-
-		public bool convex
-		{
-			get { return isConvex; }
-			set { isConvex = value; }
-		}
-
 		internal override void LocalBox(Vector3 scale, out Vector3 center, out Vector3 half)
 		{
 			Bounds local = new Bounds(Vector3.zero, Vector3.one);

@@ -24,12 +24,6 @@ namespace UnityEngine
 			return table;
 		}
 
-		public int value
-		{
-			get { return mask; }
-			set { mask = value; }
-		}
-
 		public static implicit operator int(LayerMask mask)
 		{
 			return mask.mask;
@@ -40,13 +34,6 @@ namespace UnityEngine
 			LayerMask result;
 			result.mask = intVal;
 			return result;
-		}
-
-		public static string LayerToName(int layer)
-		{
-			if (layer < 0 || layer >= names.Length)
-				return "";
-			return names[layer] ?? "";
 		}
 
 		// -1 for a name that is not in the table, as Unity does.

@@ -85,9 +85,6 @@ namespace UnityEngine
 			foreach (Rigidbody body in bodies.ToArray())
 				if (body.Live)
 					body.Step(step);
-			foreach (Collider c in colliders.ToArray())
-				if (c is WheelCollider wheel)
-					wheel.Roll(step);
 			UpdateContacts();
 		}
 
@@ -146,9 +143,9 @@ namespace UnityEngine
 			pairs = current;
 
 			foreach (Pair p in exits)
-				Send(p, "Exit", false);
+				Send(p, "Exit");
 			foreach (Pair p in found)
-				Send(p, previous.TryGetValue(Key(p.a, p.b), out Pair before) && before.trigger == p.trigger ? "Stay" : "Enter", true);
+				Send(p, previous.TryGetValue(Key(p.a, p.b), out Pair before) && before.trigger == p.trigger ? "Stay" : "Enter");
 		}
 
 		static void Consider(Entry e, Entry o, Dictionary<long, Pair> current, List<Pair> found)
@@ -198,7 +195,7 @@ namespace UnityEngine
 			return moving ? 2 : 0;
 		}
 
-		static void Send(Pair p, string phase, bool touching)
+		static void Send(Pair p, string phase)
 		{
 			if (p.a.destroyed || p.b.destroyed)
 				return;
@@ -208,38 +205,8 @@ namespace UnityEngine
 				Notify(p.b, "OnTrigger" + phase, p.a);
 				return;
 			}
-			Rigidbody ra = p.a.attachedRigidbody, rb = p.b.attachedRigidbody;
-			Vector3 va = ra != null ? ra.velocity : Vector3.zero;
-			Vector3 vb = rb != null ? rb.velocity : Vector3.zero;
-			ContactPoint[] forA = new ContactPoint[0], forB = new ContactPoint[0];
-			if (touching)
-			{
-				Contact(p.a.GetShape(), p.b.GetShape(), out Vector3 point, out Vector3 normal, out float depth);
-				forA = new[] { new ContactPoint(point, normal, p.a, p.b, -depth) };
-				forB = new[] { new ContactPoint(point, -normal, p.b, p.a, -depth) };
-			}
-			Notify(p.a, "OnCollision" + phase, new Collision(p.b, rb, va - vb, forA));
-			Notify(p.b, "OnCollision" + phase, new Collision(p.a, ra, vb - va, forB));
-		}
-
-		// The middle of the two boxes' common part, and the axis of least depth as the normal (from b to a).
-		static void Contact(Shape a, Shape b, out Vector3 point, out Vector3 normal, out float depth)
-		{
-			Vector3 lo = Vector3.Max(a.min, b.min), hi = Vector3.Min(a.max, b.max);
-			point = (lo + hi) * 0.5f;
-			int axis = 0;
-			depth = float.PositiveInfinity;
-			for (int i = 0; i < 3; i++)
-			{
-				float d = hi[i] - lo[i];
-				if (d < depth)
-				{
-					depth = d;
-					axis = i;
-				}
-			}
-			normal = Vector3.zero;
-			normal[axis] = (a.min[axis] + a.max[axis]) >= (b.min[axis] + b.max[axis]) ? 1f : -1f;
+			Notify(p.a, "OnCollision" + phase, new Collision(p.b));
+			Notify(p.b, "OnCollision" + phase, new Collision(p.a));
 		}
 
 		// The message goes to the collider's object and, when the collider sits on a child, to its
@@ -340,19 +307,9 @@ namespace UnityEngine
 			return true;
 		}
 
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Cast(origin, direction, 0f, maxDistance, layerMask).Count > 0;
-		}
-
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
 			return Nearest(Cast(origin, direction, 0f, maxDistance, layerMask), out hitInfo);
-		}
-
-		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Raycast(ray.origin, ray.direction, maxDistance, layerMask);
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
@@ -392,34 +349,6 @@ namespace UnityEngine
 					result.Add(c);
 			}
 			return result.ToArray();
-		}
-
-		// The wheel's ground probe: the nearest solid collider below, not of the wheel's own body.
-		internal static bool CastDown(Vector3 origin, Vector3 direction, float maxDistance, Collider self, Rigidbody own, out float distance)
-		{
-			distance = float.PositiveInfinity;
-			if (direction.sqrMagnitude < 1e-12f)
-				return false;
-			direction = direction.normalized;
-			bool any = false;
-			for (int i = 0; i < colliders.Count; i++)
-			{
-				Collider c = colliders[i];
-				if (c == self || c.isTrigger || c is WheelCollider || !Accepts(c, DefaultRaycastLayers))
-					continue;
-				if (own != null && (object)c.attachedRigidbody == own)
-					continue;
-				if (!c.GetShape().Intersect(origin, direction, 0f, out float d, out Vector3 normal, out bool inside))
-					continue;
-				if (inside)
-					d = 0f;
-				if (d <= maxDistance && d < distance)
-				{
-					distance = d;
-					any = true;
-				}
-			}
-			return any;
 		}
 	}
 }

@@ -27,7 +27,6 @@ namespace UnityEngine
 		[System.NonSerialized] Vector3 linearVelocity;
 		[System.NonSerialized] Vector3 spin;
 		bool kinematic;
-		bool gravity = true;
 		float linearDrag;
 		float spinDrag = 0.05f;
 		Vector3 massCenter;
@@ -68,23 +67,10 @@ namespace UnityEngine
 			set { kinematic = value; }
 		}
 
-		// Kept as data: the stand-in applies no gravity, as no script relies on bodies falling.
-		public bool useGravity
-		{
-			get { return gravity; }
-			set { gravity = value; }
-		}
-
 		public float drag
 		{
 			get { return linearDrag; }
 			set { linearDrag = value; }
-		}
-
-		public float angularDrag
-		{
-			get { return spinDrag; }
-			set { spinDrag = value; }
 		}
 
 		// In the body's local space.
@@ -107,21 +93,11 @@ namespace UnityEngine
 			set { collisions = value; }
 		}
 
-		public void AddForce(Vector3 force)
-		{
-			AddForce(force, ForceMode.Force);
-		}
-
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
 			if (kinematic)
 				return;
 			linearVelocity += VelocityChange(force, mode);
-		}
-
-		public void AddForceAtPosition(Vector3 force, Vector3 position)
-		{
-			AddForceAtPosition(force, position, ForceMode.Force);
 		}
 
 		// The force moves the body and, off its centre of mass, turns it too.
@@ -167,12 +143,6 @@ namespace UnityEngine
 			}
 			float sizeSq = any ? all.size.sqrMagnitude : 3f;
 			return bodyMass * Mathf.Max(sizeSq, 0.01f) / 12f;
-		}
-
-		// The velocity of the body's point at a world position.
-		internal Vector3 GetVelocityAt(Vector3 position)
-		{
-			return linearVelocity + Vector3.Cross(spin, position - transform.TransformPoint(massCenter));
 		}
 
 		internal bool Live

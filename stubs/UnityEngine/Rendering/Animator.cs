@@ -11,12 +11,6 @@ namespace UnityEngine
 		protected RuntimeAnimatorController()
 		{
 		}
-
-		// Host-side: a controller with a name, as an asset of the project.
-		public RuntimeAnimatorController(string name)
-		{
-			this.name = name;
-		}
 	}
 
 	public class Animator : Behaviour
@@ -24,11 +18,8 @@ namespace UnityEngine
 		RuntimeAnimatorController controller;
 		// Runtime state, not serialized: a copy starts with fresh parameters, as in Unity.
 		[NonSerialized] Dictionary<string, object> parameters = new Dictionary<string, object>();
-		[NonSerialized] string state = "";
 
 		public float speed { get; set; } = 1f;
-
-		public bool applyRootMotion { get; set; }
 
 		public RuntimeAnimatorController runtimeAnimatorController
 		{
@@ -37,10 +28,7 @@ namespace UnityEngine
 			{
 				// Another controller starts over with its own parameters.
 				if (!ReferenceEquals(controller, value))
-				{
 					parameters.Clear();
-					state = "";
-				}
 				controller = value;
 			}
 		}
@@ -61,56 +49,9 @@ namespace UnityEngine
 			Set(name, value);
 		}
 
-		// Also reads a trigger: set until reset (no transition consumes it here).
 		public bool GetBool(string name)
 		{
 			return Get<bool>(name);
-		}
-
-		public void SetFloat(string name, float value)
-		{
-			Set(name, value);
-		}
-
-		public float GetFloat(string name)
-		{
-			return Get<float>(name);
-		}
-
-		public void SetInteger(string name, int value)
-		{
-			Set(name, value);
-		}
-
-		public int GetInteger(string name)
-		{
-			return Get<int>(name);
-		}
-
-		public void SetTrigger(string name)
-		{
-			Set(name, true);
-		}
-
-		public void ResetTrigger(string name)
-		{
-			Set(name, false);
-		}
-
-		// The state asked for is remembered; nothing is animated.
-		public void Play(string stateName)
-		{
-			state = stateName ?? "";
-		}
-
-		public void Play(string stateName, int layer)
-		{
-			Play(stateName);
-		}
-
-		public void Play(string stateName, int layer, float normalizedTime)
-		{
-			Play(stateName);
 		}
 	}
 }

@@ -5,60 +5,25 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum AudioRolloffMode
-	{
-		Logarithmic = 0,
-		Linear = 1,
-		Custom = 2
-	}
-
 	public sealed class AudioClip : Object
 	{
 		float clipLength;
-		int clipFrequency;
-		int clipChannels;
 
-		// A blank clip asset (for the host's builders): one second of mono sound.
+		// A blank clip asset (for the host's builders): one second of sound.
 		AudioClip() : this("", 1f)
 		{
 		}
 
-		// Host-side: a clip of the given length in seconds (44.1 kHz mono).
-		public AudioClip(string name, float length) : this(name, length, 44100, 1)
-		{
-		}
-
-		public AudioClip(string name, float length, int frequency, int channels)
+		// Host-side: a clip of the given length in seconds.
+		public AudioClip(string name, float length)
 		{
 			this.name = name ?? "";
 			clipLength = Math.Max(0f, length);
-			clipFrequency = frequency;
-			clipChannels = channels;
 		}
 
 		public float length
 		{
 			get { return clipLength; }
-		}
-
-		public int samples
-		{
-			get { return (int)Math.Round(clipLength * clipFrequency); }
-		}
-
-		public int frequency
-		{
-			get { return clipFrequency; }
-		}
-
-		public int channels
-		{
-			get { return clipChannels; }
-		}
-
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-		{
-			return new AudioClip(name, frequency > 0 ? (float)lengthSamples / frequency : 0f, frequency, channels);
 		}
 	}
 
@@ -81,47 +46,12 @@ namespace UnityEngine
 
 		public int priority { get; set; } = 128;
 
-		public bool mute { get; set; }
-
 		public bool playOnAwake { get; set; } = true;
-
-		public bool bypassEffects { get; set; }
-
-		public bool ignoreListenerVolume { get; set; }
-
-		public bool ignoreListenerPause { get; set; }
-
-		public float panStereo { get; set; }
-
-		public float spatialBlend { get; set; }
-
-		public float dopplerLevel { get; set; } = 1f;
-
-		public float spread { get; set; }
-
-		public float minDistance { get; set; } = 1f;
-
-		public float maxDistance { get; set; } = 500f;
-
-		public AudioRolloffMode rolloffMode { get; set; } = AudioRolloffMode.Logarithmic;
 
 		// Playing the main clip (also while waiting out a PlayDelayed delay) or any one-shot.
 		public bool isPlaying
 		{
 			get { return (playing && !paused) || (oneShots != null && oneShots.Count > 0); }
-		}
-
-		// The playback position in the clip, in seconds.
-		public float time
-		{
-			get { return position; }
-			set { position = clip != null ? Mathf.Clamp(value, 0f, clip.length) : 0f; }
-		}
-
-		public int timeSamples
-		{
-			get { return clip != null ? (int)(position * clip.frequency) : 0; }
-			set { time = clip != null && clip.frequency > 0 ? (float)value / clip.frequency : 0f; }
 		}
 
 		// A source with playOnAwake starts its clip when it comes alive (and again when re-enabled), as Unity.
@@ -141,11 +71,6 @@ namespace UnityEngine
 			PlayDelayed(0f);
 		}
 
-		public void Play(ulong delaySamples)
-		{
-			PlayDelayed(clip != null && clip.frequency > 0 ? (float)delaySamples / clip.frequency : 0f);
-		}
-
 		// Starts the clip from the beginning after the delay (seconds); nothing happens without a clip or
 		// on a disabled source.
 		public void PlayDelayed(float delay)
@@ -156,11 +81,6 @@ namespace UnityEngine
 			paused = false;
 			this.delay = Math.Max(0f, delay);
 			position = 0f;
-		}
-
-		public void PlayOneShot(AudioClip clip)
-		{
-			PlayOneShot(clip, 1f);
 		}
 
 		public void PlayOneShot(AudioClip clip, float volumeScale)
@@ -179,17 +99,6 @@ namespace UnityEngine
 			delay = 0f;
 			position = 0f;
 			oneShots?.Clear();
-		}
-
-		public void Pause()
-		{
-			if (playing)
-				paused = true;
-		}
-
-		public void UnPause()
-		{
-			paused = false;
 		}
 
 		// Playback advances with the frame's time at the pitch's rate; a clip that is not looping ends

@@ -5,15 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags
-	{
-		Skybox = 1,
-		Color = 2,
-		SolidColor = 2,
-		Depth = 3,
-		Nothing = 4
-	}
-
 	public enum RenderingPath
 	{
 		UsePlayerSettings = -1,
@@ -40,23 +31,11 @@ namespace UnityEngine
 
 		public int cullingMask { get; set; } = -1;
 
-		public int eventMask { get; set; } = -1;
-
 		public bool useOcclusionCulling { get; set; } = true;
 
 		public bool layerCullSpherical { get; set; }
 
 		public RenderingPath renderingPath { get; set; } = RenderingPath.UsePlayerSettings;
-
-		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-
-		public Color backgroundColor { get; set; } = new Color(49f / 255f, 77f / 255f, 121f / 255f, 5f / 255f);
-
-		public float depth { get; set; }
-
-		public bool hdr { get; set; }
-
-		public bool allowHDR { get; set; }
 
 		// The viewport rectangle in normalised screen coordinates.
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
@@ -93,16 +72,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int pixelWidth
-		{
-			get { return (int)pixelRect.width; }
-		}
-
-		public int pixelHeight
-		{
-			get { return (int)pixelRect.height; }
-		}
-
 		// The viewport's width over its height (Screen.width/Screen.height for a full-screen camera) unless set.
 		public float aspect
 		{
@@ -114,11 +83,6 @@ namespace UnityEngine
 				return p.height > 0f ? p.width / p.height : 1f;
 			}
 			set { aspectOverride = value; }
-		}
-
-		public void ResetAspect()
-		{
-			aspectOverride = -1f;
 		}
 
 		// All enabled cameras on active objects.
@@ -134,11 +98,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static int allCamerasCount
-		{
-			get { return allCameras.Length; }
-		}
-
 		// The first enabled camera tagged "MainCamera" on an active object, else the first enabled camera.
 		public static Camera main
 		{
@@ -150,12 +109,6 @@ namespace UnityEngine
 						return c;
 				return cameras.Length > 0 ? cameras[0] : null;
 			}
-		}
-
-		// The camera rendering now; with no rendering here, the main camera.
-		public static Camera current
-		{
-			get { return main; }
 		}
 
 		// Viewport and screen ---------------------------------------------------------------------------

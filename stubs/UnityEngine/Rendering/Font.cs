@@ -7,33 +7,6 @@ namespace UnityEngine
 		{
 		}
 
-		public Font(string name)
-		{
-			this.name = name;
-		}
-
-		public Material material { get; set; }
-
-		public string[] fontNames { get; set; } = new string[0];
-
-		public bool dynamic
-		{
-			get { return true; }
-		}
-
 		public int fontSize { get; set; } = 16;
-
-		public static Font CreateDynamicFontFromOSFont(string fontname, int size)
-		{
-			Font f = new Font(fontname);
-			f.fontNames = new[] { fontname };
-			f.fontSize = size;
-			return f;
-		}
-
-		public static string[] GetOSInstalledFontNames()
-		{
-			return new[] { "Arial" };
-		}
 	}
 }

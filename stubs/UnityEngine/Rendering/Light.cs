@@ -19,24 +19,11 @@ namespace UnityEngine
 		Soft = 2
 	}
 
-	public enum LightRenderMode
-	{
-		Auto = 0,
-		ForcePixel = 1,
-		ForceVertex = 2
-	}
-
 	public enum FogMode
 	{
 		Linear = 1,
 		Exponential = 2,
 		ExponentialSquared = 3
-	}
-
-	public enum ShadowProjection
-	{
-		CloseFit = 0,
-		StableFit = 1
 	}
 
 	public sealed class Flare : Object
@@ -54,25 +41,11 @@ namespace UnityEngine
 
 		public float intensity { get; set; } = 1f;
 
-		public float bounceIntensity { get; set; } = 1f;
-
-		public float range { get; set; } = 10f;
-
-		public float spotAngle { get; set; } = 30f;
-
 		public LightShadows shadows { get; set; } = LightShadows.None;
 
 		public float shadowStrength { get; set; } = 1f;
 
-		public float shadowBias { get; set; } = 0.05f;
-
 		public Flare flare { get; set; }
-
-		public int cullingMask { get; set; } = -1;
-
-		public LightRenderMode renderMode { get; set; } = LightRenderMode.Auto;
-
-		public Texture cookie { get; set; }
 	}
 
 	public static class RenderSettings

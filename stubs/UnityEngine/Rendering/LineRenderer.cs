@@ -51,23 +51,6 @@ namespace UnityEngine
 			return points[index];
 		}
 
-		public void SetPositions(Vector3[] positions)
-		{
-			if (positions == null)
-				return;
-			for (int i = 0; i < positions.Length && i < points.Length; i++)
-				points[i] = positions[i];
-		}
-
-		public int GetPositions(Vector3[] positions)
-		{
-			if (positions == null)
-				return 0;
-			int n = Math.Min(positions.Length, points.Length);
-			Array.Copy(points, positions, n);
-			return n;
-		}
-
 		[Obsolete("Use startWidth and endWidth instead.")]
 		public void SetWidth(float start, float end)
 		{

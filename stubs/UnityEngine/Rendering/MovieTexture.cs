@@ -27,20 +27,6 @@ namespace UnityEngine
 
 		public bool loop { get; set; }
 
-		public AudioClip audioClip { get; set; }
-
-		public bool isReadyToPlay
-		{
-			get { return true; }
-		}
-
-		// The movie's length in seconds.
-		public float duration
-		{
-			get { return movieDuration; }
-			set { movieDuration = value; }
-		}
-
 		public bool isPlaying
 		{
 			get
@@ -69,14 +55,6 @@ namespace UnityEngine
 			playing = true;
 			paused = false;
 			startTime = Time.time;
-		}
-
-		public void Pause()
-		{
-			if (!isPlaying)
-				return;
-			pausedAt = Time.time - startTime;
-			paused = true;
 		}
 
 		// Stops and rewinds.

@@ -18,28 +18,10 @@ namespace UnityEngine
 
 		public bool receiveShadows { get; set; } = true;
 
-		public int sortingOrder { get; set; }
-
-		public string sortingLayerName { get; set; } = "Default";
-
-		public int lightmapIndex { get; set; } = -1;
-
 		public bool enabled
 		{
 			get { return rendererEnabled; }
 			set { rendererEnabled = value; }
-		}
-
-		// Plain: a renderer counts as seen when it is on and its object is active.
-		public bool isVisible
-		{
-			get { return rendererEnabled && gameObject != null && gameObject.activeInHierarchy; }
-		}
-
-		public bool castShadows
-		{
-			get { return shadowCastingMode != ShadowCastingMode.Off; }
-			set { shadowCastingMode = value ? ShadowCastingMode.On : ShadowCastingMode.Off; }
 		}
 
 		bool Owns(Material m)
@@ -112,12 +94,6 @@ namespace UnityEngine
 			set { sharedMats = value != null ? (Material[])value.Clone() : new Material[0]; }
 		}
 
-		public Material[] sharedMaterials
-		{
-			get { return (Material[])sharedMats.Clone(); }
-			set { sharedMats = value != null ? (Material[])value.Clone() : new Material[0]; }
-		}
-
 		// The world-space box around what the renderer draws.
 		public Bounds bounds
 		{
@@ -164,12 +140,6 @@ namespace UnityEngine
 	public sealed class SpriteRenderer : Renderer
 	{
 		public Sprite sprite { get; set; }
-
-		public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
-
-		public bool flipX { get; set; }
-
-		public bool flipY { get; set; }
 
 		internal override Bounds LocalBounds(out bool worldSpace)
 		{

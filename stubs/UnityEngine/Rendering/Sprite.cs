@@ -5,7 +5,6 @@ namespace UnityEngine
 {
 	public sealed class Sprite : Object
 	{
-		Texture2D spriteTexture;
 		Rect spriteRect;
 		Vector2 spritePivot;
 		float ppu = 100f;
@@ -25,38 +24,11 @@ namespace UnityEngine
 			if (texture == null)
 				throw new ArgumentNullException(nameof(texture));
 			Sprite s = new Sprite();
-			s.spriteTexture = texture;
 			s.spriteRect = rect;
 			s.spritePivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
 			s.ppu = pixelsPerUnit;
 			s.name = texture.name;
 			return s;
-		}
-
-		public Texture2D texture
-		{
-			get { return spriteTexture; }
-		}
-
-		public Rect rect
-		{
-			get { return spriteRect; }
-		}
-
-		public Rect textureRect
-		{
-			get { return spriteRect; }
-		}
-
-		// In pixels from the rect's bottom-left corner.
-		public Vector2 pivot
-		{
-			get { return spritePivot; }
-		}
-
-		public float pixelsPerUnit
-		{
-			get { return ppu; }
 		}
 
 		public Bounds bounds

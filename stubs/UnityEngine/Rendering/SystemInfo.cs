@@ -50,11 +50,6 @@ namespace UnityEngine
 			get { return DeviceType.Desktop; }
 		}
 
-		public static string deviceUniqueIdentifier
-		{
-			get { return ReadFirstLine("/etc/machine-id") ?? Environment.MachineName; }
-		}
-
 		public static string operatingSystem
 		{
 			get { return RuntimeInformation.OSDescription + (Environment.Is64BitOperatingSystem ? " 64bit" : ""); }
@@ -88,11 +83,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static int processorFrequency
-		{
-			get { return 0; }
-		}
-
 		// Megabytes of memory the process may use (the machine's, or its container's limit).
 		public static int systemMemorySize
 		{
@@ -117,16 +107,6 @@ namespace UnityEngine
 		public static string graphicsDeviceVersion
 		{
 			get { return "NULL 1.0 [1.0]"; }
-		}
-
-		public static int graphicsShaderLevel
-		{
-			get { return 0; }
-		}
-
-		public static bool supportsShadows
-		{
-			get { return false; }
 		}
 	}
 }

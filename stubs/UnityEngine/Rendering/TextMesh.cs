@@ -4,13 +4,6 @@ using System;
 
 namespace UnityEngine
 {
-	public enum TextAlignment
-	{
-		Left = 0,
-		Center = 1,
-		Right = 2
-	}
-
 	public sealed class TextMesh : Component
 	{
 		// A TextMesh is drawn in pixels of its font at 10 pixels to a unit (so characterSize 0.1 with
@@ -35,11 +28,7 @@ namespace UnityEngine
 
 		public TextAnchor anchor { get; set; } = TextAnchor.UpperLeft;
 
-		public TextAlignment alignment { get; set; } = TextAlignment.Left;
-
 		public bool richText { get; set; } = true;
-
-		public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
 
 		// A TextMesh needs a MeshRenderer (Unity's RequireComponent).
 		void Awake()
@@ -141,23 +130,5 @@ namespace UnityEngine
 		public string text { get; set; } = "";
 
 		public int fontSize { get; set; }
-
-		public Font font { get; set; }
-
-		public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
-
-		public Vector2 pixelOffset { get; set; }
-
-		public TextAnchor anchor { get; set; } = TextAnchor.UpperLeft;
-
-		public TextAlignment alignment { get; set; } = TextAlignment.Left;
-
-		public float lineSpacing { get; set; } = 1f;
-
-		public float tabSize { get; set; } = 4f;
-
-		public bool richText { get; set; } = true;
-
-		public Material material { get; set; }
 	}
 }

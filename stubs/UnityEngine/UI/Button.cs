@@ -1,12 +1,12 @@
-// Stand-in for the Unity engine: UnityEngine.UI.Button, whose onClick fires on a left click or a submit when
-// the button is active and interactable.
+// Stand-in for the Unity engine: UnityEngine.UI.Button, whose onClick fires on a left click when the button
+// is active and interactable.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+	public class Button : Selectable, IPointerClickHandler
 	{
 		[Serializable]
 		public class ButtonClickedEvent : UnityEvent
@@ -36,11 +36,6 @@ namespace UnityEngine.UI
 		{
 			if (eventData.button != PointerEventData.InputButton.Left)
 				return;
-			Press();
-		}
-
-		public virtual void OnSubmit(BaseEventData eventData)
-		{
 			Press();
 		}
 	}

@@ -32,21 +32,6 @@ namespace UnityEngine
 				return parent == null || parent.GetComponentInParent<Canvas>() == null;
 			}
 		}
-
-		public Canvas rootCanvas
-		{
-			get
-			{
-				Canvas root = this;
-				for (Transform t = transform.parent; t != null; t = t.parent)
-				{
-					Canvas c = t.GetComponent<Canvas>();
-					if (c != null)
-						root = c;
-				}
-				return root;
-			}
-		}
 	}
 
 	public sealed class CanvasGroup : Behaviour
@@ -54,8 +39,6 @@ namespace UnityEngine
 		public float alpha { get; set; } = 1f;
 
 		public bool interactable { get; set; } = true;
-
-		public bool blocksRaycasts { get; set; } = true;
 
 		public bool ignoreParentGroups { get; set; }
 	}
@@ -72,15 +55,6 @@ namespace UnityEngine
 		{
 			localPoint = UILayout.ScreenToLocal(rect, screenPoint);
 			return true;
-		}
-
-		public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
-		{
-			Vector2 local = UILayout.ScreenToLocal(rect, screenPoint);
-			Vector2 size = UILayout.Size(rect);
-			Vector2 pivot = rect.pivot;
-			return local.x >= -pivot.x * size.x && local.x <= (1f - pivot.x) * size.x
-				&& local.y >= -pivot.y * size.y && local.y <= (1f - pivot.y) * size.y;
 		}
 	}
 

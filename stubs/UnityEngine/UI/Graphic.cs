@@ -1,6 +1,5 @@
-// Stand-in for the Unity engine: the uGUI graphics (Graphic, MaskableGraphic, Text, Image, RawImage), plain
-// data: nothing is drawn. Put them on objects created with typeof(RectTransform), as Unity's RectTransform
-// requirement would.
+// Stand-in for the Unity engine: the uGUI graphics (Graphic, Text, Image, RawImage), plain data: nothing is
+// drawn. Put them on objects created with typeof(RectTransform), as Unity's RectTransform requirement would.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -8,7 +7,6 @@ namespace UnityEngine.UI
 	public abstract class Graphic : UIBehaviour
 	{
 		[SerializeField] Color m_Color = Color.white;
-		[SerializeField] bool m_RaycastTarget = true;
 
 		protected Graphic()
 		{
@@ -20,30 +18,13 @@ namespace UnityEngine.UI
 			set { m_Color = value; }
 		}
 
-		public virtual bool raycastTarget
-		{
-			get { return m_RaycastTarget; }
-			set { m_RaycastTarget = value; }
-		}
-
 		public RectTransform rectTransform
 		{
 			get { return transform as RectTransform; }
 		}
 	}
 
-	public abstract class MaskableGraphic : Graphic
-	{
-		[SerializeField] bool m_Maskable = true;
-
-		public bool maskable
-		{
-			get { return m_Maskable; }
-			set { m_Maskable = value; }
-		}
-	}
-
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
 		[SerializeField] string m_Text = string.Empty;
 
@@ -59,7 +40,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
 		[SerializeField] Sprite m_Sprite;
 
@@ -74,7 +55,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class RawImage : MaskableGraphic
+	public class RawImage : Graphic
 	{
 		[SerializeField] Texture m_Texture;
 

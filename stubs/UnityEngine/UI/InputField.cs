@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: UnityEngine.UI.InputField. Setting text (null reads as "") applies the
 // content type's character validation and characterLimit, fires onValueChanged when the text changes and
 // shows it in textComponent (masked for passwords; the placeholder is enabled only when the text is empty).
-// Selecting the field (a click, Select, EventSystem.SetSelectedGameObject) focuses it at once; while focused,
+// Selecting the field (a click, EventSystem.SetSelectedGameObject) focuses it at once; while focused,
 // Return or keypad Enter ends the edit (a MultiLineNewline field takes a "\n" instead) and Escape restores the
 // text it had when focused and ends the edit; ending the edit (also by deselecting or DeactivateInputField)
 // fires onEndEdit with the text. Typed characters come only through the text setter (the host's typing).
@@ -12,7 +12,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class InputField : Selectable, IUpdateSelectedHandler, IPointerClickHandler, ISubmitHandler
+	public class InputField : Selectable, IPointerClickHandler
 	{
 		public enum ContentType
 		{
@@ -134,16 +134,6 @@ namespace UnityEngine.UI
 			}
 		}
 
-		public Graphic placeholder
-		{
-			get { return m_Placeholder; }
-			set
-			{
-				m_Placeholder = value;
-				UpdateLabel();
-			}
-		}
-
 		public ContentType contentType
 		{
 			get { return m_ContentType; }
@@ -155,54 +145,6 @@ namespace UnityEngine.UI
 					m_LineType = LineType.SingleLine;
 				UpdateLabel();
 			}
-		}
-
-		public InputType inputType
-		{
-			get { return m_InputType; }
-			set
-			{
-				m_InputType = value;
-				UpdateLabel();
-			}
-		}
-
-		public char asteriskChar
-		{
-			get { return m_AsteriskChar; }
-			set
-			{
-				m_AsteriskChar = value;
-				UpdateLabel();
-			}
-		}
-
-		public LineType lineType
-		{
-			get { return m_LineType; }
-			set { m_LineType = value; }
-		}
-
-		public bool multiLine
-		{
-			get { return m_LineType != LineType.SingleLine; }
-		}
-
-		public int characterLimit
-		{
-			get { return m_CharacterLimit; }
-			set
-			{
-				m_CharacterLimit = Math.Max(0, value);
-				if (m_CharacterLimit > 0 && m_Text.Length > m_CharacterLimit)
-					text = m_Text.Substring(0, m_CharacterLimit);
-			}
-		}
-
-		public bool readOnly
-		{
-			get { return m_ReadOnly; }
-			set { m_ReadOnly = value; }
 		}
 
 		public SubmitEvent onEndEdit
@@ -217,44 +159,6 @@ namespace UnityEngine.UI
 			set { m_OnValueChanged = value; }
 		}
 
-		[Obsolete("onValueChange has been renamed to onValueChanged")]
-		public OnChangeEvent onValueChange
-		{
-			get { return onValueChanged; }
-			set { onValueChanged = value; }
-		}
-
-		public bool isFocused
-		{
-			get { return m_AllowInput; }
-		}
-
-		public bool wasCanceled
-		{
-			get { return m_WasCanceled; }
-		}
-
-		public int caretPosition
-		{
-			get { return m_CaretSelectPosition; }
-			set
-			{
-				m_CaretPosition = m_CaretSelectPosition = Mathf.Clamp(value, 0, m_Text.Length);
-			}
-		}
-
-		public int selectionAnchorPosition
-		{
-			get { return m_CaretPosition; }
-			set { m_CaretPosition = Mathf.Clamp(value, 0, m_Text.Length); }
-		}
-
-		public int selectionFocusPosition
-		{
-			get { return m_CaretSelectPosition; }
-			set { m_CaretSelectPosition = Mathf.Clamp(value, 0, m_Text.Length); }
-		}
-
 		public void MoveTextEnd(bool shift)
 		{
 			int position = m_Text.Length;
@@ -262,14 +166,6 @@ namespace UnityEngine.UI
 				m_CaretSelectPosition = position;
 			else
 				m_CaretPosition = m_CaretSelectPosition = position;
-		}
-
-		public void MoveTextStart(bool shift)
-		{
-			if (shift)
-				m_CaretSelectPosition = 0;
-			else
-				m_CaretPosition = m_CaretSelectPosition = 0;
 		}
 
 		protected override void OnEnable()
@@ -339,18 +235,6 @@ namespace UnityEngine.UI
 			if (eventData.button != PointerEventData.InputButton.Left)
 				return;
 			ActivateInputField();
-		}
-
-		public virtual void OnSubmit(BaseEventData eventData)
-		{
-			if (!IsActive() || !IsInteractable())
-				return;
-			if (!isFocused)
-				ActivateInputField();
-		}
-
-		public virtual void OnUpdateSelected(BaseEventData eventData)
-		{
 		}
 
 		// The keys a focused field reacts to, read from Input each frame.

@@ -34,48 +34,6 @@ namespace UnityEngine.UI
 		{
 		}
 
-		public RectTransform content
-		{
-			get { return m_Content; }
-			set { m_Content = value; }
-		}
-
-		public bool horizontal
-		{
-			get { return m_Horizontal; }
-			set { m_Horizontal = value; }
-		}
-
-		public bool vertical
-		{
-			get { return m_Vertical; }
-			set { m_Vertical = value; }
-		}
-
-		public MovementType movementType
-		{
-			get { return m_MovementType; }
-			set { m_MovementType = value; }
-		}
-
-		public float scrollSensitivity
-		{
-			get { return m_ScrollSensitivity; }
-			set { m_ScrollSensitivity = value; }
-		}
-
-		public RectTransform viewport
-		{
-			get { return m_Viewport; }
-			set { m_Viewport = value; }
-		}
-
-		public ScrollRectEvent onValueChanged
-		{
-			get { return m_OnValueChanged; }
-			set { m_OnValueChanged = value; }
-		}
-
 		RectTransform ViewRect
 		{
 			get { return m_Viewport != null ? m_Viewport : transform as RectTransform; }

@@ -39,12 +39,6 @@ namespace UnityEngine.UI
 			set { m_TargetGraphic = value; }
 		}
 
-		public Image image
-		{
-			get { return m_TargetGraphic as Image; }
-			set { m_TargetGraphic = value; }
-		}
-
 		protected override void Awake()
 		{
 			base.Awake();
@@ -96,27 +90,6 @@ namespace UnityEngine.UI
 					break;
 			}
 			return true;
-		}
-
-		protected bool IsHighlighted(BaseEventData eventData)
-		{
-			if (!IsActive() || !IsInteractable())
-				return false;
-			return isPointerInside && !isPointerDown && !hasSelection;
-		}
-
-		protected bool IsPressed()
-		{
-			if (!IsActive() || !IsInteractable())
-				return false;
-			return isPointerInside && isPointerDown;
-		}
-
-		public virtual void Select()
-		{
-			if (EventSystem.current == null || EventSystem.current.alreadySelecting)
-				return;
-			EventSystem.current.SetSelectedGameObject(gameObject);
 		}
 
 		public virtual void OnPointerDown(PointerEventData eventData)

@@ -64,17 +64,6 @@ namespace UnityEngine.UI
 			set { Set(value); }
 		}
 
-		public float normalizedValue
-		{
-			get
-			{
-				if (Mathf.Approximately(minValue, maxValue))
-					return 0f;
-				return Mathf.InverseLerp(minValue, maxValue, value);
-			}
-			set { this.value = Mathf.Lerp(minValue, maxValue, value); }
-		}
-
 		public SliderEvent onValueChanged
 		{
 			get { return m_OnValueChanged; }

@@ -1,15 +1,14 @@
 // Stand-in for the Unity engine: UnityEngine.UI.Toggle and ToggleGroup. Setting isOn fires onValueChanged when
-// the value changes; a click or submit flips it when active and interactable; toggles of one group switch
-// each other off (and the last one stays on unless the group allows switching off).
+// the value changes; a click flips it when active and interactable; toggles of one group switch each other
+// off (and the last one stays on unless the group allows switching off).
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+	public class Toggle : Selectable, IPointerClickHandler
 	{
 		[Serializable]
 		public class ToggleEvent : UnityEvent<bool>
@@ -97,11 +96,6 @@ namespace UnityEngine.UI
 				return;
 			InternalToggle();
 		}
-
-		public virtual void OnSubmit(BaseEventData eventData)
-		{
-			InternalToggle();
-		}
 	}
 
 	public class ToggleGroup : UIBehaviour
@@ -153,20 +147,6 @@ namespace UnityEngine.UI
 		public bool AnyTogglesOn()
 		{
 			return m_Toggles.Find(x => x.isOn) != null;
-		}
-
-		public IEnumerable<Toggle> ActiveToggles()
-		{
-			return m_Toggles.Where(x => x.isOn);
-		}
-
-		public void SetAllTogglesOff()
-		{
-			bool oldAllowSwitchOff = m_AllowSwitchOff;
-			m_AllowSwitchOff = true;
-			for (int i = 0; i < m_Toggles.Count; i++)
-				m_Toggles[i].isOn = false;
-			m_AllowSwitchOff = oldAllowSwitchOff;
 		}
 	}
 }

@@ -1,70 +1,13 @@
-// Stand-in for the Unity engine: the event data of the event system (AbstractEventData, BaseEventData,
-// PointerEventData, AxisEventData), plain data handed to the handlers.
-using System.Collections.Generic;
-
+// Stand-in for the Unity engine: the event data of the event system (BaseEventData, PointerEventData), plain
+// data handed to the handlers.
 namespace UnityEngine.EventSystems
 {
-	public abstract class AbstractEventData
+	public class BaseEventData
 	{
-		protected bool m_Used;
-
-		public virtual bool used
-		{
-			get { return m_Used; }
-		}
-
-		public virtual void Reset()
-		{
-			m_Used = false;
-		}
-
-		public virtual void Use()
-		{
-			m_Used = true;
-		}
-	}
-
-	public class BaseEventData : AbstractEventData
-	{
-		readonly EventSystem m_EventSystem;
-
 		// The event system may be null (a click the host sends with no event system in the scene).
 		public BaseEventData(EventSystem eventSystem)
 		{
-			m_EventSystem = eventSystem;
 		}
-
-		public GameObject selectedObject
-		{
-			get { return m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null; }
-			set
-			{
-				if (m_EventSystem != null)
-					m_EventSystem.SetSelectedGameObject(value, this);
-			}
-		}
-	}
-
-	public enum MoveDirection
-	{
-		Left = 0,
-		Up = 1,
-		Right = 2,
-		Down = 3,
-		None = 4
-	}
-
-	public class AxisEventData : BaseEventData
-	{
-		public AxisEventData(EventSystem eventSystem) : base(eventSystem)
-		{
-			moveVector = Vector2.zero;
-			moveDir = MoveDirection.None;
-		}
-
-		public Vector2 moveVector { get; set; }
-
-		public MoveDirection moveDir { get; set; }
 	}
 
 	public class PointerEventData : BaseEventData
@@ -75,16 +18,6 @@ namespace UnityEngine.EventSystems
 			Right = 1,
 			Middle = 2
 		}
-
-		public enum FramePressState
-		{
-			Pressed = 0,
-			Released = 1,
-			PressedAndReleased = 2,
-			NotChanged = 3
-		}
-
-		public List<GameObject> hovered = new List<GameObject>();
 
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem)
 		{
@@ -143,16 +76,6 @@ namespace UnityEngine.EventSystems
 				lastPress = m_PointerPress;
 				m_PointerPress = value;
 			}
-		}
-
-		public bool IsPointerMoving()
-		{
-			return delta.sqrMagnitude > 0f;
-		}
-
-		public bool IsScrolling()
-		{
-			return scrollDelta.sqrMagnitude > 0f;
 		}
 
 		public override string ToString()

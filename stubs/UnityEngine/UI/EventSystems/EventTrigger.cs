@@ -28,8 +28,7 @@ namespace UnityEngine.EventSystems
 	}
 
 	public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler,
-		IPointerClickHandler, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IDropHandler,
-		IScrollHandler, IUpdateSelectedHandler, ISelectHandler, IDeselectHandler, IMoveHandler, ISubmitHandler, ICancelHandler
+		IPointerClickHandler, IScrollHandler, ISelectHandler, IDeselectHandler
 	{
 		[Serializable]
 		public class TriggerEvent : UnityEvent<BaseEventData>
@@ -60,13 +59,6 @@ namespace UnityEngine.EventSystems
 			set { m_Delegates = value; }
 		}
 
-		[Obsolete("Please use triggers instead (UnityUpgradable) -> triggers", true)]
-		public List<Entry> delegates
-		{
-			get { return triggers; }
-			set { triggers = value; }
-		}
-
 		void Execute(EventTriggerType id, BaseEventData eventData)
 		{
 			for (int i = 0, imax = triggers.Count; i < imax; ++i)
@@ -85,16 +77,6 @@ namespace UnityEngine.EventSystems
 		public virtual void OnPointerExit(PointerEventData eventData)
 		{
 			Execute(EventTriggerType.PointerExit, eventData);
-		}
-
-		public virtual void OnDrag(PointerEventData eventData)
-		{
-			Execute(EventTriggerType.Drag, eventData);
-		}
-
-		public virtual void OnDrop(PointerEventData eventData)
-		{
-			Execute(EventTriggerType.Drop, eventData);
 		}
 
 		public virtual void OnPointerDown(PointerEventData eventData)
@@ -125,41 +107,6 @@ namespace UnityEngine.EventSystems
 		public virtual void OnScroll(PointerEventData eventData)
 		{
 			Execute(EventTriggerType.Scroll, eventData);
-		}
-
-		public virtual void OnMove(AxisEventData eventData)
-		{
-			Execute(EventTriggerType.Move, eventData);
-		}
-
-		public virtual void OnUpdateSelected(BaseEventData eventData)
-		{
-			Execute(EventTriggerType.UpdateSelected, eventData);
-		}
-
-		public virtual void OnInitializePotentialDrag(PointerEventData eventData)
-		{
-			Execute(EventTriggerType.InitializePotentialDrag, eventData);
-		}
-
-		public virtual void OnBeginDrag(PointerEventData eventData)
-		{
-			Execute(EventTriggerType.BeginDrag, eventData);
-		}
-
-		public virtual void OnEndDrag(PointerEventData eventData)
-		{
-			Execute(EventTriggerType.EndDrag, eventData);
-		}
-
-		public virtual void OnSubmit(BaseEventData eventData)
-		{
-			Execute(EventTriggerType.Submit, eventData);
-		}
-
-		public virtual void OnCancel(BaseEventData eventData)
-		{
-			Execute(EventTriggerType.Cancel, eventData);
 		}
 	}
 }

@@ -17,33 +17,12 @@ namespace UnityEngine.EventSystems
 			return data as T;
 		}
 
-		static readonly EventFunction<IPointerEnterHandler> s_PointerEnterHandler = (h, d) => h.OnPointerEnter(ValidateEventData<PointerEventData>(d));
-		static readonly EventFunction<IPointerExitHandler> s_PointerExitHandler = (h, d) => h.OnPointerExit(ValidateEventData<PointerEventData>(d));
 		static readonly EventFunction<IPointerDownHandler> s_PointerDownHandler = (h, d) => h.OnPointerDown(ValidateEventData<PointerEventData>(d));
 		static readonly EventFunction<IPointerUpHandler> s_PointerUpHandler = (h, d) => h.OnPointerUp(ValidateEventData<PointerEventData>(d));
 		static readonly EventFunction<IPointerClickHandler> s_PointerClickHandler = (h, d) => h.OnPointerClick(ValidateEventData<PointerEventData>(d));
-		static readonly EventFunction<IInitializePotentialDragHandler> s_InitializePotentialDragHandler = (h, d) => h.OnInitializePotentialDrag(ValidateEventData<PointerEventData>(d));
-		static readonly EventFunction<IBeginDragHandler> s_BeginDragHandler = (h, d) => h.OnBeginDrag(ValidateEventData<PointerEventData>(d));
-		static readonly EventFunction<IDragHandler> s_DragHandler = (h, d) => h.OnDrag(ValidateEventData<PointerEventData>(d));
-		static readonly EventFunction<IEndDragHandler> s_EndDragHandler = (h, d) => h.OnEndDrag(ValidateEventData<PointerEventData>(d));
-		static readonly EventFunction<IDropHandler> s_DropHandler = (h, d) => h.OnDrop(ValidateEventData<PointerEventData>(d));
 		static readonly EventFunction<IScrollHandler> s_ScrollHandler = (h, d) => h.OnScroll(ValidateEventData<PointerEventData>(d));
-		static readonly EventFunction<IUpdateSelectedHandler> s_UpdateSelectedHandler = (h, d) => h.OnUpdateSelected(d);
 		static readonly EventFunction<ISelectHandler> s_SelectHandler = (h, d) => h.OnSelect(d);
 		static readonly EventFunction<IDeselectHandler> s_DeselectHandler = (h, d) => h.OnDeselect(d);
-		static readonly EventFunction<IMoveHandler> s_MoveHandler = (h, d) => h.OnMove(ValidateEventData<AxisEventData>(d));
-		static readonly EventFunction<ISubmitHandler> s_SubmitHandler = (h, d) => h.OnSubmit(d);
-		static readonly EventFunction<ICancelHandler> s_CancelHandler = (h, d) => h.OnCancel(d);
-
-		public static EventFunction<IPointerEnterHandler> pointerEnterHandler
-		{
-			get { return s_PointerEnterHandler; }
-		}
-
-		public static EventFunction<IPointerExitHandler> pointerExitHandler
-		{
-			get { return s_PointerExitHandler; }
-		}
 
 		public static EventFunction<IPointerDownHandler> pointerDownHandler
 		{
@@ -60,39 +39,9 @@ namespace UnityEngine.EventSystems
 			get { return s_PointerClickHandler; }
 		}
 
-		public static EventFunction<IInitializePotentialDragHandler> initializePotentialDrag
-		{
-			get { return s_InitializePotentialDragHandler; }
-		}
-
-		public static EventFunction<IBeginDragHandler> beginDragHandler
-		{
-			get { return s_BeginDragHandler; }
-		}
-
-		public static EventFunction<IDragHandler> dragHandler
-		{
-			get { return s_DragHandler; }
-		}
-
-		public static EventFunction<IEndDragHandler> endDragHandler
-		{
-			get { return s_EndDragHandler; }
-		}
-
-		public static EventFunction<IDropHandler> dropHandler
-		{
-			get { return s_DropHandler; }
-		}
-
 		public static EventFunction<IScrollHandler> scrollHandler
 		{
 			get { return s_ScrollHandler; }
-		}
-
-		public static EventFunction<IUpdateSelectedHandler> updateSelectedHandler
-		{
-			get { return s_UpdateSelectedHandler; }
 		}
 
 		public static EventFunction<ISelectHandler> selectHandler
@@ -103,21 +52,6 @@ namespace UnityEngine.EventSystems
 		public static EventFunction<IDeselectHandler> deselectHandler
 		{
 			get { return s_DeselectHandler; }
-		}
-
-		public static EventFunction<IMoveHandler> moveHandler
-		{
-			get { return s_MoveHandler; }
-		}
-
-		public static EventFunction<ISubmitHandler> submitHandler
-		{
-			get { return s_SubmitHandler; }
-		}
-
-		public static EventFunction<ICancelHandler> cancelHandler
-		{
-			get { return s_CancelHandler; }
 		}
 
 		// The components of an active object that would receive T: those implementing it, Behaviours only

@@ -56,14 +56,6 @@ namespace UnityEngine.Events
 			Runtime.Add(call);
 		}
 
-		internal void RemoveCall(Delegate call)
-		{
-			List<Delegate> list = Runtime;
-			int i = list.FindIndex(d => d.Equals(call));
-			if (i >= 0)
-				list.RemoveAt(i);
-		}
-
 		// The calls of one Invoke: persistent ones first, then run-time ones, as listed when it starts.
 		internal List<PersistentCall> Snapshot(out Delegate[] runtime)
 		{
@@ -103,27 +95,6 @@ namespace UnityEngine.Events
 			AddPersistent(call, true, argument);
 		}
 
-		public int GetPersistentEventCount()
-		{
-			return m_PersistentCalls == null ? 0 : m_PersistentCalls.Count;
-		}
-
-		public Object GetPersistentTarget(int index)
-		{
-			return m_PersistentCalls[index].target;
-		}
-
-		public string GetPersistentMethodName(int index)
-		{
-			return m_PersistentCalls[index].call.Method.Name;
-		}
-
-		// Removes the run-time listeners only, as in Unity.
-		public void RemoveAllListeners()
-		{
-			Runtime.Clear();
-		}
-
 		public override string ToString()
 		{
 			return base.ToString() + " " + GetType().FullName;
@@ -140,11 +111,6 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction call)
 		{
 			AddCall(call);
-		}
-
-		public void RemoveListener(UnityAction call)
-		{
-			RemoveCall(call);
 		}
 
 		// Host side (what the inspector stores): a method of an Object, called by this event.
@@ -177,11 +143,6 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0> call)
 		{
 			AddCall(call);
-		}
-
-		public void RemoveListener(UnityAction<T0> call)
-		{
-			RemoveCall(call);
 		}
 
 		// Host side (what the inspector stores): a method of an Object that takes the event's argument.
