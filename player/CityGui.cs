@@ -44,9 +44,9 @@ namespace Player
 			CityLabel(menu.firstSelectedButton, "POKRACOVAT").onClick.AddPersistentListener(menu.CloseWindow);
 			CityLabel(menu.cancelMissionButton, "UKONCIT MISI").onClick.AddPersistentListener(menu.EndMission);
 			Kit.Text("Text", menu.generalObjectives.transform, "JEZDETE PODLE PRAVIDEL A PLNTE MISE OZNACENE NA MAPE.");
-			CityButton("EndGame", menu.transform, "UKONCIT HRU").onClick.AddPersistentListener(menu.EndGame);
+			Kit.Button("EndGame", menu.transform, "UKONCIT HRU").onClick.AddPersistentListener(menu.EndGame);
 			gui.menuWindow = menu;
-			gui.menuButton = CityButton("MenuButton", hud, "MENU");
+			gui.menuButton = Kit.Button("MenuButton", hud, "MENU");
 			gui.menuButton.onClick.AddPersistentListener(gui.ShowMenu);
 
 			ViolationsConsole violations = Kit.UI<ViolationsConsole>("ViolationsConsole", windows);
@@ -78,14 +78,6 @@ namespace Player
 			button.targetGraphic = button.gameObject.AddComponent<Image>();
 			Kit.Text("Text", button.transform, label);
 			return button;
-		}
-
-		static Button CityButton(string name, Transform parent, string label)
-		{
-			Button b = Kit.UI<Button>(name, parent);
-			b.targetGraphic = b.gameObject.AddComponent<Image>();
-			Kit.Text(name + "Text", b.transform, label);
-			return b;
 		}
 	}
 }

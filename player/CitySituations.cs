@@ -27,14 +27,14 @@ namespace Player
 			SituationsGUI gui = canvas.gameObject.AddComponent<SituationsGUI>();
 			gui.canvas = canvas;
 			situations.situationsGUI = gui;
-			gui.prevButton = CityButton("Prev", canvas.transform, "PREDCHOZI");
+			gui.prevButton = Kit.Button("Prev", canvas.transform, "PREDCHOZI");
 			gui.prevButton.onClick.AddPersistentListener(situations.PrevSituation);
-			gui.playButton = CityButton("Play", canvas.transform, "PREHRAT");
+			gui.playButton = Kit.Button("Play", canvas.transform, "PREHRAT");
 			gui.playButton.onClick.AddPersistentListener(situations.PlaySituation);
-			gui.nextButton = CityButton("Next", canvas.transform, "DALSI");
+			gui.nextButton = Kit.Button("Next", canvas.transform, "DALSI");
 			gui.nextButton.onClick.AddPersistentListener(situations.NextSituation);
-			CityButton("Stop", canvas.transform, "ZASTAVIT").onClick.AddPersistentListener(situations.StopSituation);
-			CityButton("Menu", canvas.transform, "HLAVNI MENU").onClick.AddPersistentListener(situations.ExitToMainMenu);
+			Kit.Button("Stop", canvas.transform, "ZASTAVIT").onClick.AddPersistentListener(situations.StopSituation);
+			Kit.Button("Menu", canvas.transform, "HLAVNI MENU").onClick.AddPersistentListener(situations.ExitToMainMenu);
 
 			CameraSelection selection = Kit.UI<CameraSelection>("CameraSelection", canvas.transform);
 			ToggleGroup group = selection.gameObject.AddComponent<ToggleGroup>();
@@ -113,13 +113,13 @@ namespace Player
 			configurator.audioPanel = CityConfigPanel<CarConfiguratorAudioPanel>("Audio", window);
 			configurator.filenameInput = Kit.Input("FileName", window);
 			configurator.filenameInput.text = "auto";
-			CityButton("WheelsButton", window, "KOLA").onClick.AddPersistentListener(configurator.WheelsButtonHandler);
-			CityButton("EngineButton", window, "MOTOR").onClick.AddPersistentListener(configurator.EngineButtonHandler);
-			CityButton("AudioButton", window, "ZVUK").onClick.AddPersistentListener(configurator.AudioButtonHandler);
-			CityButton("Apply", window, "POUZIT").onClick.AddPersistentListener(configurator.ApplyButtonHandler);
-			CityButton("Save", window, "ULOZIT").onClick.AddPersistentListener(configurator.SaveButtonHandler);
-			CityButton("Load", window, "NACIST").onClick.AddPersistentListener(configurator.LoadButtonHandler);
-			CityButton("Close", window, "ZAVRIT").onClick.AddPersistentListener(configurator.CloseButtonHandler);
+			Kit.Button("WheelsButton", window, "KOLA").onClick.AddPersistentListener(configurator.WheelsButtonHandler);
+			Kit.Button("EngineButton", window, "MOTOR").onClick.AddPersistentListener(configurator.EngineButtonHandler);
+			Kit.Button("AudioButton", window, "ZVUK").onClick.AddPersistentListener(configurator.AudioButtonHandler);
+			Kit.Button("Apply", window, "POUZIT").onClick.AddPersistentListener(configurator.ApplyButtonHandler);
+			Kit.Button("Save", window, "ULOZIT").onClick.AddPersistentListener(configurator.SaveButtonHandler);
+			Kit.Button("Load", window, "NACIST").onClick.AddPersistentListener(configurator.LoadButtonHandler);
+			Kit.Button("Close", window, "ZAVRIT").onClick.AddPersistentListener(configurator.CloseButtonHandler);
 			return configurator;
 		}
 
@@ -196,7 +196,7 @@ namespace Player
 			row.stateText = Kit.Text("State", row.transform);
 			row.probInput = Kit.Input("Probability", row.transform);
 			setup.situationSetupPrefab = row;
-			CityButton("Apply", setup.transform, "POUZIT").onClick.AddPersistentListener(setup.ApplyProbabilities);
+			Kit.Button("Apply", setup.transform, "POUZIT").onClick.AddPersistentListener(setup.ApplyProbabilities);
 			return setup;
 		}
 
@@ -206,7 +206,7 @@ namespace Player
 			CityWalking(gui.transform.parent.GetComponent<Gameplay>().fpsController.fpsAvatar);
 
 			DangerousSituationWindow situation = Kit.UI<DangerousSituationWindow>("DangerousSituationWindow", windows);
-			situation.continueButton = CityButton("Continue", situation.transform, "POKRACOVAT");
+			situation.continueButton = Kit.Button("Continue", situation.transform, "POKRACOVAT");
 			situation.continueButton.onClick.AddPersistentListener<bool>(situation.CloseWindow, true);
 			gui.dangerousSituationWindow = Kit.Fill(situation);
 			situation.gameObject.SetActive(false);
@@ -219,11 +219,11 @@ namespace Player
 			panel.answerButtons = new Button[3];
 			for (int i = 0; i < panel.answerButtons.Length; i++)
 			{
-				panel.answerButtons[i] = CityButton("Answer" + i, panel.transform, "");
+				panel.answerButtons[i] = Kit.Button("Answer" + i, panel.transform, "");
 				panel.answerButtons[i].onClick.AddPersistentListener<int>(panel.AnswerButtonHandler, i);
 			}
 			quiz.questionPanel = panel;
-			CityButton("Continue", quiz.transform, "POKRACOVAT").onClick.AddPersistentListener(quiz.ContinueButtonHandler);
+			Kit.Button("Continue", quiz.transform, "POKRACOVAT").onClick.AddPersistentListener(quiz.ContinueButtonHandler);
 			quiz.gameObject.SetActive(false);
 			gui.quizWindow = quiz;
 
@@ -254,7 +254,7 @@ namespace Player
 				video.video.name = titles[i];
 				CityClick(video.gameObject, video.PointerClickHandler);
 			}
-			CityButton("Back", go.transform, "ZPET").onClick.AddPersistentListener(cinema.BackButtonHandler);
+			Kit.Button("Back", go.transform, "ZPET").onClick.AddPersistentListener(cinema.BackButtonHandler);
 			return cinema;
 		}
 

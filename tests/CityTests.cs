@@ -11,18 +11,8 @@ using Xunit;
 
 namespace Tests
 {
-	public class CityTests
+	public class CityTests : GameTest
 	{
-		static Simulator Sim
-		{
-			get { return CoreController.Instance.simulator; }
-		}
-
-		static PlayerCar Player
-		{
-			get { return CoreController.Instance.gameplay.carController.PlayerCar; }
-		}
-
 		// Free ride in the city, as the menu's free ride reaches it once a car is chosen.
 		static void FreeRide()
 		{

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Tests
 {
-	public class DrivingTests : IClassFixture<ServerFixture>
+	public class DrivingTests : GameTest, IClassFixture<ServerFixture>
 	{
 		const string Windows = "CoreController/Gameplay/GameplayGUI/StaticCanvas/";
 
@@ -23,11 +23,6 @@ namespace Tests
 		public DrivingTests(ServerFixture server)
 		{
 			this.server = server;
-		}
-
-		static PlayerCar Car
-		{
-			get { return CoreController.Instance.gameplay.carController.PlayerCar; }
 		}
 
 		static GameplayGUI Gui
@@ -88,7 +83,7 @@ namespace Tests
 		// Brakes, then the handbrake to a standstill (the pedal held on at walking pace would reverse).
 		static void Stop()
 		{
-			for (int i = 0; i < 100 && Car.ComputedSpeed > 0.5f; i++)
+			for (int i = 0; i < 100 && Player.ComputedSpeed > 0.5f; i++)
 				Play.Do("hold Vertical -1 0.1");
 			Play.Do("hold Jump 0.5");
 		}
@@ -116,7 +111,7 @@ namespace Tests
 		// Onto the lane nearest the point (mission points lie on the centre lines), heading along it, metres before it.
 		static void WarpBefore(Vector3 point, float metres)
 		{
-			Game.Traffic.Edge edge = CoreController.Instance.simulator.TrafficModel.Graph.ClosestEdge(point, -1, false, out Vector3 at, out float along);
+			Game.Traffic.Edge edge = Sim.TrafficModel.Graph.ClosestEdge(point, -1, false, out Vector3 at, out float along);
 			Vector3 tangent = edge.LengthTangent(along).normalized;
 			Vector3 from = at - tangent * metres;
 			Warp(from.x, from.z, (Mathf.Atan2(tangent.x, tangent.z) * Mathf.Rad2Deg + 360f) % 360f);
@@ -126,7 +121,7 @@ namespace Tests
 		static void DriveInto(Vector3 point)
 		{
 			WarpBefore(point, 12f);
-			Cruise(15, () => Vector3.Distance(Car.transform.position, point) > 3f);
+			Cruise(15, () => Vector3.Distance(Player.transform.position, point) > 3f);
 			Stop();
 		}
 
@@ -145,7 +140,7 @@ namespace Tests
 			DevConsole("set; carsprofile 0:0");
 			TachometerIndicators indicators = Gui.tachometer.GetComponent<TachometerIndicators>();
 			Play.Do("key L", "key LeftIndicator");
-			Assert.Equal(CarLightsState.On, Car.carLights.LightsState);
+			Assert.Equal(CarLightsState.On, Player.carLights.LightsState);
 			bool blinked = false;
 			for (int i = 0; i < 10; i++)
 			{
@@ -155,12 +150,12 @@ namespace Tests
 			}
 			Assert.True(blinked, "the left indicator blinks on the tachometer");
 			Play.Do("key RightIndicator");
-			Assert.Equal(CarIndicatorsState.Off, Car.carLights.IndicatorsState);
+			Assert.Equal(CarIndicatorsState.Off, Player.carLights.IndicatorsState);
 
 			// Full throttle east along Hlavni (50 km/h): 70 km/h is the higher speeding, fined 500.
-			float x = Car.transform.position.x;
+			float x = Player.transform.position.x;
 			SpeedUpTo(71);
-			Assert.True(Car.transform.position.x > x + 50f, "the car drove east");
+			Assert.True(Player.transform.position.x > x + 50f, "the car drove east");
 			Play.Shows("Tachometer/speedText: 71");
 			Play.Shows("ViolationsConsole/Message/messageText: Vyssi prekroceni rychlosti");
 			Play.Shows("FineWindow/fineText: - 500,-");
@@ -186,10 +181,10 @@ namespace Tests
 			Play.Shows("MissionWindow/missionNameText: Rozvoz");
 			Play.Shows("MissionWindow/missionDescriptionText: Odvez balik z posty ve Vychodni ulici na postu v Zapadni ulici.");
 			Play.Shows("MissionWindow/rewardText: 5250,-");
-			Assert.True(CoreController.Instance.simulator.Pause);
+			Assert.True(Sim.Pause);
 
 			Play.Do("click " + Windows + "MissionWindow/acceptButton", "wait 1");
-			Assert.False(CoreController.Instance.simulator.Pause);
+			Assert.False(Sim.Pause);
 			MissionCheckpoint target = Assert.Single(UnityEngine.Object.FindObjectsOfType<MissionCheckpoint>());
 			Assert.Equal(MissionPointType.MissionTarget, target.MissionPoint.Type);
 			Assert.Equal(new Vector3(-333f, 0f, -40f), target.transform.position);
@@ -219,10 +214,10 @@ namespace Tests
 			Play.Shows("MenuWindow/missionNameText: Rozvoz");
 			Play.Shows("MenuWindow/locationText: v Zapadni ulici");
 			Play.Shows("MenuWindow/rewardText: 5250,-");
-			Assert.True(CoreController.Instance.simulator.Pause);
+			Assert.True(Sim.Pause);
 			Assert.False(Gui.TachometerEnabled);
 			// The map's pointer is the car: world X/Z shifted by (-225.75, 299.80), scaled 0.7195 x 0.9.
-			Vector3 car = Car.transform.position;
+			Vector3 car = Player.transform.position;
 			Vector2 pointer = Gui.menuWindow.menuMap.pointer.anchoredPosition;
 			Assert.Equal((car.x + 225.751587f) * 0.647557f, pointer.x, 1);
 			Assert.Equal((car.z - 299.80222f) * 0.647557f, pointer.y, 1);
@@ -230,7 +225,7 @@ namespace Tests
 			Play.Do("click " + Windows + "MenuWindow/cancelMissionButton", "wait 0.5");
 			Assert.Null(Missions.MissionProgress);
 			Assert.False(Gui.menuWindow.gameObject.activeSelf);
-			Assert.False(CoreController.Instance.simulator.Pause);
+			Assert.False(Sim.Pause);
 			Assert.Empty(Checkpoints(MissionPointType.MissionTarget));
 			Assert.NotEmpty(Checkpoints(MissionPointType.SimpleMissionStart));
 
@@ -254,10 +249,10 @@ namespace Tests
 			// over, level 3.
 			Warp(-76.75f, 250f, 180f);
 			SpeedUpTo(68);
-			Assert.Equal(2, Car.SpeedingLevel);
-			Cruise(68, () => Car.transform.position.z > 125f);
+			Assert.Equal(2, Player.SpeedingLevel);
+			Cruise(68, () => Player.transform.position.z > 125f);
 			Assert.InRange(Speed(), 67, 69);
-			Assert.Equal(3, Car.SpeedingLevel);
+			Assert.Equal(3, Player.SpeedingLevel);
 			Play.Shows("ViolationsConsole/Message/messageText: Vyssi prekroceni rychlosti");
 
 			// East on Jizni (50 km/h) from a standstill: each level begins at its overspeed.
@@ -266,8 +261,8 @@ namespace Tests
 			for (int i = 0; i < 400 && Speed() < 95; i++)
 			{
 				Play.Do("hold Vertical 1 0.1");
-				if (!levelAt.ContainsKey(Car.SpeedingLevel))
-					levelAt[Car.SpeedingLevel] = (int)Mathf.Floor(Car.ComputedSpeed * 3.6f);
+				if (!levelAt.ContainsKey(Player.SpeedingLevel))
+					levelAt[Player.SpeedingLevel] = (int)Mathf.Floor(Player.ComputedSpeed * 3.6f);
 			}
 			Assert.Equal(new[] { 0, 1, 2, 3, 4 }, levelAt.Keys.OrderBy(k => k));
 			Assert.InRange(levelAt[1], 51, 52);
@@ -280,7 +275,7 @@ namespace Tests
 		// Steers right (keeping some speed) until the car heads north.
 		static void TurnRightToNorth()
 		{
-			for (int i = 0; i < 60 && Car.transform.eulerAngles.y > 180f && Car.transform.eulerAngles.y < 355f; i++)
+			for (int i = 0; i < 60 && Player.transform.eulerAngles.y > 180f && Player.transform.eulerAngles.y < 355f; i++)
 				Play.Do(Speed() < 15 ? "hold Vertical 1 0.05" : "wait 0", "hold Horizontal 1 0.05");
 		}
 
@@ -292,27 +287,27 @@ namespace Tests
 			// East on Hlavni over the crossroads while its lights are red (the programme's first 20 s).
 			TrafficLights light = UnityEngine.Object.FindObjectsOfType<TrafficLights>().First(l => l.id == 4);
 			Warp(-150f, 138.25f, 90f);
-			Cruise(45, () => Car.transform.position.x < -76f);
+			Cruise(45, () => Player.transform.position.x < -76f);
 			Assert.Equal(TrafficLightsState.Red, light.State);
 			Play.Shows("ViolationsConsole/Message/messageText: Jizda na cervenou");
 
 			// West on Hlavni and right at the stop sign of Zapadni without stopping.
 			Warp(-290f, 141.75f, 270f);
 			Play.Do("key RightIndicator");
-			Cruise(20, () => Car.frontAxlesCenter.position.x > -326.5f);
+			Cruise(20, () => Player.frontAxlesCenter.position.x > -326.5f);
 			TurnRightToNorth();
 			Play.Shows("ViolationsConsole/Message/messageText: Nezastaveni na STOP");
 
 			// The same, stopping at the line first.
 			Play.Do("wait 3.5");
 			Warp(-290f, 141.75f, 270f);
-			Cruise(20, () => Car.frontAxlesCenter.position.x > -318f);
-			Cruise(8, () => Car.frontAxlesCenter.position.x > -323.5f);
+			Cruise(20, () => Player.frontAxlesCenter.position.x > -318f);
+			Cruise(8, () => Player.frontAxlesCenter.position.x > -323.5f);
 			Stop();
-			Cruise(15, () => Car.frontAxlesCenter.position.x > -326.5f);
+			Cruise(15, () => Player.frontAxlesCenter.position.x > -326.5f);
 			TurnRightToNorth();
 			Play.Do("wait 1");
-			Assert.True(Car.transform.position.z > 150f, "the car turned into Zapadni");
+			Assert.True(Player.transform.position.z > 150f, "the car turned into Zapadni");
 			Assert.DoesNotContain("Nezastaveni na STOP", Play.Screen());
 		}
 
@@ -323,7 +318,7 @@ namespace Tests
 			DevConsole("set; carsprofile 0:0");
 			// Turning left from Hlavni into Vychodni, stopped across its southbound lane, while a car comes south.
 			Warp(264.5f, 142.75f, 45f);
-			Simulator simulator = CoreController.Instance.simulator;
+			Simulator simulator = Sim;
 			AICar car = simulator.AddCar(0, simulator.TrafficModel.Graph.Edges.First(e => e.Id == 7), 50f, true);
 			for (int i = 0; i < 150 && !Play.Screen().Contains("Nedani prednosti"); i++)
 				Play.Do("wait 0.1");
@@ -346,7 +341,7 @@ namespace Tests
 				TrafficViolationType.JizdaMimoJizdniPruh };
 
 			// A car waiting at the red light of the crossroads, and the player behind it on Hlavni.
-			Simulator simulator = CoreController.Instance.simulator;
+			Simulator simulator = Sim;
 			AICar waiting = simulator.AddCar(0, simulator.TrafficModel.Graph.Edges.First(e => e.Id == 16), 220f, true);
 			Warp(-150f, 138.25f, 90f);
 			// Over the solid centre line to the left: that line, then driving off the lane, and the car is put back.
@@ -355,8 +350,8 @@ namespace Tests
 			Play.Do("hold Horizontal -0.5 0.5", "wait 1.5");
 			Play.Shows("ViolationsConsole/Message/messageText: Jizda mimo jizdni pruh");
 			Assert.Equal(new[] { TrafficViolationType.PrejetiPlneCary, TrafficViolationType.JizdaMimoJizdniPruh }, Logged(log, offRoad));
-			Assert.Equal(138.25f, Car.transform.position.z, 1);
-			Assert.Equal(90f, Car.transform.eulerAngles.y, 1);
+			Assert.Equal(138.25f, Player.transform.position.z, 1);
+			Assert.Equal(90f, Player.transform.eulerAngles.y, 1);
 			// Off the road to the right.
 			SpeedUpTo(30);
 			log.Clear();
@@ -388,7 +383,7 @@ namespace Tests
 			DevConsole("set; carsprofile 0:0", "remove pedestrians");
 			// Over the red light (500 of 700), then 70 km/h on Hlavni (500 of the 200 left).
 			Warp(-150f, 138.25f, 90f);
-			Cruise(45, () => Car.transform.position.x < -76f);
+			Cruise(45, () => Player.transform.position.x < -76f);
 			Play.Shows("ViolationsConsole/Message/messageText: Jizda na cervenou");
 			Assert.Equal(200, Profile.Score);
 			SpeedUpTo(71);

@@ -94,4 +94,18 @@ namespace Tests
 			return port;
 		}
 	}
+
+	// A test of the game scene: its simulator and the player's car.
+	public abstract class GameTest
+	{
+		protected static Game.TrafficSimulator.Simulator Sim
+		{
+			get { return Game.Core.CoreController.Instance.simulator; }
+		}
+
+		protected static Game.TrafficSimulator.PlayerCar Player
+		{
+			get { return Game.Core.CoreController.Instance.gameplay.carController.PlayerCar; }
+		}
+	}
 }

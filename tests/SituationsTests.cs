@@ -13,18 +13,8 @@ using Xunit;
 
 namespace Tests
 {
-	public class SituationsTests
+	public class SituationsTests : GameTest
 	{
-		static Simulator Sim
-		{
-			get { return CoreController.Instance.simulator; }
-		}
-
-		static PlayerCar Player
-		{
-			get { return CoreController.Instance.gameplay.carController.PlayerCar; }
-		}
-
 		static CarCamera Camera
 		{
 			get { return CoreController.Instance.gameplay.carController.carCamera; }
