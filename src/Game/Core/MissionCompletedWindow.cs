@@ -28,7 +28,7 @@ namespace Game.Core
 			missionNameText.text = missionProgress.Mission.MissionName;
 			rewardText.text = missionProgress.Mission.Reward + ",-";
 			accountText.text = User.UserManager.Instance.UserProfile.Score + ",-";
-			InitViolationsText(missionProgress);
+			InitViolationsText(violationsText, missionProgress);
 
 			AudioController.PlayMissionSuccessful();
 
@@ -69,9 +69,9 @@ namespace Game.Core
 
 		/// <summary>
 		/// One line per violation, with its fine when it has one; the text is hidden when the
-		/// mission was clean.
+		/// mission was clean. The failed window shows its violations the same way.
 		/// </summary>
-		private void InitViolationsText(MissionProgress missionProgress)
+		internal static void InitViolationsText(Text violationsText, MissionProgress missionProgress)
 		{
 			StringBuilder text = new StringBuilder();
 			foreach (TrafficViolation violation in missionProgress.TrafficViolations)

@@ -1,4 +1,3 @@
-using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
@@ -24,7 +23,7 @@ namespace Game.Core
 			this.closeDelegate = closeDelegate;
 
 			missionNameText.text = missionProgress.Mission.MissionName;
-			InitViolationsText(missionProgress);
+			MissionCompletedWindow.InitViolationsText(violationsText, missionProgress);
 
 			AudioController.PlayMissionFailed();
 
@@ -55,24 +54,6 @@ namespace Game.Core
 		void OnCancel()
 		{
 			CloseWindow();
-		}
-
-		/// <summary>
-		/// One line per violation, with its fine when it has one; the text is hidden when the
-		/// mission was clean.
-		/// </summary>
-		private void InitViolationsText(MissionProgress missionProgress)
-		{
-			StringBuilder text = new StringBuilder();
-			foreach (TrafficViolation violation in missionProgress.TrafficViolations)
-			{
-				text.Append(Locale.GetString("TrafficViolation." + violation.Type.ToString()));
-				if (violation.Fine > 0)
-					text.Append(" (- " + violation.Fine + ",-)");
-				text.AppendLine();
-			}
-			violationsText.text = text.ToString();
-			violationsText.gameObject.SetActive(missionProgress.TrafficViolations.Count > 0);
 		}
 	}
 }
