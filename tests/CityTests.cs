@@ -157,6 +157,10 @@ namespace Tests
 			Assert.True(File.Exists(Path.Combine(desktop, "chodniky.xml")));
 			Play.Shows("areas loaded in");
 			Assert.Equal(8, Sim.pedestriansController.pedestrianAreasController.PedestrianAreas.Count);
+			// Generated points join an area only along the pavement: area 0 stays on the west pavement of Zapadni.
+			Play.Do("console add area points; count 100", "wait 2");
+			Assert.True(Sim.pedestriansController.pedestrianAreasController.PedestrianAreas.Count > 8);
+			Assert.All(Sim.pedestriansController.pedestrianAreasController.PedestrianAreas[0].Points, p => Assert.InRange(p.x, -339.5f, -336.5f));
 
 			// Parked against the traffic on Hlavni: the next car stops in front of the player's car, which then
 			// drives into it; the walkers near the accident run to it.
@@ -201,16 +205,24 @@ namespace Tests
 			Play.Do("console unfreeze cars", "console remove cars", "console remove pedestrians", "wait 0.5");
 			Assert.Equal(0, Sim.NumberOfCars);
 			Assert.Equal(0, Sim.pedestriansController.NumberOfPedestrians);
-			Play.Do("console add cars; count 5", "console add cars; count x", "console add pedestrians; count 10", "wait 1");
+			// Cars added while paused are kinematic again after the resume; cars back from the pool are not
+			// left warp-locked for good.
+			Play.Do("console pause", "console add cars; count 5", "console add cars; count x", "console add pedestrians; count 10",
+				"console resume", "wait 1");
 			Play.Shows("5 cars added");
 			Play.Shows("'count' parametr has to be an integer value for 'add cars' function");
 			Assert.Equal(5, Sim.NumberOfCars);
+			Assert.All(Sim.Cars, c => Assert.True(c.GetComponent<Rigidbody>().isKinematic));
 			Assert.Equal(10, Sim.pedestriansController.NumberOfPedestrians);
-			Play.Do("console set; carsprofile 0:12", "wait 1");
+			Play.Do("console set; carsprofile 0:12", "wait 1", "console set; carsprofile 0:2", "wait 1", "console set; carsprofile 0:12", "wait 1");
 			Assert.Equal(12, Sim.NumberOfCars);
+			Assert.DoesNotContain(Sim.Cars, c => c.WarpLocked && !c.IsInvoking("UnlockWarp"));
 
-			Play.Do("console save level; file mesto", "console load level; file mesto", "console load level; file nikde",
-				"console load level; asset Level", "console save areas; file chodniky", "console load areas; file chodniky",
+			// A failed load leaves an empty level that the game runs on.
+			Assert.DoesNotContain("Exception", Play.Do("console load level; file nikde", "wait 0.5"));
+			Assert.Empty(Sim.TrafficModel.Graph.Edges);
+			Play.Do("console load level; asset Level", "console save level; file mesto", "console load level; file mesto",
+				"console save areas; file chodniky", "console load areas; file chodniky",
 				"console load missions; asset Missions", "console save heatmap; type areas; file chodci; scale 2",
 				"console save heatmap; type traffic; file doprava", "console save heatmap; type nic");
 			Play.Shows("level saved in");

@@ -110,6 +110,7 @@ namespace Game.TrafficSimulator {
         public void Startup() {
             // Starts kinematic with a trigger collider and no wheel colliders, so the car is moved
             // only by the proxy until it crashes.
+            kinematic = true;
             this.GetComponent<Rigidbody>().isKinematic = true;
             ApplyCenterOfMass();
             DisableWheelColliders();
@@ -152,6 +153,7 @@ namespace Game.TrafficSimulator {
             // the reset.
             kinematicBeforeFronzen = false;
             crashed = false;
+            warpLocked = false;
             carDetectorLocked = false;
             drivingInTheOpposite = false;
 

@@ -777,6 +777,7 @@ public class PlayerCar : MonoBehaviour
 				this.currentEdge.PlayerCar = false;
 				this.currentEdge.RemoveArrivingCar(playerCarProxy);
 				this.currentEdge = null;
+				playerCarProxy.Edge = null;
 				this.canDetectLockedEdge = true;
 				this.redLightsChecked = false;
 				
@@ -827,6 +828,7 @@ public class PlayerCar : MonoBehaviour
 		}
 
 		this.currentEdge = edge;
+		playerCarProxy.Edge = edge;
 		// Entering a new edge re-arms the one-shot red-light, stop-sign and priority checks for
 		// that edge.
 		this.canDetectLockedEdge = true;

@@ -763,9 +763,11 @@ namespace Game.TrafficSimulator
                 // Time.realtimeSinceStartup is unaffected by time scale, so the reported duration
                 // stays valid while the simulation is paused.
                 float startTime = Time.realtimeSinceStartup;
-                // When the load fails, the command returns without printing a message here.
+                // When the load fails, the loader prints the error and the level is reset to an
+                // empty one, as CoreController.LoadLevel does.
                 if (!simulatorLoader.LoadFromFile(xmlFilePath))
                 {
+                    CoreController.Instance.editor.NewLevel();
                     return;
                 }
                 float enlapsedTime = Time.realtimeSinceStartup - startTime;
@@ -785,6 +787,7 @@ namespace Game.TrafficSimulator
                 float startTime = Time.realtimeSinceStartup;
                 if (!simulatorLoader.LoadFromTextAsset(assetPath))
                 {
+                    CoreController.Instance.editor.NewLevel();
                     return;
                 }
                 float enlapsedTime = Time.realtimeSinceStartup - startTime;
