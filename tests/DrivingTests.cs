@@ -381,14 +381,18 @@ namespace Tests
 		{
 			City(CoreControllerProxy.PresetAsGameplay, "piratka@example.com", 700);
 			DevConsole("set; carsprofile 0:0", "remove pedestrians");
-			// Over the red light (500 of 700), then 70 km/h on Hlavni (500 of the 200 left).
-			Warp(-150f, 138.25f, 90f);
-			Cruise(45, () => Player.transform.position.x < -76f);
-			Play.Shows("ViolationsConsole/Message/messageText: Jizda na cervenou");
-			Assert.Equal(200, Profile.Score);
+			// 70 km/h on Hlavni (500 of 700), then over the red light (500 of the 200 left) and off the lane.
+			Warp(-200f, 138.25f, 90f);
 			SpeedUpTo(71);
 			Play.Shows("ViolationsConsole/Message/messageText: Vyssi prekroceni rychlosti");
+			Assert.Equal(200, Profile.Score);
+			Play.Do("hold Vertical 1 0.4", "hold Horizontal -0.5 0.4");
+			Play.Shows("ViolationsConsole/Message/messageText: Jizda na cervenou");
 			Assert.Equal(0, Profile.Score);
+			// When the first message goes, the newest stays at the bottom.
+			Play.Do("wait 2.4");
+			Assert.Equal(new[] { "Jizda mimo jizdni pruh", "Jizda na cervenou" }, UnityEngine.Object.FindObjectsOfType<ViolationConsoleMessage>()
+				.OrderBy(m => m.GetComponent<RectTransform>().anchoredPosition.y).Select(m => m.messageText.text));
 			Stop();
 			Play.Do("wait 1");
 			Assert.Equal("0", Uploaded("piratka@example.com", "Score"));

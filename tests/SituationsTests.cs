@@ -91,6 +91,15 @@ namespace Tests
 			Assert.True(Player.transform.position.x > x + 2f, "the car drives on");
 			Play.Do("console show situations");
 			Play.Shows(Situations + "CloseDistance/State: Locked");
+
+			// More than 40 km/h over the limit: the car stops, the Speeding window opens, and closing it brings
+			// the HUD back.
+			Play.Do("console hide situations", "key BackQuote");
+			for (int i = 0; i < 100 && !GameObject.Find("DangerousSituationWindow"); i++)
+				Play.Do("hold Vertical 1 0.2");
+			Play.Shows("DangerousSituationWindow/mainTitle: Rychlost");
+			Play.Do("wait 1.5", "click DangerousSituationWindow/Continue", "wait 2");
+			Assert.True(CoreController.Instance.gameplay.gameplayGUI.TachometerEnabled);
 		}
 
 		static void Replay(string title, float seconds)
@@ -308,16 +317,6 @@ namespace Tests
 			Player.GetComponent<Rigidbody>().velocity = Player.transform.forward * speed;
 		}
 
-		// A trigger of the level (the simulator's prefab) with one event, on the player's way.
-		static void Trigger(Vector3 position, string type, string code)
-		{
-			global::Game.Traffic.Trigger source = new global::Game.Traffic.Trigger(position);
-			source.Events.Add(new global::Game.Traffic.TriggerEvent { Type = type, Code = code });
-			Trigger trigger = UnityEngine.Object.Instantiate(Sim.GetComponent<SimulatorLoader>().triggerPrefab, position, Quaternion.identity);
-			trigger.SourceTrigger = source;
-			trigger.Simulator = Sim;
-		}
-
 		[Theory]
 		[InlineData(DangerousSituationType.CloseDistance, "Mala vzdalenost")]
 		[InlineData(DangerousSituationType.DrivingInTheOpposite, "Jizda v protismeru")]
@@ -342,17 +341,16 @@ namespace Tests
 					culprit = Car(17, 88f, 13f);
 					break;
 				case DangerousSituationType.Overtaking:
-					// A level's trigger: a slow car 60 m ahead on the other lane, a fast one overtaking it.
-					Trigger(new Vector3(-214f, 0f, 138.25f), "DangerousOvertaking", "EdgeId=17;EdgeDistance=80");
+					// The level's trigger just after the start: a slow car 50 m ahead on the other lane, a fast one
+					// overtaking it.
 					Drive(8f);
 					break;
 				case DangerousSituationType.NoWinker:
-					// Turning right from Hlavni onto Vychodni (J6), which has the right of way; a car coming down
-					// Vychodni turns right into Hlavni without indicating.
-					Play.Do("console warp to; position 250,0,138.25; rotation 90", "key BackQuote", "key RightIndicator");
+					// Turning right from Hlavni onto Vychodni (J6), which has the right of way, through the level's
+					// trigger; a car coming down Vychodni turns right into Hlavni without indicating.
+					Play.Do("console warp to; position 248,0,138.25; rotation 90", "key BackQuote", "key RightIndicator");
 					culprit = Car(7, 100f, 13f);
 					culprit.ForceNextDirection(global::Game.Traffic.AICarProxy.NextDirection.Right);
-					Trigger(new Vector3(253f, 0f, 138.25f), "NoWinker", "EdgeId=603");
 					Drive(2f);
 					break;
 				case DangerousSituationType.Pedestrian:
@@ -509,7 +507,8 @@ namespace Tests
 				"a)",
 				"b) modrou barvu,",
 				"ktera je tmava.",
-				"c) cervenou.",
+				"c) cervenou",
+				"barvou.",
 				"02010002 [1 b] Otazka bez klice:",
 				"a) ano.",
 				"b) ne.",
@@ -531,7 +530,7 @@ namespace Tests
 			QuizQuestion colour = new QuizQuestion(questions[0]);
 			// The text before a bare "a)" up to its colon ends the question; after the colon it is option a.
 			Assert.Equal("Vozidlo na obrazku ma barvu:", colour.Text);
-			Assert.Equal(new[] { "zelenou", "modrou barvu, ktera je tmava.", "cervenou." }, colour.Answers);
+			Assert.Equal(new[] { "zelenou", "modrou barvu, ktera je tmava.", "cervenou barvou." }, colour.Answers);
 			// The key's "A" marks option a.
 			Assert.Equal(0, colour.CorrectAnswer);
 			QuizQuestion unkeyed = new QuizQuestion(questions[1]);

@@ -192,6 +192,10 @@ namespace Dorrotra {
                     }
                 }
             }
+            // Lines left after the last label continue option c.
+            if (buffer != string.Empty) {
+                question.c = question.c + " " + buffer;
+            }
             questions.Add(question);
         }
 

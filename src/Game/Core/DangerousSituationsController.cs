@@ -56,11 +56,12 @@ namespace Game.Core
 
         /// <summary>
         /// Returns true only when the situation view was started; false when the gameplay GUI has
-        /// focus or info display is off, in which case play is not paused.
+        /// focus, the simulator is paused (as it is while a situation's view flies in) or info
+        /// display is off, in which case play is not paused.
         /// </summary>
         public bool DangerousSituation(DangerousSituationType type, GameObject carA, GameObject carB, GameObject culpritCar)
         {
-            if (CoreController.Instance.gameplay.gameplayGUI.HasFocus)
+            if (CoreController.Instance.gameplay.gameplayGUI.HasFocus || CoreController.Instance.simulator.Pause)
             {
                 return false;
             }

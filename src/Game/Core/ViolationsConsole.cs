@@ -47,9 +47,7 @@ namespace Game.Core
 
 			// posun ostatnich zprav
 			for (int i = 0; i < messages.Count; i++) {
-				// After a removal the index follows list order, so the oldest takes slot 0; this
-				// is the reverse of the order set when adding.
-				messages[i].Index = i;
+				messages[i].Index = messages.Count - i - 1;
 			}
 
 			// zmenseni konzole
