@@ -69,6 +69,7 @@ namespace Player
 				case "mouse":
 					string[] xy = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 					Input.SetMousePosition(new Vector3(Number(xy[0]), Number(xy[1]), 0f));
+					HostPointer.Move();
 					Engine.Frame();
 					break;
 				case "click":
@@ -128,7 +129,11 @@ namespace Player
 		static void Set(string name, bool on, float value)
 		{
 			if (Enum.TryParse(name, true, out KeyCode key) && !int.TryParse(name, out _))
+			{
 				Input.SetKey(key, on);
+				if (key == KeyCode.Mouse0)
+					HostPointer.Press(on);
+			}
 			else if (Input.IsButtonName(name))
 				Input.SetButton(name, on);
 			else

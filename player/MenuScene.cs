@@ -193,6 +193,8 @@ namespace Player
 			graphics.farClippingText = Kit.Text("FarClipping", graphics.transform);
 			graphics.farClippingSlider = Kit.Slider("FarClippingSlider", graphics.transform, 0f, 950f, graphics.SetSlider);
 			graphics.farClippingSlider.wholeNumbers = true;
+			graphics.farClippingSlider.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, -200f);
+			graphics.farClippingSlider.GetComponent<RectTransform>().sizeDelta = new Vector2(300f, 20f);
 			Kit.Button("Back", graphics.transform, "ZPET", () => menu.OpenSetup(true));
 			left.graphicsSetupPanel = graphics;
 

@@ -263,9 +263,8 @@ namespace Tests
 		{
 			Play.Start();
 			Play.Do("wait 5", "click Canvas/MenuPanel/TopLevel/Setup", "wait 1.5", "click Canvas/MenuPanel/Setup/Graphics", "wait 1.5",
-				"click Canvas/LeftPanel/GraphicsSetup/Shadows");
-			GameObject.Find("Canvas/LeftPanel/GraphicsSetup/FarClippingSlider").GetComponent<UnityEngine.UI.Slider>().value = 250f;
-			Play.Do("click Canvas/LeftPanel/GraphicsSetup/Back", "wait 1.5", "click Canvas/MenuPanel/Setup/Back", "wait 1.5");
+				"click Canvas/LeftPanel/GraphicsSetup/Shadows", "mouse 594 230", "key Mouse0",
+				"click Canvas/LeftPanel/GraphicsSetup/Back", "wait 1.5", "click Canvas/MenuPanel/Setup/Back", "wait 1.5");
 			Menu("DevelButton", "Devel/Matrix");
 			Light sun = UnityEngine.Object.FindObjectOfType<Sunlight>().GetComponent<Light>();
 			Assert.Equal(LightShadows.None, sun.shadows);

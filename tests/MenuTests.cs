@@ -65,7 +65,8 @@ namespace Tests
 			OpenLeft("Setup", "Setup/Audio");
 			Play.Do("click Canvas/LeftPanel/AudioSetup/Music", "click Canvas/MenuPanel/Setup/Graphics", "wait 1.5",
 				"click Canvas/LeftPanel/GraphicsSetup/Level3", "click Canvas/LeftPanel/GraphicsSetup/Shadows");
-			GameObject.Find("Canvas/LeftPanel/GraphicsSetup/FarClippingSlider").GetComponent<UnityEngine.UI.Slider>().value = 250f;
+			// The far-clip slider dragged from its left part to 250 of its 0-950 (x 543-737 at y 230).
+			Play.Do("mouse 560 230", "press Mouse0", "mouse 594 230", "release Mouse0");
 			Play.Shows("DOHLED KAMERY: 300 m");
 
 			Play.Start(server.Port, data: Player.Host.DataFolder);

@@ -77,6 +77,7 @@ namespace UnityEngine
 			Physics.Reset();
 			Application.Reset();
 			RenderSettings.Reset();
+			UnityEngine.EventSystems.HostPointer.Reset();
 		}
 
 		// Runs a builder with the lifecycle held: objects it creates get Awake and OnEnable once it is done,

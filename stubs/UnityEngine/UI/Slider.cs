@@ -1,11 +1,13 @@
 // Stand-in for the Unity engine: UnityEngine.UI.Slider. value is clamped to minValue..maxValue (rounded when
-// wholeNumbers) and fires onValueChanged when it changes; changing the limits clamps it again.
+// wholeNumbers) and fires onValueChanged when it changes; changing the limits clamps it again. A press or a
+// drag with the left button sets it from the pointer's x across the slider's rect (left to right).
 using System;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Slider : Selectable
+	public class Slider : Selectable, IDragHandler
 	{
 		[Serializable]
 		public class SliderEvent : UnityEvent<float>
@@ -74,6 +76,27 @@ namespace UnityEngine.UI
 		{
 			base.OnEnable();
 			Set(m_Value, false);
+		}
+
+		public override void OnPointerDown(PointerEventData eventData)
+		{
+			base.OnPointerDown(eventData);
+			UpdateDrag(eventData);
+		}
+
+		public void OnDrag(PointerEventData eventData)
+		{
+			UpdateDrag(eventData);
+		}
+
+		void UpdateDrag(PointerEventData eventData)
+		{
+			RectTransform rect = transform as RectTransform;
+			if (eventData.button != PointerEventData.InputButton.Left || !IsInteractable() || rect == null)
+				return;
+			float width = UILayout.Size(rect).x;
+			if (width > 0f)
+				value = Mathf.Lerp(minValue, maxValue, (UILayout.ScreenToLocal(rect, eventData.position).x / width) + rect.pivot.x);
 		}
 
 		float ClampValue(float input)

@@ -17,12 +17,25 @@ namespace UnityEngine.EventSystems
 			return data as T;
 		}
 
+		static readonly EventFunction<IPointerEnterHandler> s_PointerEnterHandler = (h, d) => h.OnPointerEnter(ValidateEventData<PointerEventData>(d));
+		static readonly EventFunction<IPointerExitHandler> s_PointerExitHandler = (h, d) => h.OnPointerExit(ValidateEventData<PointerEventData>(d));
 		static readonly EventFunction<IPointerDownHandler> s_PointerDownHandler = (h, d) => h.OnPointerDown(ValidateEventData<PointerEventData>(d));
 		static readonly EventFunction<IPointerUpHandler> s_PointerUpHandler = (h, d) => h.OnPointerUp(ValidateEventData<PointerEventData>(d));
 		static readonly EventFunction<IPointerClickHandler> s_PointerClickHandler = (h, d) => h.OnPointerClick(ValidateEventData<PointerEventData>(d));
+		static readonly EventFunction<IDragHandler> s_DragHandler = (h, d) => h.OnDrag(ValidateEventData<PointerEventData>(d));
 		static readonly EventFunction<IScrollHandler> s_ScrollHandler = (h, d) => h.OnScroll(ValidateEventData<PointerEventData>(d));
 		static readonly EventFunction<ISelectHandler> s_SelectHandler = (h, d) => h.OnSelect(d);
 		static readonly EventFunction<IDeselectHandler> s_DeselectHandler = (h, d) => h.OnDeselect(d);
+
+		public static EventFunction<IPointerEnterHandler> pointerEnterHandler
+		{
+			get { return s_PointerEnterHandler; }
+		}
+
+		public static EventFunction<IPointerExitHandler> pointerExitHandler
+		{
+			get { return s_PointerExitHandler; }
+		}
 
 		public static EventFunction<IPointerDownHandler> pointerDownHandler
 		{
@@ -37,6 +50,11 @@ namespace UnityEngine.EventSystems
 		public static EventFunction<IPointerClickHandler> pointerClickHandler
 		{
 			get { return s_PointerClickHandler; }
+		}
+
+		public static EventFunction<IDragHandler> dragHandler
+		{
+			get { return s_DragHandler; }
 		}
 
 		public static EventFunction<IScrollHandler> scrollHandler

@@ -31,6 +31,11 @@ namespace UnityEngine.EventSystems
 		void OnPointerClick(PointerEventData eventData);
 	}
 
+	public interface IDragHandler : IEventSystemHandler
+	{
+		void OnDrag(PointerEventData eventData);
+	}
+
 	public interface IScrollHandler : IEventSystemHandler
 	{
 		void OnScroll(PointerEventData eventData);
