@@ -39,7 +39,13 @@ namespace Player
 			gui.missionStepConsole = CityWindow<MissionStepConsole>("MissionStepConsole", windows);
 			gui.stopWatch = CityWindow<StopWatch>("StopWatch", windows);
 
-			MenuWindow menu = CityWindow<MenuWindow>("MenuWindow", windows, "MENU");
+			MenuWindow menu = Kit.UI<MenuWindow>("MenuWindow", windows);
+			Kit.Text("Title", menu.transform, "MENU");
+			// The mission's texts lie inside missionObjectives, which the window hides when no mission runs.
+			menu.missionObjectives = Kit.UI("missionObjectives", menu.transform);
+			foreach (string text in new[] { "missionNameText", "missionDescriptionText", "rewardText", "locationText", "messageText" })
+				Kit.Set(menu, text, Kit.Text(text, menu.missionObjectives.transform));
+			Kit.Fill(menu);
 			menu.menuMap = CityWindow<MenuMap>("MenuMap", menu.transform);
 			CityLabel(menu.firstSelectedButton, "POKRACOVAT").onClick.AddPersistentListener(menu.CloseWindow);
 			CityLabel(menu.cancelMissionButton, "UKONCIT MISI").onClick.AddPersistentListener(menu.EndMission);

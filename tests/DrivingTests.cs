@@ -211,9 +211,9 @@ namespace Tests
 			AcceptOfferedMission();
 			Play.Do("hold Vertical 1 2", "key Cancel");
 			Play.Shows("MenuWindow/accountText: 3000,-");
-			Play.Shows("MenuWindow/missionNameText: Rozvoz");
-			Play.Shows("MenuWindow/locationText: v Zapadni ulici");
-			Play.Shows("MenuWindow/rewardText: 5250,-");
+			Play.Shows("MenuWindow/missionObjectives/missionNameText: Rozvoz");
+			Play.Shows("MenuWindow/missionObjectives/locationText: v Zapadni ulici");
+			Play.Shows("MenuWindow/missionObjectives/rewardText: 5250,-");
 			Assert.True(Sim.Pause);
 			Assert.False(Gui.TachometerEnabled);
 			// The map's pointer is the car: world X/Z shifted by (-225.75, 299.80), scaled 0.7195 x 0.9.
@@ -221,6 +221,8 @@ namespace Tests
 			Vector2 pointer = Gui.menuWindow.menuMap.pointer.anchoredPosition;
 			Assert.Equal((car.x + 225.751587f) * 0.647557f, pointer.x, 1);
 			Assert.Equal((car.z - 299.80222f) * 0.647557f, pointer.y, 1);
+			// The map marks the mission's target.
+			Assert.Single(Gui.menuWindow.menuMap.mapContainer.GetComponentsInChildren<RectTransform>(), p => p.name == "missionTargetPrefab");
 
 			Play.Do("click " + Windows + "MenuWindow/cancelMissionButton", "wait 0.5");
 			Assert.Null(Missions.MissionProgress);
@@ -232,6 +234,8 @@ namespace Tests
 			// Escape opens it without a mission and closes it again; the menu's end of game goes back to the main menu.
 			Play.Do("key Escape");
 			Play.Shows("MenuWindow/generalObjectives/Text: JEZDETE PODLE PRAVIDEL A PLNTE MISE OZNACENE NA MAPE.");
+			Assert.DoesNotContain("missionNameText", Play.Screen());
+			Assert.DoesNotContain(Gui.menuWindow.menuMap.mapContainer.GetComponentsInChildren<RectTransform>(), p => p.name == "missionTargetPrefab");
 			Assert.False(Gui.menuWindow.cancelMissionButton.gameObject.activeSelf);
 			Play.Do("key Escape", "wait 0.5");
 			Assert.False(Gui.menuWindow.gameObject.activeSelf);

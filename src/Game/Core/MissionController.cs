@@ -338,6 +338,7 @@ namespace Game.Core
 			if(checkpoint.MapPOI != null)
 			{
 				CoreController.Instance.gameplay.gameplayGUI.minimap.RemovePOI(checkpoint.MapPOI);
+				CoreController.Instance.gameplay.gameplayGUI.menuWindow.menuMap.RemovePOI(checkpoint.MapPOI);
 			}
 			checkpoints.Remove(checkpoint);
 
@@ -387,6 +388,7 @@ namespace Game.Core
 			}
 
 			CoreController.Instance.gameplay.gameplayGUI.minimap.AddPOI(newCheckpoint.MapPOI, poiConfig);
+			CoreController.Instance.gameplay.gameplayGUI.menuWindow.menuMap.AddPOI(newCheckpoint.MapPOI);
 
 			return newCheckpoint;
 		}
