@@ -107,7 +107,12 @@ namespace Player
 			CarConfigurator configurator = go.AddComponent<CarConfigurator>();
 			configurator.window = Kit.UI<RectTransform>("Window", go.transform);
 			Transform window = configurator.window;
-			Kit.Text("Title", window, "KONFIGURACE AUTA");
+			// The title bar at the window's top drags the window.
+			Text title = Kit.Text("Title", window, "KONFIGURACE AUTA");
+			title.rectTransform.anchoredPosition = new Vector2(0f, 200f);
+			title.rectTransform.sizeDelta = new Vector2(400f, 40f);
+			CityEvent(title.gameObject, EventTriggerType.PointerDown).AddPersistentListener(configurator.PointerDown);
+			CityEvent(title.gameObject, EventTriggerType.PointerUp).AddPersistentListener(configurator.PointerUp);
 			configurator.wheelsPanel = CityConfigPanel<CarConfiguratorWheelsPanel>("Wheels", window);
 			configurator.enginePanel = CityConfigPanel<CarConfiguratorEnginePanel>("Engine", window);
 			configurator.audioPanel = CityConfigPanel<CarConfiguratorAudioPanel>("Audio", window);
@@ -242,7 +247,7 @@ namespace Player
 			screen.sizeDelta = new Vector2(960f, 540f);
 			cinema.player = Kit.UI<RawImage>("Player", screen);
 			Kit.Text("Caption", cinema.player.transform, "PREHRAVA SE VIDEO (KLIKNUTIM ZASTAVITE)");
-			CityClick(cinema.player.gameObject, cinema.VideoClickHandler);
+			CityEvent(cinema.player.gameObject, EventTriggerType.PointerClick).AddPersistentListener(cinema.VideoClickHandler);
 			cinema.moviesList = Kit.UI("Movies", go.transform, typeof(ScrollRect));
 			string[] titles = { "Bezpecna vzdalenost", "Prednost v jizde", "Chodci na prechodu" };
 			for (int i = 0; i < titles.Length; i++)
@@ -252,18 +257,27 @@ namespace Player
 				video.text = Kit.Text("Title", video.transform, titles[i]);
 				video.video = new MovieTexture(1280, 720, 60f + 30f * i);
 				video.video.name = titles[i];
-				CityClick(video.gameObject, video.PointerClickHandler);
+				// In a row above the screen's middle, 300 wide, 320 apart.
+				RectTransform rect = video.GetComponent<RectTransform>();
+				rect.anchoredPosition = new Vector2(-320f + 320f * i, 100f);
+				rect.sizeDelta = new Vector2(300f, 180f);
+				CityEvent(video.gameObject, EventTriggerType.PointerClick).AddPersistentListener(video.PointerClickHandler);
+				CityEvent(video.gameObject, EventTriggerType.PointerEnter).AddPersistentListener(video.PointerOverHandler);
+				CityEvent(video.gameObject, EventTriggerType.PointerExit).AddPersistentListener(video.PointerOutHandler);
 			}
 			Kit.Button("Back", go.transform, "ZPET").onClick.AddPersistentListener(cinema.BackButtonHandler);
 			return cinema;
 		}
 
-		// An event trigger that calls the handler on a click, as the inspector wires it.
-		static void CityClick(GameObject go, UnityEngine.Events.UnityAction handler)
+		// An entry of the object's event trigger for the event, whose callback the inspector wires.
+		static EventTrigger.TriggerEvent CityEvent(GameObject go, EventTriggerType type)
 		{
-			EventTrigger.Entry entry = new EventTrigger.Entry { eventID = EventTriggerType.PointerClick };
-			entry.callback.AddPersistentListener(handler);
-			go.AddComponent<EventTrigger>().triggers.Add(entry);
+			EventTrigger trigger = go.GetComponent<EventTrigger>();
+			if (trigger == null)
+				trigger = go.AddComponent<EventTrigger>();
+			EventTrigger.Entry entry = new EventTrigger.Entry { eventID = type };
+			trigger.triggers.Add(entry);
+			return entry.callback;
 		}
 	}
 }

@@ -206,6 +206,12 @@ namespace Tests
 			Play.Do("console cinema", "key BackQuote");
 			Play.Shows("CinemaWindow/Movies/Video1/Title: Prednost v jizde");
 			Assert.True(Sim.Pause);
+			// The pointer over a video lights it up; moved away, it dims.
+			UnityEngine.UI.Image video = GameObject.Find("CinemaWindow/Movies/Video1").GetComponent<UnityEngine.UI.Image>();
+			Play.Do("mouse 650 470");
+			Assert.Equal(1f, video.color.a);
+			Play.Do("mouse 100 100");
+			Assert.Equal(0.9f, video.color.a);
 			Play.Do("click CinemaWindow/Movies/Video1", "wait 1");
 			Play.Shows("CinemaWindow/Screen/Player/Caption: PREHRAVA SE VIDEO");
 			Assert.False(GameObject.Find("CinemaWindow/Movies"));
@@ -256,6 +262,9 @@ namespace Tests
 			Play.Do("click " + window + "Load");
 			Assert.Equal(1550f, Player.GetComponent<Rigidbody>().mass);
 			Play.Shows(window + "Engine/carWeight/Input/Text: 1550");
+			// The title bar drags the window.
+			Play.Do("mouse 640 560", "press Mouse0", "mouse 700 500", "release Mouse0", "mouse 500 300");
+			Assert.Equal(new Vector2(60f, -60f), GameObject.Find("CarConfigurator(Clone)/Window").GetComponent<RectTransform>().anchoredPosition);
 			Play.Do("click " + window + "Close", "wait 0.1");
 			Assert.Null(GameObject.Find("CarConfigurator(Clone)"));
 		}
