@@ -304,7 +304,10 @@ namespace Tests
 			Assert.True(CoreController.Instance.gameplay.gameplayGUI.crosshair.activeSelf);
 			Play.Do("hold A 0.3");
 			Play.Shows("PositionLabel/Text: -217 x 140");
-			Play.Do("hold D 0.3", "key Return", "wait 0.5");
+			// Walking into the car stops at its side.
+			Play.Do("hold D 0.3", "hold W 1");
+			Play.Shows("PositionLabel/Text: -220 x 140");
+			Play.Do("key Return", "wait 0.5");
 			Play.Shows("; walking");
 			Play.Do("hold Mouse_Y -0.035 1", "key Return", "wait 0.2");
 			Play.Shows("Readout: Car camera FlyIn; driving");

@@ -6,10 +6,15 @@ using UnityEngine;
 /// Walks the transform each frame along inputMoveDirection (world space, length up to 1, set by
 /// FPSInputController) at the movement's maximum speed for that direction: forward, backwards and
 /// sideways speeds are the axes of an ellipse in the object's own frame. The move is horizontal;
-/// the height is kept (no gravity, no jumping: inputJump is only kept).
+/// the height is kept (no gravity, no jumping: inputJump is only kept). As a character controller,
+/// the walker (a sphere of Radius round the transform) stops at the first solid collider in its way.
 /// </summary>
 public class CharacterMotor : MonoBehaviour
 {
+	const float Radius = 0.5f;
+	// The gap kept to a collider the walker stops at, so that the next cast still meets it.
+	const float Skin = 0.05f;
+
 	[Serializable]
 	public class CharacterMotorMovement
 	{
@@ -32,7 +37,16 @@ public class CharacterMotor : MonoBehaviour
 		}
 		direction /= direction.magnitude;
 		float speed = MaxSpeedInDirection(transform.InverseTransformDirection(direction));
-		transform.position += direction * amount * speed * Time.deltaTime;
+		float distance = amount * speed * Time.deltaTime;
+		foreach (RaycastHit hit in Physics.SphereCastAll(new Ray(transform.position, direction), Radius, distance + Skin))
+		{
+			// A collider the walker already stands in (distance 0) lets it walk out.
+			if (!hit.collider.isTrigger && hit.distance > 0.0f && hit.collider.GetComponentInParent<CharacterMotor>() != this)
+			{
+				distance = Mathf.Min(distance, Mathf.Max(hit.distance - Skin, 0.0f));
+			}
+		}
+		transform.position += direction * distance;
 	}
 
 	/// <summary>
