@@ -119,20 +119,5 @@ namespace Player
 			commands.simulatorLoader = controller.simulator.GetComponent<SimulatorLoader>();
 			return console;
 		}
-
-		// Kit.Fill, and each empty field of one of the game's component types gets a fresh child with that
-		// component, filled the same way (for windows made only of panels and fields).
-		static T CityFillDeep<T>(T script) where T : Component
-		{
-			Kit.Fill(script);
-			foreach (System.Reflection.FieldInfo f in script.GetType().GetFields())
-			{
-				if (!typeof(MonoBehaviour).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract || (f.GetValue(script) as Object) != null)
-					continue;
-				Component part = Kit.UI(f.Name, script.transform).AddComponent(f.FieldType);
-				f.SetValue(script, CityFillDeep(part));
-			}
-			return script;
-		}
 	}
 }

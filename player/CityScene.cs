@@ -1,4 +1,4 @@
-// The game scenes city-v-03, Tutorial and Matrix: the city of notes/city.md (ground, pavements, buildings,
+// The game scenes city-v-03, Tutorial and Matrix: the city (ground, pavements, buildings,
 // the crossroads' traffic lights, parking slots, sun, daytime, fading, ambient sound) and the
 // CoreControllerProxy with the CoreController prefab and the player's car prefabs.
 using Game.Core;

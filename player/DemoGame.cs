@@ -154,11 +154,11 @@ namespace Player
 			AICar watched = null;
 			DemoKit.When(() => CoreController.Instance && CoreController.Instance.gameplay.carController.PlayerCar && DemoSimulator.Cars.Count > 0, () =>
 			{
-				CarController cars = CoreController.Instance.gameplay.carController;
+				// As the situations hand the camera to a car: the gameplay released, then started on its camera points.
 				watched = DemoSimulator.Cars[0];
-				cars.DeactivatePlayerCar();
-				cars.ActivateCarCamera(watched.carCameraPoints);
-				DemoSimulator.CarsAreaCulling.CullingTarget = watched.transform;
+				CoreController.Instance.gameplay.Release();
+				CoreController.Instance.gameplay.requestedCarCameraPoints = watched.carCameraPoints;
+				CoreController.Instance.gameplay.Init();
 				Vector3 at = DemoAhead(watched.AICarProxy, 15f);
 				Vector3 eye = at + Vector3.Cross(Vector3.up, watched.AICarProxy.GetAheadDirection(15f)).normalized * 8f + Vector3.up * 5f;
 				DemoScript(at, "Target=DemoCinema;Method=LookAt;Position=" + Mathf.RoundToInt(eye.x) + "," + Mathf.RoundToInt(eye.y) + "," + Mathf.RoundToInt(eye.z));

@@ -27,8 +27,6 @@ namespace Player
 			Engine.RegisterScene("DemoBatching", DemoBatchingScene);
 			Engine.RegisterScene("DemoPhysicalCar", DemoPhysicalCarScene);
 			Engine.RegisterScene("DemoTrash", DemoTrashScene);
-			Engine.RegisterScene("CarAccidentGenerator", CarAccidentGeneratorScene);
-			Engine.RegisterScene("Main", MainScene);
 			Engine.RegisterScene("PedestrianModelTest", PedestrianModelTestScene);
 			Engine.RegisterScene("MeshRemover", MeshRemoverScene);
 			Engine.RegisterScene("OcclusionCamera", OcclusionCameraScene);
@@ -216,23 +214,6 @@ namespace Player
 			DemoKit.Readout(() => "Bins off their places by up to " + DemoKit.Format(trash.positions == null ? 0f
 				: Enumerable.Range(0, bins.Length).Max(i => Vector3.Distance(bins[i].transform.position, trash.positions[i])))
 				+ " m, physics " + (bins[0].isKinematic ? "frozen" : "on"));
-		}
-
-		// The ground (layer Ground) seen from above: a click on it is tested for a ground hit, which the
-		// component then leaves unused.
-		static void CarAccidentGeneratorScene()
-		{
-			Persistent();
-			DemoKit.Camera(new Vector3(0f, 30f, 0f), new Vector3(90f, 0f, 0f));
-			DemoKit.Box("Ground", null, new Vector3(0f, -0.5f, 0f), new Vector3(100f, 1f, 100f), LayerMask.NameToLayer("Ground"));
-			Kit.Add<Game.CarAccidentGenerator>("AccidentGenerator");
-		}
-
-		// The empty component Game.Main on an object.
-		static void MainScene()
-		{
-			Persistent();
-			Kit.Add<Game.Main>("Main");
 		}
 
 		// A pedestrian model with an Animator: the IMGUI buttons Idle, Walk and Run set its parameters.

@@ -25,7 +25,7 @@ namespace Player
 			Canvas canvas = Kit.Canvas();
 			Transform root = canvas.transform;
 			// The picker wakes before GarageMain, which hides it at once, so its Awake never runs later over the colour
-			// ChangeColor sets (analysis 5 G7).
+			// ChangeColor sets.
 			ColorPicker picker = GaragePicker(root, canvas);
 			CarPanel panel = GaragePanel(root);
 			PopupMessage popup = Popup(root);

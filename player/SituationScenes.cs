@@ -1,4 +1,4 @@
-// Test scenes of issue 7's components: `scene DorrotraTestu` runs the exam converter (its readout tells what
+// Test scenes of the exam converter and the intro camera: `scene DorrotraTestu` runs the exam converter (its readout tells what
 // it wrote on the desktop), `scene RotationalCamera` is the city watched by the intro orbit camera until
 // Space (its readout tells the car camera's mode, the fly-in and the walking).
 using System;

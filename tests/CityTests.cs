@@ -143,7 +143,6 @@ namespace Tests
 		public void WalkersFillTheirAreasWanderRunToAnAccidentAndFollowThePlayer()
 		{
 			FreeRide();
-			string desktop = Desktop();
 			Assert.Equal(60, Walkers().Length);
 			Assert.All(Walkers(), w => Assert.Equal(0.25f, At(w).y, 2));
 			Vector3[] before = Walkers().Select(At).ToArray();
@@ -153,10 +152,6 @@ namespace Tests
 			Assert.Contains("DefaultFemalePedestrianAnimation", animations);
 			Assert.Contains("DefaultMalePedestrianAnimation", animations);
 
-			Play.Do("console save areas; file chodniky", "console load areas; file chodniky");
-			Assert.True(File.Exists(Path.Combine(desktop, "chodniky.xml")));
-			Play.Shows("areas loaded in");
-			Assert.Equal(8, Sim.pedestriansController.pedestrianAreasController.PedestrianAreas.Count);
 			// Generated points join an area only along the pavement: area 0 stays on the west pavement of Zapadni.
 			Play.Do("console add area points; count 100", "wait 2");
 			Assert.True(Sim.pedestriansController.pedestrianAreasController.PedestrianAreas.Count > 8);

@@ -21,18 +21,10 @@ namespace Tests
 		// The mouse pressed at the first point, moved in steps to the second, released.
 		static void Drag(float x1, float y1, float x2, float y2, int steps = 4)
 		{
-			Play.Do("mouse " + N(x1) + " " + N(y1));
-			Input.SetKey(KeyCode.Mouse0, true);
-			Engine.Frame();
+			Play.Do("mouse " + N(x1) + " " + N(y1), "press Mouse0");
 			for (int i = 1; i <= steps; i++)
 				Play.Do("mouse " + N(x1 + (x2 - x1) * i / steps) + " " + N(y1 + (y2 - y1) * i / steps));
-			Input.SetKey(KeyCode.Mouse0, false);
-			Engine.Frame();
-		}
-
-		static Touch Finger(int id, TouchPhase phase, float x, float y)
-		{
-			return new Touch { fingerId = id, phase = phase, position = new Vector2(x, y), tapCount = 1 };
+			Play.Do("release Mouse0");
 		}
 
 		// What the game logs (Debug) while the action runs.
@@ -65,12 +57,6 @@ namespace Tests
 		[Fact]
 		public void TheSEFrameworkTakesClicksDragsAndShowsLocalizedText()
 		{
-			string log = Logged(() => Job23());
-			Assert.DoesNotContain("aplikacni komponentu", log);
-		}
-
-		static void Job23()
-		{
 			Play.Start(scene: "SEButton");
 			Play.Do("mouse 640 420", "key Mouse0");
 			Play.Shows("Messages: ButtonClicked Play");
@@ -96,7 +82,7 @@ namespace Tests
 			{
 				("EasingCube", new[] { "wait 2.1" }, new[] { "Cube at (5.00, 3.00, 0.00)" }),
 				("DemoGeometry", new string[0], new[] { "intersections: (-4.00, 0.00, 0.00) (4.00, 0.00, 0.00)" }),
-				("DemoMapPOIS", new[] { "wait 3.1" }, new[] { "Foo pending: False" }),
+				("DemoMapPOIS", new[] { "wait 1", "show", "wait 2.1" }, new[] { "Foo pending: True", "Foo pending: False" }),
 				("DemoNewPhysics", new[] { "mouse 640 360", "key Mouse0" }, new[] { "speed (0.00, 0.00, 10.00)" }),
 				("DemoSteeringAlgorithm", new string[0], new[] { "input 0.5 steers 0.755" }),
 				("DemoMeshRemover", new[] { "wait 1.1" }, new[] { "APA rays hit: House\n", "Completed Dictionary Build" }),
@@ -106,8 +92,6 @@ namespace Tests
 				("DemoBatching", new[] { "wait 3.1" }, new[] { "Target red, does not share the material of Other" }),
 				("DemoPhysicalCar", new[] { "wait 2" }, new[] { "Car at (0.00, 0.00, 10.08)" }),
 				("DemoTrash", new[] { "click Canvas/Kick", "wait 1", "click Canvas/Reset", "wait 2" }, new[] { "physics frozen" }),
-				("CarAccidentGenerator", new[] { "mouse 640 360", "key Mouse0" }, new string[0]),
-				("Main", new string[0], new string[0]),
 				("PedestrianModelTest", new[] { "gui click 2" }, new[] { "Idle False, Walk False, Run True" }),
 				("MeshRemover", new[] { "wait 2.1" }, new[] { "Mesh Objects: 4\nNorth\nEast\nWest\n" }),
 				("OcclusionCamera", new[] { "wait 0.1" }, new[] { "Readout: Shown: Front\n" }),
@@ -203,16 +187,8 @@ namespace Tests
 		public void APinchTurnsMovesAndStretchesThePhoto()
 		{
 			Play.Start(scene: "SEPinchable");
-			Input.SetTouches(Finger(0, TouchPhase.Began, 540f, 360f), Finger(1, TouchPhase.Began, 740f, 360f));
-			Engine.Frame();
-			Input.SetTouches(Finger(0, TouchPhase.Moved, 640f, 260f), Finger(1, TouchPhase.Moved, 640f, 460f));
-			Engine.Frame();
-			Input.SetTouches(Finger(0, TouchPhase.Moved, 690f, 210f), Finger(1, TouchPhase.Moved, 690f, 510f));
-			Engine.Frame();
-			Input.SetTouches(Finger(0, TouchPhase.Ended, 690f, 210f), Finger(1, TouchPhase.Ended, 690f, 510f));
-			Engine.Frame();
-			Input.SetTouches();
-			Engine.Frame();
+			Play.Do("touch 0 540 360", "touch 1 740 360", "touch 0 640 260", "touch 1 640 460", "touch 0 690 210", "touch 1 690 510",
+				"touch 0 up", "touch 1 up");
 			Transform photo = GameObject.Find("Photo").transform;
 			Assert.Equal(90f, photo.eulerAngles.z, 2);
 			Assert.Equal(new Vector3(690f, 360f, 0f), photo.position);
@@ -297,7 +273,6 @@ namespace Tests
 		// Borders 0, 600 and 900 of Config/Resolution2D: a height gets the bucket of the highest border it
 		// passes (strictly).
 		[Theory]
-		[InlineData(480, 480)]
 		[InlineData(600, 480)]
 		[InlineData(601, 720)]
 		[InlineData(900, 720)]

@@ -43,18 +43,25 @@ namespace Tests
 			return desktop;
 		}
 
-		// The mouse moved to where the editor's camera shows the point.
+		// The mouse moved to where the editor's camera shows the point: the screen point whose ray meets the
+		// point's height there, found by Newton steps from the screen's centre.
 		static string Mouse(Vector3 at)
 		{
-			Vector3 p = Camera.main.WorldToScreenPoint(at);
+			Vector2 p = new Vector2(640f, 360f);
+			for (int i = 0; i < 6; i++)
+			{
+				Vector3 g = Ground(p.x, p.y, at.y), gx = Ground(p.x + 1f, p.y, at.y) - g, gy = Ground(p.x, p.y + 1f, at.y) - g, d = at - g;
+				float det = gx.x * gy.z - gx.z * gy.x;
+				p += new Vector2((d.x * gy.z - d.z * gy.x) / det, (gx.x * d.z - gx.z * d.x) / det);
+			}
 			return string.Format(CultureInfo.InvariantCulture, "mouse {0:R} {1:R}", p.x, p.y);
 		}
 
-		// The point of the ground under a screen point.
-		static Vector3 Ground(float x, float y)
+		// The point of the ground (or of the given height) under a screen point.
+		static Vector3 Ground(float x, float y, float height = 0f)
 		{
 			Ray ray = Camera.main.ScreenPointToRay(new Vector3(x, y, 0f));
-			return ray.GetPoint(-ray.origin.y / ray.direction.y);
+			return ray.GetPoint((height - ray.origin.y) / ray.direction.y);
 		}
 
 		// The command that clicks (or types into) the last frame's IMGUI control with this text.
@@ -109,7 +116,7 @@ namespace Tests
 			Vector3 to = node.Position + new Vector3(-10f, 0f, 5f);
 			Drag(node.Position, to);
 			Assert.Equal(to, node.Position);
-			Assert.Equal(to.x, Graph.edges[0].lineRenderer.GetPosition(0).x, 3);
+			Assert.Equal(Graph.edges[0].sourceEdge.Point(0.5f), Graph.edges[0].geometry.transform.position);
 
 			// Selecting the trigger opens its window; Del removes it; Esc closes the mission point's window.
 			Play.Do(Mouse(Model.Triggers[0].Position), "key Mouse0");
@@ -193,7 +200,6 @@ namespace Tests
 			start = centre.position;
 			Drag(start, start + shift);
 			Assert.True((centre.position - (start + shift)).magnitude < 0.01f, "the occlusion centre at " + centre.position);
-			Assert.Equal(centre.position.x + 150f, Graph.occlusionCenter.lineRenderer.GetPosition(0).x, 2);
 			Assert.Same(centre, CoreController.Instance.simulator.CarsAreaCulling.CullingTarget);
 		}
 
@@ -249,7 +255,7 @@ namespace Tests
 			Assert.All(Graph.edges, e => Assert.True(e.startNode != null && e.endNode != null, "edge " + e.sourceEdge.Id + " has its nodes"));
 
 			// Removing a merged node removes its edges, so the saved level loads again.
-			Node node = Model.Graph.Nodes.Skip(2).OrderBy(n => (Camera.main.WorldToScreenPoint(n.Position) - new Vector3(640f, 360f, 0f)).magnitude).First();
+			Node node = Model.Graph.Nodes.Skip(2).OrderBy(n => (n.Position - Ground(640f, 360f)).magnitude).First();
 			int edges = Model.Graph.Edges.Count(e => e.StartNode == node || e.EndNode == node);
 			Assert.True(edges > 0);
 			Play.Do(Mouse(node.Position), "key Mouse0", "key Delete");

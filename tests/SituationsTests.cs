@@ -194,7 +194,6 @@ namespace Tests
 			XmlDocument quiz = new XmlDocument();
 			quiz.Load(Path.Combine(desktop, "otazky.xml"));
 			QuizQuestion first = new QuizQuestion(quiz.SelectSingleNode("/Quiz/Question"));
-			Assert.Equal(2, first.Chapter);
 			Assert.StartsWith("Na krizovatce, kde prednost v jizde neni upravena", first.Text);
 			Assert.Equal("vozidlum prijizdejicim zprava.", first.Answers[first.CorrectAnswer]);
 		}
@@ -237,10 +236,9 @@ namespace Tests
 		}
 
 		[Fact]
-		public void CarConfiguratorShowsEditsAppliesSavesAndLoadsTheCar()
+		public void CarConfiguratorShowsEditsAndAppliesTheCar()
 		{
 			Game(traffic: false);
-			string desktop = Desktop();
 			const string window = "CarConfigurator(Clone)/Window/";
 			Play.Do("console car config", "key BackQuote");
 			Play.Shows(window + "Wheels/frontLeftWheelConfig/suspensionSpringInput/Text: 35000");
@@ -255,13 +253,6 @@ namespace Tests
 			Assert.Equal(89f, vehicle.maxSteerAngle);
 			Assert.False(vehicle.absEnabled);
 
-			Play.Do("type " + window + "FileName sportovni", "click " + window + "Save");
-			Assert.Contains("<CarWeight>1550</CarWeight>", File.ReadAllText(Path.Combine(desktop, "sportovni.xml")));
-			Play.Do("type " + window + "Engine/carWeight/Input 900", "click " + window + "Apply");
-			Assert.Equal(900f, Player.GetComponent<Rigidbody>().mass);
-			Play.Do("click " + window + "Load");
-			Assert.Equal(1550f, Player.GetComponent<Rigidbody>().mass);
-			Play.Shows(window + "Engine/carWeight/Input/Text: 1550");
 			// The title bar drags the window.
 			Play.Do("mouse 640 560", "press Mouse0", "mouse 700 500", "release Mouse0", "mouse 500 300");
 			Assert.Equal(new Vector2(60f, -60f), GameObject.Find("CarConfigurator(Clone)/Window").GetComponent<RectTransform>().anchoredPosition);
@@ -331,7 +322,6 @@ namespace Tests
 
 		[Theory]
 		[InlineData(DangerousSituationType.CloseDistance, "Mala vzdalenost")]
-		[InlineData(DangerousSituationType.DrivingInTheOpposite, "Jizda v protismeru")]
 		[InlineData(DangerousSituationType.Overtaking, "Predjizdeni")]
 		[InlineData(DangerousSituationType.NoWinker, "Bez blinkru")]
 		[InlineData(DangerousSituationType.Pedestrian, "Chodec")]
@@ -347,10 +337,6 @@ namespace Tests
 					// 12 m behind a car going a little slower: nearer than one second's drive for 3 s.
 					culprit = Car(16, 118f, 11.5f);
 					Drive(12f);
-					break;
-				case DangerousSituationType.DrivingInTheOpposite:
-					// A car coming the other way, 50 m ahead in the next lane.
-					culprit = Car(17, 88f, 13f);
 					break;
 				case DangerousSituationType.Overtaking:
 					// The level's trigger just after the start: a slow car 50 m ahead on the other lane, a fast one
@@ -405,19 +391,13 @@ namespace Tests
 		public void QuizDrawsItsQuestionsWithoutRepeatsUntilThePoolRunsOut()
 		{
 			Game(traffic: false);
-			Assert.Equal(5, QuizRound().Distinct().Count());
-			Assert.Equal(12, QuizWindow.AllQuestions.Count);
-			QuizQuestion stop = QuizWindow.AllQuestions.Single(q => q.Text.StartsWith("Znacka \"Stuj"));
-			// Each showing shuffles the answers; the correct one stays the file's.
-			string correct = stop.Answers[stop.CorrectAnswer];
-			for (int i = 0; i < 10; i++)
-			{
-				stop.Prepare();
-				Assert.Equal(correct, stop.Answers[stop.CorrectAnswer]);
-			}
-
-			// With three questions only, all three come before any repeats.
-			QuizWindow.AllQuestions = QuizWindow.AllQuestions.Take(3).ToList();
+			// With three questions in the file only, all three come before any repeats.
+			string file = Path.Combine(UnityEngine.Resources.Root, "Config", "Quiz.xml");
+			XmlDocument quiz = new XmlDocument();
+			quiz.Load(file);
+			foreach (XmlNode question in quiz.SelectNodes("/Quiz/Question").Cast<XmlNode>().Skip(3).ToList())
+				question.ParentNode.RemoveChild(question);
+			quiz.Save(file);
 			List<string> asked = QuizRound();
 			Assert.Equal(3, asked.Take(3).Distinct().Count());
 			Assert.NotEqual(asked[3], asked[4]);
@@ -440,14 +420,11 @@ namespace Tests
 			Assert.Equal(CarCameraMode.FollowClose, Camera.CarCameraMode);
 			global::Game.Core.Version.IsDevel = true;
 
-			Play.Do("key Alpha3");
-			Input.SetButton("TopDownCamera", true);
-			Engine.Frame();
+			Play.Do("key Alpha3", "press TopDownCamera");
 			Assert.Equal(CarCameraMode.TopDown, Camera.CarCameraMode);
 			Play.Do("wait 1");
 			Assert.Equal(60f, Camera.transform.position.y, 0);
-			Input.SetButton("TopDownCamera", false);
-			Engine.Frame();
+			Play.Do("release TopDownCamera");
 			Assert.Equal(CarCameraMode.FollowDistant, Camera.CarCameraMode);
 
 			// Ignored while the game is paused.

@@ -220,7 +220,7 @@ namespace Tests
 			Engine.Frame();
 			Assert.Equal(1, simulator.NumberOfCars);
 			Engine.Run(1f);
-			// Layer 1 has no AI car in Cars.xml, so only layer 0 fills.
+			// This simulator holds the prefab of layer 0's car only, so only layer 0 fills.
 			Assert.Equal(20, simulator.NumberOfCars);
 			Assert.All(simulator.Cars, c => Assert.Equal(0, c.CarConfig.Layer));
 			Assert.All(simulator.Cars, c => Assert.Contains(c.AICarProxy, simulator.TrafficModel.Cars));

@@ -4,16 +4,14 @@ using System.Xml;
 namespace Game.Core
 {
 	/// <summary>
-	/// One quiz question read from a Question element of the quiz file: Category, Chapter, Text and
-	/// up to three Answer elements, the correct one marked correct="true" (the format
+	/// One quiz question read from a Question element of the quiz file: its Text and up to three
+	/// Answer elements, the correct one marked correct="true" (the format
 	/// Dorrotra.DorrotraTestu writes).
 	/// </summary>
 	public class QuizQuestion
 	{
 		public QuizQuestion(XmlNode questionNode)
 		{
-			Category = ParseInt(questionNode.SelectSingleNode("./Category"));
-			Chapter = ParseInt(questionNode.SelectSingleNode("./Chapter"));
 			XmlNode textNode = questionNode.SelectSingleNode("./Text");
 			Text = textNode != null ? textNode.InnerText.Trim() : string.Empty;
 
@@ -28,10 +26,6 @@ namespace Game.Core
 				Answers.Add(answerNodes[i].InnerText.Trim());
 			}
 		}
-
-		public int Category { get; private set; }
-
-		public int Chapter { get; private set; }
 
 		public string Text { get; private set; }
 
@@ -63,15 +57,6 @@ namespace Game.Core
 					CorrectAnswer = i;
 				}
 			}
-		}
-
-		private static int ParseInt(XmlNode node)
-		{
-			int value;
-			if (node != null && int.TryParse(node.InnerText.Trim(), out value)) {
-				return value;
-			}
-			return 0;
 		}
 	}
 }

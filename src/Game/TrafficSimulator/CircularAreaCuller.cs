@@ -152,7 +152,7 @@ namespace Game.TrafficSimulator {
 
 			Vector3 pointOnEdge = Vector3.zero, finalVelocity = Vector3.zero;
 
-			float angleBetweenPoints, finalAngleBetweenPoints, inaccuracy;
+			float angleBetweenPoints, finalAngleBetweenPoints;
 
 			Edge edge = graph.ClosestEdgeDirectionAngle (
 				            point,

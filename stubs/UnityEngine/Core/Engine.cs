@@ -36,7 +36,6 @@ namespace UnityEngine
 
 		public static string LoadedScene { get; private set; } = "";
 
-		public static int LoadedSceneIndex { get; private set; }
 
 		public static bool QuitRequested { get; internal set; }
 
@@ -126,7 +125,6 @@ namespace UnityEngine
 				if (!go.destroyed && go.transform.parent == null && !go.dontDestroyOnLoad)
 					DestroyNow(go);
 			LoadedScene = name;
-			LoadedSceneIndex = scenes.Keys.ToList().IndexOf(name);
 			Build(build);
 		}
 

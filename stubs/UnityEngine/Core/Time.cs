@@ -16,8 +16,6 @@ namespace UnityEngine
 
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 
-		public static float fixedTime { get; private set; }
-
 		public static int frameCount { get; private set; }
 
 		public static float realtimeSinceStartup
@@ -46,7 +44,6 @@ namespace UnityEngine
 			scale = 1f;
 			time = 0f;
 			unscaledTime = 0f;
-			fixedTime = 0f;
 			frameCount = 0;
 			deltaTime = unscaledDeltaTime = 1f / 60f;
 		}

@@ -78,8 +78,6 @@ namespace UnityEngine
 		}
 
 		public static Color color { get; set; } = Color.white;
-		public static Color backgroundColor { get; set; } = Color.white;
-		public static Color contentColor { get; set; } = Color.white;
 		public static bool enabled { get; set; } = true;
 		public static int depth { get; set; }
 		public static bool changed { get; set; }
@@ -165,8 +163,6 @@ namespace UnityEngine
 			defaultSkin = new GUISkin();
 			currentSkin = defaultSkin;
 			color = Color.white;
-			backgroundColor = Color.white;
-			contentColor = Color.white;
 			enabled = true;
 			depth = 0;
 			changed = false;

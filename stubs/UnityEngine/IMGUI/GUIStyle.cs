@@ -41,12 +41,10 @@ namespace UnityEngine
 		public GUIStyleState active { get; set; }
 		public GUIStyleState focused { get; set; }
 		public GUIStyleState onNormal { get; set; }
-		public GUIStyleState onHover { get; set; }
 		public GUIStyleState onActive { get; set; }
 		public GUIStyleState onFocused { get; set; }
 
 		public TextAnchor alignment { get; set; }
-		public bool wordWrap { get; set; }
 
 		public GUIStyle()
 		{
@@ -56,7 +54,6 @@ namespace UnityEngine
 			active = new GUIStyleState();
 			focused = new GUIStyleState();
 			onNormal = new GUIStyleState();
-			onHover = new GUIStyleState();
 			onActive = new GUIStyleState();
 			onFocused = new GUIStyleState();
 		}
@@ -65,7 +62,7 @@ namespace UnityEngine
 		{
 			this.name = name;
 			this.alignment = alignment;
-			foreach (GUIStyleState s in new[] { normal, hover, active, focused, onNormal, onHover, onActive, onFocused })
+			foreach (GUIStyleState s in new[] { normal, hover, active, focused, onNormal, onActive, onFocused })
 				s.textColor = textColor;
 		}
 
@@ -90,10 +87,8 @@ namespace UnityEngine
 			toggle = new GUIStyle("toggle", TextAnchor.UpperLeft, text);
 			window = new GUIStyle("window", TextAnchor.UpperCenter, text);
 			box = new GUIStyle("box", TextAnchor.UpperCenter, text);
-			textField = new GUIStyle("textfield", TextAnchor.UpperLeft, text);
-			textArea = new GUIStyle("textarea", TextAnchor.UpperLeft, text);
-			label.wordWrap = true;
-			textArea.wordWrap = true;
+			Slot("textfield", new GUIStyle("textfield", TextAnchor.UpperLeft, text));
+			Slot("textarea", new GUIStyle("textarea", TextAnchor.UpperLeft, text));
 		}
 
 		GUIStyle Slot(string key, GUIStyle value)
@@ -114,8 +109,6 @@ namespace UnityEngine
 		public GUIStyle toggle { get { return Get("toggle"); } set { Slot("toggle", value); } }
 		public GUIStyle window { get { return Get("window"); } set { Slot("window", value); } }
 		public GUIStyle box { get { return Get("box"); } set { Slot("box", value); } }
-		public GUIStyle textField { get { return Get("textfield"); } set { Slot("textfield", value); } }
-		public GUIStyle textArea { get { return Get("textarea"); } set { Slot("textarea", value); } }
 
 		// The skin's own style by its built-in name ("Label", "Toggle", "Button", "Window", "Box",
 		// "TextField", "TextArea"; case does not matter, as in Unity). An unknown name logs a warning and

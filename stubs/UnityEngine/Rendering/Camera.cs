@@ -119,12 +119,6 @@ namespace UnityEngine
 			return new Vector3(p.width != 0f ? (position.x - p.x) / p.width : 0f, p.height != 0f ? (position.y - p.y) / p.height : 0f, position.z);
 		}
 
-		public Vector3 ViewportToScreenPoint(Vector3 position)
-		{
-			Rect p = pixelRect;
-			return new Vector3(p.x + position.x * p.width, p.y + position.y * p.height, position.z);
-		}
-
 		// The camera-space point (x right, y up, z forward) that the viewport point shows at the given depth.
 		Vector3 ViewportToLocal(Vector3 viewport, float z)
 		{
@@ -135,42 +129,9 @@ namespace UnityEngine
 			return new Vector3(nx * tanHalf * aspect * z, ny * tanHalf * z, z);
 		}
 
-		Vector3 LocalToViewport(Vector3 local)
-		{
-			float nx, ny;
-			if (orthographic)
-			{
-				nx = local.x / (orthographicSize * aspect);
-				ny = local.y / orthographicSize;
-			}
-			else
-			{
-				float tanHalf = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-				nx = local.x / (local.z * tanHalf * aspect);
-				ny = local.y / (local.z * tanHalf);
-			}
-			return new Vector3((nx + 1f) * 0.5f, (ny + 1f) * 0.5f, local.z);
-		}
-
 		Vector3 LocalToWorld(Vector3 local)
 		{
 			return transform.position + transform.rotation * local;
-		}
-
-		Vector3 WorldToLocal(Vector3 world)
-		{
-			return Quaternion.Inverse(transform.rotation) * (world - transform.position);
-		}
-
-		// z of the result is the distance in front of the camera, in world units.
-		public Vector3 WorldToViewportPoint(Vector3 position)
-		{
-			return LocalToViewport(WorldToLocal(position));
-		}
-
-		public Vector3 WorldToScreenPoint(Vector3 position)
-		{
-			return ViewportToScreenPoint(WorldToViewportPoint(position));
 		}
 
 		// z of the argument is the distance in front of the camera.

@@ -64,15 +64,7 @@ namespace UnityEngine
 
 		public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f, 1f);
 
-		public static float ambientIntensity { get; set; } = 1f;
-
 		public static Material skybox { get; set; }
-
-		public static float haloStrength { get; set; } = 0.5f;
-
-		public static float flareStrength { get; set; } = 1f;
-
-		public static float flareFadeSpeed { get; set; } = 3f;
 
 		// The scene's lighting as a new run starts (Engine.Reset).
 		internal static void Reset()
@@ -84,11 +76,7 @@ namespace UnityEngine
 			fogStartDistance = 0f;
 			fogEndDistance = 300f;
 			ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
-			ambientIntensity = 1f;
 			skybox = null;
-			haloStrength = 0.5f;
-			flareStrength = 1f;
-			flareFadeSpeed = 3f;
 		}
 	}
 

@@ -41,16 +41,6 @@ namespace UnityEngine
 			points[index] = position;
 		}
 
-		public Vector3 GetPosition(int index)
-		{
-			if (index < 0 || index >= points.Length)
-			{
-				Debug.LogError("LineRenderer.GetPosition index out of bounds!");
-				return Vector3.zero;
-			}
-			return points[index];
-		}
-
 		[Obsolete("Use startWidth and endWidth instead.")]
 		public void SetWidth(float start, float end)
 		{
