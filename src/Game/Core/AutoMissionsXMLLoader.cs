@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 namespace Game.Core
 {
@@ -58,7 +59,7 @@ namespace Game.Core
 			{
 				Id = int.Parse(locationNode.Attributes["id"].Value),
 				Name = locationNode.Attributes["name"].Value,
-				Weight = float.Parse(locationNode.Attributes["weight"].Value),
+				Weight = float.Parse(locationNode.Attributes["weight"].Value, CultureInfo.InvariantCulture),
                 From = locationNode.Attributes["from"].Value,
                 To = locationNode.Attributes["to"].Value
 			};
@@ -82,7 +83,7 @@ namespace Game.Core
 			AutoMissionObject missionObject = new AutoMissionObject();
 			missionObject.Id = int.Parse(objectNode.Attributes["id"].Value);
 			missionObject.Text = objectNode.Attributes["text"].Value;
-			missionObject.Weight = float.Parse(objectNode.Attributes["weight"].Value);
+			missionObject.Weight = float.Parse(objectNode.Attributes["weight"].Value, CultureInfo.InvariantCulture);
 			string from = objectNode.Attributes["from"].Value;
 			string to = objectNode.Attributes["to"].Value;
 			missionObject.From = FilterMissionLocations(from, missionLocations);
@@ -108,7 +109,7 @@ namespace Game.Core
 			AutoMissionTask missionTask = new AutoMissionTask();
 			missionTask.Id = int.Parse(taskNode.Attributes["id"].Value);
 			missionTask.Text = taskNode.Attributes["text"].Value;
-			missionTask.Weight = float.Parse(taskNode.Attributes["weight"].Value);
+			missionTask.Weight = float.Parse(taskNode.Attributes["weight"].Value, CultureInfo.InvariantCulture);
 			string objects = taskNode.Attributes["objects"].Value;
 			string from = taskNode.Attributes["from"].Value;
 			string to = taskNode.Attributes["to"].Value;
