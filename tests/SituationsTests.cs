@@ -2,6 +2,7 @@
 // the exam converter, the cinema, the car configurator, the cameras and walking; then the rules they rest on.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -475,6 +476,32 @@ namespace Tests
 			Application.logMessageReceived -= log;
 			Assert.Single(errors);
 			Assert.Equal(150f, vehicle.maxSpeedForward);
+		}
+
+		[Fact]
+		public void OnAMachineWithADecimalCommaTheCarsLoadAndASavedCarConfigReadsBack()
+		{
+			CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+			comma.NumberFormat.NumberDecimalSeparator = ",";
+			comma.NumberFormat.NumberGroupSeparator = "\u00a0";
+			CultureInfo.CurrentCulture = comma;
+			try
+			{
+				Game(traffic: false);
+				Assert.Contains("<WheelDampingRate>0.25</WheelDampingRate>", Serialized(CarsConfig.GetCarConfig(CarType.SkodaFabia).SimulationConfig));
+				Desktop();
+				CarSimulationConfig saved = new CarSimulationConfig();
+				saved.InitFromPlayerCar(Player);
+				const string window = "CarConfigurator(Clone)/Window/";
+				Play.Do("console car config", "key BackQuote", "type " + window + "FileName auto.xml", "click " + window + "Save", "click " + window + "Load");
+				CarSimulationConfig loaded = new CarSimulationConfig();
+				loaded.InitFromPlayerCar(Player);
+				Assert.Equal(Serialized(saved), Serialized(loaded));
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+			}
 		}
 
 		static string Serialized(CarSimulationConfig config)

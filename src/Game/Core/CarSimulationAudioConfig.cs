@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 using System.Text;
 
 using Game.TrafficSimulator;
@@ -32,29 +33,29 @@ namespace Game.Core
 
 		/// <summary>
 		/// Every child element must be present, or the lookup returns null and reading InnerText
-		/// throws. float.Parse uses the current culture, the same as ToString in Serialize, so
-		/// files move between machines only when the locales share a decimal separator.
+		/// throws. Numbers are read and written in the invariant culture, so files move between
+		/// machines whatever their locales.
 		/// </summary>
 		public void Deserialize(XmlNode node)
 		{
-			idleRpm = float.Parse(node.SelectSingleNode("./IdleRpm").InnerText);
-			idlePitch = float.Parse(node.SelectSingleNode("./IdlePitch").InnerText);
-			idleVolume = float.Parse(node.SelectSingleNode("./IdleVolume").InnerText);
-			maxRpm = float.Parse(node.SelectSingleNode("./MaxRpm").InnerText);
-			maxPitch = float.Parse(node.SelectSingleNode("./MaxPitch").InnerText);
-			maxVolume = float.Parse(node.SelectSingleNode("./MaxVolume").InnerText);
-			throttleRpmBoost = float.Parse(node.SelectSingleNode("./ThrottleRpmBoost").InnerText);
-			throttleVolumeBoost = float.Parse(node.SelectSingleNode("./ThrottleVolumeBoost").InnerText);
-			wheelsToEngineRatio = float.Parse(node.SelectSingleNode("./WheelsToEngineRatio").InnerText);			
+			idleRpm = float.Parse(node.SelectSingleNode("./IdleRpm").InnerText, CultureInfo.InvariantCulture);
+			idlePitch = float.Parse(node.SelectSingleNode("./IdlePitch").InnerText, CultureInfo.InvariantCulture);
+			idleVolume = float.Parse(node.SelectSingleNode("./IdleVolume").InnerText, CultureInfo.InvariantCulture);
+			maxRpm = float.Parse(node.SelectSingleNode("./MaxRpm").InnerText, CultureInfo.InvariantCulture);
+			maxPitch = float.Parse(node.SelectSingleNode("./MaxPitch").InnerText, CultureInfo.InvariantCulture);
+			maxVolume = float.Parse(node.SelectSingleNode("./MaxVolume").InnerText, CultureInfo.InvariantCulture);
+			throttleRpmBoost = float.Parse(node.SelectSingleNode("./ThrottleRpmBoost").InnerText, CultureInfo.InvariantCulture);
+			throttleVolumeBoost = float.Parse(node.SelectSingleNode("./ThrottleVolumeBoost").InnerText, CultureInfo.InvariantCulture);
+			wheelsToEngineRatio = float.Parse(node.SelectSingleNode("./WheelsToEngineRatio").InnerText, CultureInfo.InvariantCulture);			
 			// Gears is stored as a float, but ApplyToPlayerCar truncates it to an int, so 4.9
 			// becomes 4.
-			gears = float.Parse(node.SelectSingleNode("./Gears").InnerText);
-			gearDownRpm = float.Parse(node.SelectSingleNode("./GearDownRpm").InnerText);
-			gearUpRpm = float.Parse(node.SelectSingleNode("./GearUpRpm").InnerText);
-			gearUpRpmRate = float.Parse(node.SelectSingleNode("./GearUpRpmRate").InnerText);
-			gearDownRpmRate = float.Parse(node.SelectSingleNode("./GearDownRpmRate").InnerText);
-			volumeChangeRateUp = float.Parse(node.SelectSingleNode("./VolumeChangeRateUp").InnerText);
-			volumeChangeRateDown = float.Parse(node.SelectSingleNode("./VolumeChangeRateDown").InnerText);
+			gears = float.Parse(node.SelectSingleNode("./Gears").InnerText, CultureInfo.InvariantCulture);
+			gearDownRpm = float.Parse(node.SelectSingleNode("./GearDownRpm").InnerText, CultureInfo.InvariantCulture);
+			gearUpRpm = float.Parse(node.SelectSingleNode("./GearUpRpm").InnerText, CultureInfo.InvariantCulture);
+			gearUpRpmRate = float.Parse(node.SelectSingleNode("./GearUpRpmRate").InnerText, CultureInfo.InvariantCulture);
+			gearDownRpmRate = float.Parse(node.SelectSingleNode("./GearDownRpmRate").InnerText, CultureInfo.InvariantCulture);
+			volumeChangeRateUp = float.Parse(node.SelectSingleNode("./VolumeChangeRateUp").InnerText, CultureInfo.InvariantCulture);
+			volumeChangeRateDown = float.Parse(node.SelectSingleNode("./VolumeChangeRateDown").InnerText, CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>
@@ -63,22 +64,22 @@ namespace Game.Core
 		/// </summary>
 		public void Serialize(StringBuilder xmlText, int leadingSpaces)
 		{
-			XmlUtils.GenerateCustomTag(xmlText, "IdleRpm", idleRpm.ToString(), leadingSpaces, false);
-			XmlUtils.GenerateCustomTag(xmlText, "IdlePitch", idlePitch.ToString(), leadingSpaces, false);
-			XmlUtils.GenerateCustomTag(xmlText, "IdleVolume", idleVolume.ToString(), leadingSpaces, false);
-			XmlUtils.GenerateCustomTag(xmlText, "MaxRpm", maxRpm.ToString(), leadingSpaces, false);
-			XmlUtils.GenerateCustomTag(xmlText, "MaxPitch", maxPitch.ToString(), leadingSpaces, false);
-			XmlUtils.GenerateCustomTag(xmlText, "MaxVolume", maxVolume.ToString(), leadingSpaces, false);
-			XmlUtils.GenerateCustomTag(xmlText, "ThrottleRpmBoost", throttleRpmBoost.ToString(), leadingSpaces, false);
-			XmlUtils.GenerateCustomTag(xmlText, "ThrottleVolumeBoost", throttleVolumeBoost.ToString(), leadingSpaces, false);
-			XmlUtils.GenerateCustomTag(xmlText, "WheelsToEngineRatio", wheelsToEngineRatio.ToString(), leadingSpaces, false);
-			XmlUtils.GenerateCustomTag(xmlText, "Gears", gears.ToString(), leadingSpaces, false);
-			XmlUtils.GenerateCustomTag(xmlText, "GearDownRpm", gearDownRpm.ToString(), leadingSpaces, false);
-			XmlUtils.GenerateCustomTag(xmlText, "GearUpRpm", gearUpRpm.ToString(), leadingSpaces, false);
-			XmlUtils.GenerateCustomTag(xmlText, "GearUpRpmRate", gearUpRpmRate.ToString(), leadingSpaces, false);
-			XmlUtils.GenerateCustomTag(xmlText, "GearDownRpmRate", gearDownRpmRate.ToString(), leadingSpaces, false);
-			XmlUtils.GenerateCustomTag(xmlText, "VolumeChangeRateUp", volumeChangeRateUp.ToString(), leadingSpaces, false);
-			XmlUtils.GenerateCustomTag(xmlText, "VolumeChangeRateDown", volumeChangeRateDown.ToString(), leadingSpaces, false);
+			XmlUtils.GenerateCustomTag(xmlText, "IdleRpm", idleRpm.ToString(CultureInfo.InvariantCulture), leadingSpaces, false);
+			XmlUtils.GenerateCustomTag(xmlText, "IdlePitch", idlePitch.ToString(CultureInfo.InvariantCulture), leadingSpaces, false);
+			XmlUtils.GenerateCustomTag(xmlText, "IdleVolume", idleVolume.ToString(CultureInfo.InvariantCulture), leadingSpaces, false);
+			XmlUtils.GenerateCustomTag(xmlText, "MaxRpm", maxRpm.ToString(CultureInfo.InvariantCulture), leadingSpaces, false);
+			XmlUtils.GenerateCustomTag(xmlText, "MaxPitch", maxPitch.ToString(CultureInfo.InvariantCulture), leadingSpaces, false);
+			XmlUtils.GenerateCustomTag(xmlText, "MaxVolume", maxVolume.ToString(CultureInfo.InvariantCulture), leadingSpaces, false);
+			XmlUtils.GenerateCustomTag(xmlText, "ThrottleRpmBoost", throttleRpmBoost.ToString(CultureInfo.InvariantCulture), leadingSpaces, false);
+			XmlUtils.GenerateCustomTag(xmlText, "ThrottleVolumeBoost", throttleVolumeBoost.ToString(CultureInfo.InvariantCulture), leadingSpaces, false);
+			XmlUtils.GenerateCustomTag(xmlText, "WheelsToEngineRatio", wheelsToEngineRatio.ToString(CultureInfo.InvariantCulture), leadingSpaces, false);
+			XmlUtils.GenerateCustomTag(xmlText, "Gears", gears.ToString(CultureInfo.InvariantCulture), leadingSpaces, false);
+			XmlUtils.GenerateCustomTag(xmlText, "GearDownRpm", gearDownRpm.ToString(CultureInfo.InvariantCulture), leadingSpaces, false);
+			XmlUtils.GenerateCustomTag(xmlText, "GearUpRpm", gearUpRpm.ToString(CultureInfo.InvariantCulture), leadingSpaces, false);
+			XmlUtils.GenerateCustomTag(xmlText, "GearUpRpmRate", gearUpRpmRate.ToString(CultureInfo.InvariantCulture), leadingSpaces, false);
+			XmlUtils.GenerateCustomTag(xmlText, "GearDownRpmRate", gearDownRpmRate.ToString(CultureInfo.InvariantCulture), leadingSpaces, false);
+			XmlUtils.GenerateCustomTag(xmlText, "VolumeChangeRateUp", volumeChangeRateUp.ToString(CultureInfo.InvariantCulture), leadingSpaces, false);
+			XmlUtils.GenerateCustomTag(xmlText, "VolumeChangeRateDown", volumeChangeRateDown.ToString(CultureInfo.InvariantCulture), leadingSpaces, false);
 		}
 
 		/// <summary>

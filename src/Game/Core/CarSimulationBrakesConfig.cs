@@ -1,4 +1,5 @@
 using System.Text;
+using System.Globalization;
 using System.Xml;
 using Game.TrafficSimulator;
 
@@ -23,16 +24,16 @@ namespace Game.Core
 
         /// <summary>
         /// Every child element must be present: a missing one makes SelectSingleNode return null
-        /// and the InnerText read throws. float.Parse uses the current culture.
+        /// and the InnerText read throws. float.Parse uses the invariant culture.
         /// </summary>
         public void Deserialize(XmlNode node)
         {
-            maxBrakeForce = float.Parse(node.SelectSingleNode("./MaxBrakeForce").InnerText);
-            brakeForceToMaxSlip = float.Parse(node.SelectSingleNode("./BrakeForceToMaxSlip").InnerText);
+            maxBrakeForce = float.Parse(node.SelectSingleNode("./MaxBrakeForce").InnerText, CultureInfo.InvariantCulture);
+            brakeForceToMaxSlip = float.Parse(node.SelectSingleNode("./BrakeForceToMaxSlip").InnerText, CultureInfo.InvariantCulture);
             brakeMode = node.SelectSingleNode("./BrakeMode").InnerText;
-            maxBrake = float.Parse(node.SelectSingleNode("./MaxBrake").InnerText);
+            maxBrake = float.Parse(node.SelectSingleNode("./MaxBrake").InnerText, CultureInfo.InvariantCulture);
             handbrakeMode = node.SelectSingleNode("./HandbrakeMode").InnerText;
-            maxHandbrake = float.Parse(node.SelectSingleNode("./MaxHandbrake").InnerText);
+            maxHandbrake = float.Parse(node.SelectSingleNode("./MaxHandbrake").InnerText, CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -42,12 +43,12 @@ namespace Game.Core
         /// </summary>
         public void Serialize(StringBuilder xmlText, int leadingSpaces)
         {
-            Utils.XmlUtils.GenerateCustomTag(xmlText, "MaxBrakeForce", maxBrakeForce.ToString(), leadingSpaces);
-            Utils.XmlUtils.GenerateCustomTag(xmlText, "BrakeForceToMaxSlip", brakeForceToMaxSlip.ToString(), leadingSpaces);
+            Utils.XmlUtils.GenerateCustomTag(xmlText, "MaxBrakeForce", maxBrakeForce.ToString(CultureInfo.InvariantCulture), leadingSpaces);
+            Utils.XmlUtils.GenerateCustomTag(xmlText, "BrakeForceToMaxSlip", brakeForceToMaxSlip.ToString(CultureInfo.InvariantCulture), leadingSpaces);
             Utils.XmlUtils.GenerateCustomTag(xmlText, "BrakeMode", brakeMode.ToString(), leadingSpaces);
-            Utils.XmlUtils.GenerateCustomTag(xmlText, "MaxBrake", maxBrake.ToString(), leadingSpaces);
+            Utils.XmlUtils.GenerateCustomTag(xmlText, "MaxBrake", maxBrake.ToString(CultureInfo.InvariantCulture), leadingSpaces);
             Utils.XmlUtils.GenerateCustomTag(xmlText, "HandbrakeMode", handbrakeMode.ToString(), leadingSpaces);
-            Utils.XmlUtils.GenerateCustomTag(xmlText, "MaxHandbrake", maxHandbrake.ToString(), leadingSpaces);
+            Utils.XmlUtils.GenerateCustomTag(xmlText, "MaxHandbrake", maxHandbrake.ToString(CultureInfo.InvariantCulture), leadingSpaces);
         }
 
         /// <summary>

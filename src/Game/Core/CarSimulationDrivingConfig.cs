@@ -1,4 +1,5 @@
 using System.Text;
+using System.Globalization;
 using System.Xml;
 using Game.TrafficSimulator;
 
@@ -28,21 +29,21 @@ namespace Game.Core
         public void Deserialize(XmlNode node)
         {
             tcEnabled = bool.Parse(node.SelectSingleNode("./TcEnabled").InnerText);
-            tcRatio = float.Parse(node.SelectSingleNode("./TcRatio").InnerText);
+            tcRatio = float.Parse(node.SelectSingleNode("./TcRatio").InnerText, CultureInfo.InvariantCulture);
             absEnabled = bool.Parse(node.SelectSingleNode("./AbsEnabled").InnerText);
-            absRatio = float.Parse(node.SelectSingleNode("./AbsRatio").InnerText);
+            absRatio = float.Parse(node.SelectSingleNode("./AbsRatio").InnerText, CultureInfo.InvariantCulture);
             espEnabled = bool.Parse(node.SelectSingleNode("./EspEnabled").InnerText);
-            espRatio = float.Parse(node.SelectSingleNode("./EspRatio").InnerText);
+            espRatio = float.Parse(node.SelectSingleNode("./EspRatio").InnerText, CultureInfo.InvariantCulture);
         }
 
         public void Serialize(StringBuilder xmlText, int leadingSpaces)
         {
             Utils.XmlUtils.GenerateCustomTag(xmlText, "TcEnabled", tcEnabled.ToString(), leadingSpaces);
-            Utils.XmlUtils.GenerateCustomTag(xmlText, "TcRatio", tcRatio.ToString(), leadingSpaces);
+            Utils.XmlUtils.GenerateCustomTag(xmlText, "TcRatio", tcRatio.ToString(CultureInfo.InvariantCulture), leadingSpaces);
             Utils.XmlUtils.GenerateCustomTag(xmlText, "AbsEnabled", absEnabled.ToString(), leadingSpaces);
-            Utils.XmlUtils.GenerateCustomTag(xmlText, "AbsRatio", absRatio.ToString(), leadingSpaces);
+            Utils.XmlUtils.GenerateCustomTag(xmlText, "AbsRatio", absRatio.ToString(CultureInfo.InvariantCulture), leadingSpaces);
             Utils.XmlUtils.GenerateCustomTag(xmlText, "EspEnabled", espEnabled.ToString(), leadingSpaces);
-            Utils.XmlUtils.GenerateCustomTag(xmlText, "EspRatio", espRatio.ToString(), leadingSpaces);
+            Utils.XmlUtils.GenerateCustomTag(xmlText, "EspRatio", espRatio.ToString(CultureInfo.InvariantCulture), leadingSpaces);
         }
 
         public void InitFromPlayerCar(PlayerCar playerCar)

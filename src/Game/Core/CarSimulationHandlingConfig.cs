@@ -1,4 +1,5 @@
 using System.Text;
+using System.Globalization;
 using System.Xml;
 using Game.TrafficSimulator;
 using UnityEngine;
@@ -28,24 +29,24 @@ namespace Game.Core
         /// </summary>
         public void Deserialize(XmlNode node)
         {
-            carWeight = float.Parse(node.SelectSingleNode("./CarWeight").InnerText);
-            tireFriction = float.Parse(node.SelectSingleNode("./TireFriction").InnerText);
-            antiRoll = float.Parse(node.SelectSingleNode("./AntiRoll").InnerText);
-            maxSteerAngle = float.Parse(node.SelectSingleNode("./MaxSteerAngle").InnerText);
-            aeroDrag = float.Parse(node.SelectSingleNode("./AeroDrag").InnerText);
-            aeroDownForce = float.Parse(node.SelectSingleNode("./AeroDownForce").InnerText);
-            aeroAppPointOffset = float.Parse(node.SelectSingleNode("./AeroAppPointOffset").InnerText);
+            carWeight = float.Parse(node.SelectSingleNode("./CarWeight").InnerText, CultureInfo.InvariantCulture);
+            tireFriction = float.Parse(node.SelectSingleNode("./TireFriction").InnerText, CultureInfo.InvariantCulture);
+            antiRoll = float.Parse(node.SelectSingleNode("./AntiRoll").InnerText, CultureInfo.InvariantCulture);
+            maxSteerAngle = float.Parse(node.SelectSingleNode("./MaxSteerAngle").InnerText, CultureInfo.InvariantCulture);
+            aeroDrag = float.Parse(node.SelectSingleNode("./AeroDrag").InnerText, CultureInfo.InvariantCulture);
+            aeroDownForce = float.Parse(node.SelectSingleNode("./AeroDownForce").InnerText, CultureInfo.InvariantCulture);
+            aeroAppPointOffset = float.Parse(node.SelectSingleNode("./AeroAppPointOffset").InnerText, CultureInfo.InvariantCulture);
         }
 
         public void Serialize(StringBuilder xmlText, int leadingSpaces)
         {
-            Utils.XmlUtils.GenerateCustomTag(xmlText, "CarWeight", carWeight.ToString(), leadingSpaces);
-            Utils.XmlUtils.GenerateCustomTag(xmlText, "TireFriction", tireFriction.ToString(), leadingSpaces);
-            Utils.XmlUtils.GenerateCustomTag(xmlText, "AntiRoll", antiRoll.ToString(), leadingSpaces);
-            Utils.XmlUtils.GenerateCustomTag(xmlText, "MaxSteerAngle", maxSteerAngle.ToString(), leadingSpaces);
-            Utils.XmlUtils.GenerateCustomTag(xmlText, "AeroDrag", aeroDrag.ToString(), leadingSpaces);
-            Utils.XmlUtils.GenerateCustomTag(xmlText, "AeroDownForce", aeroDownForce.ToString(), leadingSpaces);
-            Utils.XmlUtils.GenerateCustomTag(xmlText, "AeroAppPointOffset", aeroAppPointOffset.ToString(), leadingSpaces);
+            Utils.XmlUtils.GenerateCustomTag(xmlText, "CarWeight", carWeight.ToString(CultureInfo.InvariantCulture), leadingSpaces);
+            Utils.XmlUtils.GenerateCustomTag(xmlText, "TireFriction", tireFriction.ToString(CultureInfo.InvariantCulture), leadingSpaces);
+            Utils.XmlUtils.GenerateCustomTag(xmlText, "AntiRoll", antiRoll.ToString(CultureInfo.InvariantCulture), leadingSpaces);
+            Utils.XmlUtils.GenerateCustomTag(xmlText, "MaxSteerAngle", maxSteerAngle.ToString(CultureInfo.InvariantCulture), leadingSpaces);
+            Utils.XmlUtils.GenerateCustomTag(xmlText, "AeroDrag", aeroDrag.ToString(CultureInfo.InvariantCulture), leadingSpaces);
+            Utils.XmlUtils.GenerateCustomTag(xmlText, "AeroDownForce", aeroDownForce.ToString(CultureInfo.InvariantCulture), leadingSpaces);
+            Utils.XmlUtils.GenerateCustomTag(xmlText, "AeroAppPointOffset", aeroAppPointOffset.ToString(CultureInfo.InvariantCulture), leadingSpaces);
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System.Text;
+using System.Globalization;
 using System.Xml;
 using Game.TrafficSimulator;
 
@@ -26,22 +27,22 @@ namespace Game.Core
         /// </summary>
         public void Deserialize(XmlNode node)
         {
-            maxSpeedForward = float.Parse(node.SelectSingleNode("./MaxSpeedForward").InnerText);
-            maxSpeedReverse = float.Parse(node.SelectSingleNode("./MaxSpeedReverse").InnerText);
-            maxDriveForce = float.Parse(node.SelectSingleNode("./MaxDriveForce").InnerText);
-            maxDriveSlip = float.Parse(node.SelectSingleNode("./MaxDriveSlip").InnerText);
-            driveForceToMaxSlip = float.Parse(node.SelectSingleNode("./DriveForceToMaxSlip").InnerText);
-            forceCurveShape = float.Parse(node.SelectSingleNode("./ForceCurveShape").InnerText);
+            maxSpeedForward = float.Parse(node.SelectSingleNode("./MaxSpeedForward").InnerText, CultureInfo.InvariantCulture);
+            maxSpeedReverse = float.Parse(node.SelectSingleNode("./MaxSpeedReverse").InnerText, CultureInfo.InvariantCulture);
+            maxDriveForce = float.Parse(node.SelectSingleNode("./MaxDriveForce").InnerText, CultureInfo.InvariantCulture);
+            maxDriveSlip = float.Parse(node.SelectSingleNode("./MaxDriveSlip").InnerText, CultureInfo.InvariantCulture);
+            driveForceToMaxSlip = float.Parse(node.SelectSingleNode("./DriveForceToMaxSlip").InnerText, CultureInfo.InvariantCulture);
+            forceCurveShape = float.Parse(node.SelectSingleNode("./ForceCurveShape").InnerText, CultureInfo.InvariantCulture);
         }
 
         public void Serialize(StringBuilder xmlText, int leadingSpaces)
         {
-            Utils.XmlUtils.GenerateCustomTag(xmlText, "MaxSpeedForward", maxSpeedForward.ToString(), leadingSpaces);
-            Utils.XmlUtils.GenerateCustomTag(xmlText, "MaxSpeedReverse", maxSpeedReverse.ToString(), leadingSpaces);
-            Utils.XmlUtils.GenerateCustomTag(xmlText, "MaxDriveForce", maxDriveForce.ToString(), leadingSpaces);
-            Utils.XmlUtils.GenerateCustomTag(xmlText, "MaxDriveSlip", maxDriveSlip.ToString(), leadingSpaces);
-            Utils.XmlUtils.GenerateCustomTag(xmlText, "DriveForceToMaxSlip", driveForceToMaxSlip.ToString(), leadingSpaces);
-            Utils.XmlUtils.GenerateCustomTag(xmlText, "ForceCurveShape", forceCurveShape.ToString(), leadingSpaces);
+            Utils.XmlUtils.GenerateCustomTag(xmlText, "MaxSpeedForward", maxSpeedForward.ToString(CultureInfo.InvariantCulture), leadingSpaces);
+            Utils.XmlUtils.GenerateCustomTag(xmlText, "MaxSpeedReverse", maxSpeedReverse.ToString(CultureInfo.InvariantCulture), leadingSpaces);
+            Utils.XmlUtils.GenerateCustomTag(xmlText, "MaxDriveForce", maxDriveForce.ToString(CultureInfo.InvariantCulture), leadingSpaces);
+            Utils.XmlUtils.GenerateCustomTag(xmlText, "MaxDriveSlip", maxDriveSlip.ToString(CultureInfo.InvariantCulture), leadingSpaces);
+            Utils.XmlUtils.GenerateCustomTag(xmlText, "DriveForceToMaxSlip", driveForceToMaxSlip.ToString(CultureInfo.InvariantCulture), leadingSpaces);
+            Utils.XmlUtils.GenerateCustomTag(xmlText, "ForceCurveShape", forceCurveShape.ToString(CultureInfo.InvariantCulture), leadingSpaces);
         }
 
         /// <summary>

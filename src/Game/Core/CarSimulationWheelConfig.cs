@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text;
 using System.Xml;
 using Game.TrafficSimulator;
@@ -32,12 +33,12 @@ namespace Game.Core
         /// </summary>
         public void Deserialize(XmlNode node)
         {
-            mass = float.Parse(node.SelectSingleNode("./Mass").InnerText);
-            wheelDampingRate = float.Parse(node.SelectSingleNode("./WheelDampingRate").InnerText);
-            suspensionDistance = float.Parse(node.SelectSingleNode("./SuspensionDistance").InnerText);
-            forceAppPointDistance = float.Parse(node.SelectSingleNode("./ForceAppPointDistance").InnerText);
-            spring = float.Parse(node.SelectSingleNode("./Spring").InnerText);
-            damper = float.Parse(node.SelectSingleNode("./Damper").InnerText);
+            mass = float.Parse(node.SelectSingleNode("./Mass").InnerText, CultureInfo.InvariantCulture);
+            wheelDampingRate = float.Parse(node.SelectSingleNode("./WheelDampingRate").InnerText, CultureInfo.InvariantCulture);
+            suspensionDistance = float.Parse(node.SelectSingleNode("./SuspensionDistance").InnerText, CultureInfo.InvariantCulture);
+            forceAppPointDistance = float.Parse(node.SelectSingleNode("./ForceAppPointDistance").InnerText, CultureInfo.InvariantCulture);
+            spring = float.Parse(node.SelectSingleNode("./Spring").InnerText, CultureInfo.InvariantCulture);
+            damper = float.Parse(node.SelectSingleNode("./Damper").InnerText, CultureInfo.InvariantCulture);
             steer = bool.Parse(node.SelectSingleNode("./Steer").InnerText);
             drive = bool.Parse(node.SelectSingleNode("./Drive").InnerText);
             brake = bool.Parse(node.SelectSingleNode("./Brake").InnerText);
@@ -46,12 +47,12 @@ namespace Game.Core
 
         public void Serialize(StringBuilder xmlText, int leadingSpaces)
         {
-            Utils.XmlUtils.GenerateCustomTag(xmlText, "Mass", mass.ToString(), leadingSpaces);
-            Utils.XmlUtils.GenerateCustomTag(xmlText, "WheelDampingRate", wheelDampingRate.ToString(), leadingSpaces);
-            Utils.XmlUtils.GenerateCustomTag(xmlText, "SuspensionDistance", suspensionDistance.ToString(), leadingSpaces);
-            Utils.XmlUtils.GenerateCustomTag(xmlText, "ForceAppPointDistance", forceAppPointDistance.ToString(), leadingSpaces);
-            Utils.XmlUtils.GenerateCustomTag(xmlText, "Spring", spring.ToString(), leadingSpaces);
-            Utils.XmlUtils.GenerateCustomTag(xmlText, "Damper", damper.ToString(), leadingSpaces);
+            Utils.XmlUtils.GenerateCustomTag(xmlText, "Mass", mass.ToString(CultureInfo.InvariantCulture), leadingSpaces);
+            Utils.XmlUtils.GenerateCustomTag(xmlText, "WheelDampingRate", wheelDampingRate.ToString(CultureInfo.InvariantCulture), leadingSpaces);
+            Utils.XmlUtils.GenerateCustomTag(xmlText, "SuspensionDistance", suspensionDistance.ToString(CultureInfo.InvariantCulture), leadingSpaces);
+            Utils.XmlUtils.GenerateCustomTag(xmlText, "ForceAppPointDistance", forceAppPointDistance.ToString(CultureInfo.InvariantCulture), leadingSpaces);
+            Utils.XmlUtils.GenerateCustomTag(xmlText, "Spring", spring.ToString(CultureInfo.InvariantCulture), leadingSpaces);
+            Utils.XmlUtils.GenerateCustomTag(xmlText, "Damper", damper.ToString(CultureInfo.InvariantCulture), leadingSpaces);
             Utils.XmlUtils.GenerateCustomTag(xmlText, "Steer", steer.ToString(), leadingSpaces);
             Utils.XmlUtils.GenerateCustomTag(xmlText, "Drive", drive.ToString(), leadingSpaces);
             Utils.XmlUtils.GenerateCustomTag(xmlText, "Brake", brake.ToString(), leadingSpaces);
