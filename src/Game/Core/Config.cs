@@ -38,9 +38,9 @@ namespace Game.Core {
 		public static float GetFloat (string key) {
 			if (dictionary == null) InitDictionary ();
 			if (dictionary.ContainsKey (key)) {
-				// float.Parse uses the current culture and throws on malformed text. Only a
+				// float.Parse uses the invariant culture and throws on malformed text. Only a
 				// missing key falls back to 0.
-				return float.Parse (dictionary [key]);
+				return float.Parse (dictionary [key], System.Globalization.CultureInfo.InvariantCulture);
 			} else {
 				return 0.0f ;
 			}
