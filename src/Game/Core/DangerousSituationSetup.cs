@@ -31,9 +31,14 @@ namespace Game.Core {
 
 		public void ApplyProbability () {
 			if (dangerousSituation != null) {
-				// float.Parse throws on non-numeric input. The value is clamped to 0..1, so "150"
+				// Non-numeric input keeps the current probability and restores the field. The value is clamped to 0..1, so "150"
 				// becomes 1.0 and is rewritten as "100".
-				float prob = float.Parse (probInput.text) / 100;
+				float prob;
+				if (!float.TryParse (probInput.text, out prob)) {
+					probInput.text = Mathf.Round (dangerousSituation.Probability * 100) + string.Empty;
+					return;
+				}
+				prob = prob / 100;
 				if (prob > 1.0f) {
 					prob = 1.0f;  
 				}
