@@ -437,6 +437,7 @@ namespace Game.Core
 				{
 					// The one second delay gives the animated checkpoint removal time to play
 					// before the completion screen.
+					CoreController.Instance.gameplay.gameplayGUI.stopWatch.CancelTimer();
 					Invoke("MissionCompleted", 1.0f);
 				}
 				else
