@@ -204,6 +204,23 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AnObjectNarrowsOnlyItsOwnMissionsStartAndTheTasksKeepTheirLocations()
+		{
+			// Parcels (object 1) leave only from the post office (location 3).
+			Play.Start(setup: () =>
+			{
+				string file = Path.Combine(UnityEngine.Resources.Root, "Config", "AutoMissions.xml");
+				File.WriteAllText(file, File.ReadAllText(file).Replace("text=\"balik\" weight=\"2\" from=\"\"", "text=\"balik\" weight=\"2\" from=\"3\""));
+			});
+			MissionGenerator generator = new MissionGenerator();
+			List<string> descriptions = Enumerable.Range(0, 60).Select(i => generator.GenerateSimpleMission(new List<Vector3>()))
+				.Where(m => m != null).Select(m => m.Description).ToList();
+			Assert.All(descriptions.Where(d => d.Contains("balik")), d => Assert.Contains("z posty", d));
+			Assert.Contains(descriptions, d => d.StartsWith("Odvez nakup z obchodu") || d.StartsWith("Odvez nakup ze skladu"));
+			Assert.Equal(3, AutoMissions.MissionTasks[0].From.Count);
+		}
+
+		[Fact]
 		public void CancelOpensTheMenuWithAccountMissionAndMapThatEndsTheMissionAndTheGame()
 		{
 			City(CoreControllerProxy.PresetAsGameplay, "hrac@example.com", 3000);

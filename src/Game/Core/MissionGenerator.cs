@@ -49,8 +49,8 @@ namespace Game.Core
             if (missionTask == null)
                 return null;
             // get locations that can happen
-            List<AutoMissionLocation> fromLocations = missionTask.From;
-            List<AutoMissionLocation> toLocations = missionTask.To;
+            List<AutoMissionLocation> fromLocations = new List<AutoMissionLocation>(missionTask.From);
+            List<AutoMissionLocation> toLocations = new List<AutoMissionLocation>(missionTask.To);
 
             // randomly pick missionObject
             AutoMissionObject missionObject = GetRandomMissionObject(missionTask.Objects);
