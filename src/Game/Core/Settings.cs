@@ -30,73 +30,73 @@ namespace Game.Core
         public static bool UseLayerCullDistances
         {
             get { if (!loaded) Load(); return useLayerCullDistances; }
-            set { useLayerCullDistances = value; Save(); }
+            set { if (!loaded) Load(); useLayerCullDistances = value; Save(); }
         }
 
         public static float[] LayerCullDistances
         {
             get { if (!loaded) Load(); return layerCullDistances; }
-            set { layerCullDistances = value; Save(); }
+            set { if (!loaded) Load(); layerCullDistances = value; Save(); }
         }
 
         public static float FarClipPlane
         {
             get { if (!loaded) Load(); return Settings.farClipPlane; }
-            set { Settings.farClipPlane = value; Save(); }
+            set { if (!loaded) Load(); Settings.farClipPlane = value; Save(); }
         }
 
         public static float SteerAngleRange
         {
             get { if (!loaded) Load(); return Settings.steerAngleRange; }
-            set { Settings.steerAngleRange = value; Save(); }
+            set { if (!loaded) Load(); Settings.steerAngleRange = value; Save(); }
         }
 
         public static bool LayerCullSpherical
         {
             get { if (!loaded) Load(); return layerCullSpherical; }
-            set { layerCullSpherical = value; Save(); }
+            set { if (!loaded) Load(); layerCullSpherical = value; Save(); }
         }
 
         public static bool Fog
         {
             get { if (!loaded) Load(); return fog; }
-            set { fog = value; Save(); }
+            set { if (!loaded) Load(); fog = value; Save(); }
         }
 
         public static bool Shadows
         {
             get { if (!loaded) Load(); return shadows; }
-            set { Settings.shadows = value; Save(); }
+            set { if (!loaded) Load(); Settings.shadows = value; Save(); }
         }
 
         public static bool Music
         {
             get { if (!loaded) Load(); return music; }
-            set { Settings.music = value; Save(); }
+            set { if (!loaded) Load(); Settings.music = value; Save(); }
         }
 
         public static bool SoundFX
         {
             get { if (!loaded) Load(); return soundFX; }
-            set { Settings.soundFX = value; Save(); }
+            set { if (!loaded) Load(); Settings.soundFX = value; Save(); }
         }
 
         public static bool AmbientSoundFX
         {
             get { if (!loaded) Load(); return ambientSoundFX; }
-            set { Settings.ambientSoundFX = value; Save(); }
+            set { if (!loaded) Load(); Settings.ambientSoundFX = value; Save(); }
         }
 
         public static bool Skidmarks
         {
             get { if (!loaded) Load(); return skidmarks; }
-            set { Settings.skidmarks = value; Save(); }
+            set { if (!loaded) Load(); Settings.skidmarks = value; Save(); }
         }
 
         public static int Daytime
         {
             get { if (!loaded) Load(); return daytime; }
-            set { Settings.daytime = value; Save(); }
+            set { if (!loaded) Load(); Settings.daytime = value; Save(); }
         }
 
         /// <summary>
