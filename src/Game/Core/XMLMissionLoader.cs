@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace Game.Core
@@ -148,12 +149,20 @@ namespace Game.Core
 
         private Vector3 ParseVector3(XmlNode vector3Node)
         {
-            // float.Parse uses the current culture, so the decimal separator must match how the
-            // file was written.
-            float x = float.Parse(vector3Node.SelectSingleNode("./X").InnerText);
-            float y = float.Parse(vector3Node.SelectSingleNode("./Y").InnerText);
-            float z = float.Parse(vector3Node.SelectSingleNode("./Z").InnerText);
+            // Values are read with the invariant culture first, falling back to the current
+            // culture for files written with a locale-specific decimal separator.
+            float x = ParseFloat(vector3Node.SelectSingleNode("./X").InnerText);
+            float y = ParseFloat(vector3Node.SelectSingleNode("./Y").InnerText);
+            float z = ParseFloat(vector3Node.SelectSingleNode("./Z").InnerText);
             return new Vector3(x, y, z);
+        }
+
+        private static float ParseFloat(string text)
+        {
+            float value;
+            if (float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+                return value;
+            return float.Parse(text, CultureInfo.CurrentCulture);
         }
 
     }
