@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 
@@ -115,11 +116,11 @@ namespace Game.Core
         private void GenerateVector3(StringBuilder xmlText, string tag, Vector3 vector, int leadingSpaces)
         {
             GenerateSpaces(xmlText, leadingSpaces); xmlText.Append("<"); xmlText.Append(tag); xmlText.AppendLine(">");
-            // Floats are appended with the current culture, which can write a comma decimal
-            // separator that a loader in another culture misreads.
-            GenerateSpaces(xmlText, leadingSpaces + TabSize); xmlText.Append("<X>"); xmlText.Append(vector.x); xmlText.AppendLine("</X>");
-            GenerateSpaces(xmlText, leadingSpaces + TabSize); xmlText.Append("<Y>"); xmlText.Append(vector.y); xmlText.AppendLine("</Y>");
-            GenerateSpaces(xmlText, leadingSpaces + TabSize); xmlText.Append("<Z>"); xmlText.Append(vector.z); xmlText.AppendLine("</Z>");
+            // Floats are appended with the invariant culture, so the decimal separator is always
+            // a point whatever the machine's culture.
+            GenerateSpaces(xmlText, leadingSpaces + TabSize); xmlText.Append("<X>"); xmlText.Append(vector.x.ToString(CultureInfo.InvariantCulture)); xmlText.AppendLine("</X>");
+            GenerateSpaces(xmlText, leadingSpaces + TabSize); xmlText.Append("<Y>"); xmlText.Append(vector.y.ToString(CultureInfo.InvariantCulture)); xmlText.AppendLine("</Y>");
+            GenerateSpaces(xmlText, leadingSpaces + TabSize); xmlText.Append("<Z>"); xmlText.Append(vector.z.ToString(CultureInfo.InvariantCulture)); xmlText.AppendLine("</Z>");
             GenerateSpaces(xmlText, leadingSpaces); xmlText.Append("</"); xmlText.Append(tag); xmlText.AppendLine(">");
         }
 
