@@ -2,6 +2,7 @@ namespace Game
 {
 	using Game.Core;
 	using Game.TrafficSimulator;
+	using System.Globalization;
 	using UnityEngine;
 
 	public class DemoCinema : MonoBehaviour
@@ -45,9 +46,9 @@ namespace Game
 				string[] parts = options.Parameters["Position"].Split(',');
 				if (parts.Length == 3)
 				{
-					float x = float.Parse(parts[0]);
-					float y = float.Parse(parts[1]);
-					float z = float.Parse(parts[2]);
+					float x = float.Parse(parts[0], CultureInfo.InvariantCulture);
+					float y = float.Parse(parts[1], CultureInfo.InvariantCulture);
+					float z = float.Parse(parts[2], CultureInfo.InvariantCulture);
 					position = new Vector3(x, y, z);
 				}
 			}
@@ -68,6 +69,10 @@ namespace Game
 				return;
 			}
 			if (!CoreController.Instance.gameplay.carController.ControlsAICar(options.AICar))
+			{
+				return;
+			}
+			if (lookedAtCar != options.AICar)
 			{
 				return;
 			}
