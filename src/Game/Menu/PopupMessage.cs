@@ -60,13 +60,14 @@ namespace Game.Menu
     public void Close()
     {
       AudioController.PlayClick();
-      if (closeDelegate != null)
-      {
-        closeDelegate();
-      }
-      // Delegates run before the popup closes, so a callback can open another popup only when
-      // closeType is Deactivate and it uses this same object after CloseSelf clears its delegates.
+      PopupCloseDelegate callback = closeDelegate;
+      // The popup closes before its delegate runs, so a callback can open another popup on this
+      // same object when closeType is Deactivate without CloseSelf clearing it.
       CloseSelf();
+      if (callback != null)
+      {
+        callback();
+      }
     }
 
     public void Yes()
