@@ -113,6 +113,7 @@ namespace Game.Server
 			// reported as ResponseMismatch.
 			try {
 				XmlDocument doc = new XmlDocument ();
+				doc.XmlResolver = null;
 				doc.LoadXml (response);
 				
 				success = Boolean.Parse (doc.SelectSingleNode ("/Response/Success").InnerText);
