@@ -133,6 +133,7 @@ namespace Game.Server
 			
 			try {
 				XmlDocument doc = new XmlDocument ();
+				doc.XmlResolver = null;
 				doc.LoadXml (response);
 				
 				success = Boolean.Parse (doc.SelectSingleNode ("/Response/Success").InnerText);
