@@ -165,9 +165,9 @@ namespace Game.Situations
 	        }
         	else
         	{
-	        	// On reset carA is warped to offset 8 on edge 6, while a new car is added at
+	        	// On reset carA is warped to offset 3 on edge 6, where a new car is added at
 	        	// offset 3.
-	        	carA.WarpTo(startEdge, 8f);
+	        	carA.WarpTo(startEdge, 3f);
         	}
 
 			carA.carMovement.SetInstantSpeed(0f);
