@@ -13,9 +13,10 @@ namespace Game.Timers
 
 		public TimerManager ()
 		{
-			// Validate runs here as well, so a manager added by hand still creates the shared list
-			// before any timer is made.
-			Validate();
+			// A manager added by hand creates the shared list here, so no second hidden manager is
+			// made before any timer.
+			if (timers == null)
+				timers = new List<Timer>();
 		}
 
 		public static Timer CreateTimer(float delay, long repeatCount)
@@ -39,8 +40,9 @@ namespace Game.Timers
 		{
 			Validate();
 
-			for (int i = 0; i < timers.Count; i++)
-				timers[i].Update(deltaTime);
+			Timer[] current = timers.ToArray();
+			for (int i = 0; i < current.Length; i++)
+				current[i].Update(deltaTime);
 		}
 
 		/// <summary>
