@@ -35,7 +35,7 @@ namespace Game.Traffic
 		public const float EdgeArrivingTimeLimit = 3.0f;
 
 		/// <summary>
-		/// The constructors and WarpTo dereference aiCar, so it must be set before the car is moved
+		/// WarpTo and the movement code dereference aiCar, so it must be set before the car is moved
 		/// or warped.
 		/// </summary>
 		private TrafficSimulator.AICar aiCar;
@@ -341,12 +341,6 @@ namespace Game.Traffic
 					if (ignoredLockedEdges[PrevEdge] == LockedEdgeIgnoreType.ExitTime)
 						RemoveIgnoreLockedEdge(PrevEdge);
 				}
-
-				if (this.Edge != null && ignoredLockedEdges.ContainsKey(this.Edge))
-				{
-					if (ignoredLockedEdges[this.Edge] == LockedEdgeIgnoreType.EnterTime)
-						RemoveIgnoreLockedEdge(this.Edge);
-				}
 				
 				if (this.Edge != null)
 				{
@@ -379,6 +373,12 @@ namespace Game.Traffic
 				if (this.Edge != null && EdgeLocked(this.Edge))
 				{
 					this.edgeLocked = true;
+				}
+
+				if (this.Edge != null && ignoredLockedEdges.ContainsKey(this.Edge))
+				{
+					if (ignoredLockedEdges[this.Edge] == LockedEdgeIgnoreType.EnterTime)
+						RemoveIgnoreLockedEdge(this.Edge);
 				}
 
 				UpdatePosition(false);
@@ -571,7 +571,7 @@ namespace Game.Traffic
 		/// </summary>
 		private void UpdatePath()
 		{		
-			if (this.Path != null)
+			if (this.Path != null && this.aiCar != null)
 			{
 				float currentEdgeDistance = 0.0f;
 				if (this.Edge != null)
