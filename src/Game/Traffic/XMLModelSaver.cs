@@ -449,6 +449,10 @@ namespace Game.Traffic
             if (useCData)
             {
                 xmlText.Append("<![CDATA[");
+                if (value != null)
+                {
+                    value = value.Replace("]]>", "]]]]><![CDATA[>");
+                }
             }
 
             xmlText.Append(value);
