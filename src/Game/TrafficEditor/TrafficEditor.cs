@@ -231,7 +231,7 @@ namespace Game.TrafficEditor
 				return;
 			}
 			
-			if(!Game.Core.CoreController.Instance.renderDevelGui)
+			if(Game.Core.CoreController.Instance != null && !Game.Core.CoreController.Instance.renderDevelGui)
 			{
 				return;
 			}
