@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Game.Core;
 using Game.Traffic;
@@ -567,9 +568,9 @@ namespace Game.TrafficEditor
                 // start a cinematic camera at the current position
                 Vector3 position = CoreController.Instance.editorCamera.transform.position;
                 string positionString = string.Empty;
-                positionString += (Mathf.Round(position.x * 10) / 10).ToString() + ",";
-                positionString += (Mathf.Round(position.y * 10) / 10).ToString() + ",";
-                positionString += (Mathf.Round(position.z * 10) / 10).ToString();
+                positionString += (Mathf.Round(position.x * 10) / 10).ToString(CultureInfo.InvariantCulture) + ",";
+                positionString += (Mathf.Round(position.y * 10) / 10).ToString(CultureInfo.InvariantCulture) + ",";
+                positionString += (Mathf.Round(position.z * 10) / 10).ToString(CultureInfo.InvariantCulture);
 
                 currentTriggerEvent.Type = "ExecuteScript";
                 currentTriggerEvent.Code = "Target=CinematicCamera;Method=StartCamera;Position=" + positionString +
