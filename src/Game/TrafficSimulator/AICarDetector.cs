@@ -19,6 +19,7 @@ namespace Game.TrafficSimulator {
         private bool frozen = false;
         private float updateCounter = 0;
         private float updateInterval = 0;
+        private float scanElapsed = 0;
 
         private int collidingCarIndex = -1;
 
@@ -99,6 +100,7 @@ namespace Game.TrafficSimulator {
 
             updateCounter += Time.deltaTime;
             if (updateCounter >= updateInterval) {
+                scanElapsed = updateCounter;
                 ResetUpdateCounter();
 
                 UpdateDetectedCars(directSensor.DetectCars());
@@ -181,9 +183,8 @@ namespace Game.TrafficSimulator {
                 else {
                     d.hasValidValues = true;
                     d.moveDirection = d.collider.transform.position - d.lastPosition;
-                    // Divided by the frame time, not by the time between scans, so this value
-                    // scales with the scan interval.
-                    d.approachSpeed = (d.distance - currentDistance) / Time.deltaTime;
+                    // Divided by the time between scans.
+                    d.approachSpeed = (d.distance - currentDistance) / scanElapsed;
                 }
                 d.hasValidValues = true;
                 // The heading overwrites the move direction above, so the angle check compares
