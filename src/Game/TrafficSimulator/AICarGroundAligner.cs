@@ -426,9 +426,10 @@ namespace Game.TrafficSimulator
 			// ground sample.
 			var centerPoint = frontLeftPoint + diagonal * 0.5f;
 			var centerIntersection = PointToGroundIntersection(centerPoint);
+			if (!centerIntersection.intersects) return;
 
 			var position = transform.position;
-			// If the ray hits nothing, the intersection stays zero and the car drops to y = 0.
+			// If the ray hits nothing, the car keeps its current height.
 			position.y = centerIntersection.intersection.y;
 			transform.position = position;
 		}
