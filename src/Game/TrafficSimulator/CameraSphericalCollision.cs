@@ -53,11 +53,11 @@ namespace Game.TrafficSimulator
 				startOverlapping = true;
 
 			// A sphere cast ignores colliders it already starts inside, so when the start sphere
-			// overlaps something the origin moves a further radius out and a thin ray is cast
+			// overlaps something the origin moves back to the target and a thin ray is cast
 			// instead.
 			if( startOverlapping )
 			{
-				ray.origin += dir * radius;
+				ray.origin = cameraTarget;
 				hits = Physics.RaycastAll( ray, distance - radius + collisionOffset, CameraCollisionSettings.ViewCollisionLayerMask );
 			}
 			else
@@ -79,8 +79,7 @@ namespace Game.TrafficSimulator
 				}
 			}
 			
-			// Hit distances are measured from the shifted origin, not from the target; the result
-			// is still clamped to 0.5 through distance.
+			// The result is clamped to 0.5 through distance.
 			return Mathf.Clamp( newDistance, minimumCameraDistance, distance );
 		}
 
