@@ -21,6 +21,7 @@ namespace Game.TrafficSimulator
             // Cancels every pending invoke on this component, including blinking and re-enabling
             // indicators.
             CancelInvoke();
+            indicatorsDisabled = false;
 
             DeactivateIndicators();
         }
