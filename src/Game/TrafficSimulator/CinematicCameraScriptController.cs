@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Game.Core;
 
@@ -105,7 +106,7 @@ namespace Game.TrafficSimulator
 
         /// <summary>
         /// Restores the camera mode saved at start and releases the car. The same checks as at
-        /// start decide whether a stop is applied.
+        /// start, and the car holding the camera, decide whether a stop is applied.
         /// </summary>
         private void StopCamera(ExecuteScriptOptions options)
         {
@@ -128,6 +129,11 @@ namespace Game.TrafficSimulator
 
             // Do not control this car if not in gameplayCars list
             if (!CoreController.Instance.gameplay.carController.ControlsAICar(options.AICar))
+            {
+                return;
+            }
+
+            if (lookedAtCar != options.AICar)
             {
                 return;
             }
@@ -214,9 +220,9 @@ namespace Game.TrafficSimulator
                 string[] tokens = options.Parameters[key].Split(',');
                 if (tokens.Length == 3)
                 {
-                    float x = float.Parse(tokens[0]);
-                    float y = float.Parse(tokens[1]);
-                    float z = float.Parse(tokens[2]);
+                    float x = float.Parse(tokens[0], CultureInfo.InvariantCulture);
+                    float y = float.Parse(tokens[1], CultureInfo.InvariantCulture);
+                    float z = float.Parse(tokens[2], CultureInfo.InvariantCulture);
                     result = new Vector3(x, y, z);
                 }
             }
