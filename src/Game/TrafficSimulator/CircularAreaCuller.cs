@@ -79,10 +79,9 @@ namespace Game.TrafficSimulator {
 				return 0;
 			}
 			
-			// Because squared distance is used, this drops below zero before the outer edge:
-			// radius 100, safe zone 30, distance 100.1 gives (30 - 10020.01 + 10000) / 30, about
-			// 0.33, and a value under zero still means a sure warp.
-			return ((safeZone - distanceSquared + radiusSquared) / safeZone);
+			// Falls with squared distance from 1 at the radius to 0 at radius plus safe zone;
+			// a value of zero still means a sure warp.
+			return ((maxDistanceSquarde - distanceSquared) / (maxDistanceSquarde - radiusSquared));
 			
 		}
 
