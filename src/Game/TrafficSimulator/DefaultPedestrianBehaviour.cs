@@ -18,10 +18,14 @@ namespace Game.TrafficSimulator
 
         void OnPedestrianActivated()
         {
-            // Frozen pedestrians do not get new speeds or a walk until they are unfrozen.
-            if (pedestrian.Frozen) return;
+            // Frozen pedestrians get their speeds now and a walk once they are unfrozen.
             pedestrian.navigationAgent.walkSpeed = Random.Range(1.3f, 1.7f);
             pedestrian.navigationAgent.runSpeed = Random.Range(3.5f, 4.5f);
+            if (pedestrian.Frozen)
+            {
+                hadInvokeOnFrozen = true;
+                return;
+            }
             RandomWalk();
         }
 
