@@ -166,6 +166,8 @@ namespace Game.TrafficSimulator {
 			
 			running = false;
 
+			pause = false;
+
 			CancelInvoke ("SwitchFrame");
 
 			// nastaveni vsech semaforu do "off"
