@@ -69,6 +69,7 @@ namespace Game.TrafficSimulator
 
         private void ProcessNoWinker()
         {
+            if (involvedAICar == null) return;
             float distance = Vector3.Distance(playerCar.transform.position, involvedAICar.transform.position);
             if (distance < 7f)
             {
