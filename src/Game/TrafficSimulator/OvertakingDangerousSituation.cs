@@ -155,8 +155,8 @@ namespace Game.TrafficSimulator
             List<AICar> detectedCars = new List<AICar>();
             for (int i = 0; i < simulator.Cars.Count; i++)
             {
-                // Reads the transform before the null check below, so the check only guards the
-                // add.
+                // Null or removed cars are skipped before the transform is read.
+                if (simulator.Cars[i] == null) continue;
                 float distance = Vector3.Distance(point, simulator.Cars[i].transform.position);
                 if (distance <= radius)
                 {
