@@ -382,10 +382,14 @@ namespace Game.TrafficSimulator
         /// <returns>false: bod nebyl nalezen (BSP tree empty)</returns>
         public bool FindNearestArea(Vector3 position, out Vector3 point, out PedestrianArea area)
         {
-            // The search is 2D on X and Z, so height is ignored when picking the nearest point.
-            PedestrianAreaBSPPoint bspPoint = rootBSPNode.FindPoint(new Vector2(position.x, position.z)) as PedestrianAreaBSPPoint;
             point = Vector3.zero;
             area = null;
+            if (rootBSPNode == null)
+            {
+                return false;
+            }
+            // The search is 2D on X and Z, so height is ignored when picking the nearest point.
+            PedestrianAreaBSPPoint bspPoint = rootBSPNode.FindPoint(new Vector2(position.x, position.z)) as PedestrianAreaBSPPoint;
             if (bspPoint == null)
             {
                 return false;
