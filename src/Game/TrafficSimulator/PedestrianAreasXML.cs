@@ -4,6 +4,7 @@ using UnityEngine;
 using System.Xml;
 using System.IO;
 using System.Text;
+using System.Globalization;
 
 namespace Game.TrafficSimulator
 {
@@ -101,12 +102,20 @@ namespace Game.TrafficSimulator
         private Vector3 ParseVector3(XmlNode vector3Node)
         {
             Vector3 vector = new Vector3();
-            // float.Parse uses the current culture, as does the saver's Append, so both sides must
-            // share the culture for files to round-trip.
-            vector.x = float.Parse(vector3Node.SelectSingleNode("./X").InnerText);
-            vector.y = float.Parse(vector3Node.SelectSingleNode("./Y").InnerText);
-            vector.z = float.Parse(vector3Node.SelectSingleNode("./Z").InnerText);
+            // Values are read with the invariant culture, as the saver writes them, falling back to
+            // the current culture for older files.
+            vector.x = ParseFloat(vector3Node.SelectSingleNode("./X").InnerText);
+            vector.y = ParseFloat(vector3Node.SelectSingleNode("./Y").InnerText);
+            vector.z = ParseFloat(vector3Node.SelectSingleNode("./Z").InnerText);
             return vector;
+        }
+
+        private static float ParseFloat(string text)
+        {
+            float value;
+            if (float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+                return value;
+            return float.Parse(text);
         }
     }
 
@@ -195,19 +204,18 @@ namespace Game.TrafficSimulator
 
             GenerateSpaces(xmlText, leadingSpaces + TabSize);
             xmlText.Append("<X>");
-            // Values are written with StringBuilder's default float formatting, which follows the
-            // current culture.
-            xmlText.Append(vector.x);
+            // Values are written with the invariant culture.
+            xmlText.Append(vector.x.ToString(CultureInfo.InvariantCulture));
             xmlText.AppendLine("</X>");
 
             GenerateSpaces(xmlText, leadingSpaces + TabSize);
             xmlText.Append("<Y>");
-            xmlText.Append(vector.y);
+            xmlText.Append(vector.y.ToString(CultureInfo.InvariantCulture));
             xmlText.AppendLine("</Y>");
 
             GenerateSpaces(xmlText, leadingSpaces + TabSize);
             xmlText.Append("<Z>");
-            xmlText.Append(vector.z);
+            xmlText.Append(vector.z.ToString(CultureInfo.InvariantCulture));
             xmlText.AppendLine("</Z>");
             
             GenerateSpaces(xmlText, leadingSpaces);
