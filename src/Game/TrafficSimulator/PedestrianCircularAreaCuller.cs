@@ -94,7 +94,7 @@ namespace Game.TrafficSimulator
                 return false;
             }
             // bod ve vzdálenosti ne méně než je safe zone
-            maxDist2 = radius * radius * 0.09f; // 0.3 * 0.3
+            maxDist2 = safeZone * safeZone;
             dist2 = (point - center).sqrMagnitude;
             if (dist2 < maxDist2)
             {
