@@ -19,6 +19,7 @@ namespace Game.TrafficSimulator
 		private bool							frozen;
 		private float							updateCounter;
 		private float							updateInterval;
+		private float							scanElapsed;
 		/// <summary>
 		/// -1 means no car is a possible hit.
 		/// </summary>
@@ -100,6 +101,7 @@ namespace Game.TrafficSimulator
 			if (updateCounter >= updateInterval) {
 				// The counter is reset before scanning, so the time spent scanning counts toward
 				// the next interval.
+				scanElapsed = updateCounter;
 				ResetUpdateCounter();
 				UpdateDetectedCars (directSensor.DetectCars ());
 				CalculateCars ();
@@ -187,7 +189,7 @@ namespace Game.TrafficSimulator
 					auxCar.moveDirection = auxCar.collider.transform.position - auxCar.lastPosition;
 					// Positive while the gap to the car shrinks and negative while it grows; the
 					// distance used is the one stored on the previous scan.
-					auxCar.approachSpeed = (auxCar.distance - distance) / Time.deltaTime; // How fast is it going toward us.
+					auxCar.approachSpeed = (auxCar.distance - distance) / scanElapsed; // How fast is it going toward us.
 				}
 
 				auxCar.distance = distance; // Meters -> Clossest point of the car to our POV
