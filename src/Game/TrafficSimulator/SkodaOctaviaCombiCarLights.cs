@@ -382,17 +382,24 @@ public class SkodaOctaviaCombiCarLights : CarLights {
 	private void UpdateLeftTaillight() {
 		if (rendererLeftTaillight != null) {
 			rendererLeftTaillight.material = GetTaillightMaterial(CarIndicatorsState.Left);
-			// Assigning material.color on the renderer's material is done after the material swap
-			// so the colour lands on the material just assigned.
-			rendererLeftTaillight.material.color = GetTaillightColor();
+			// The colour is applied through a property block after the material swap
+			// so it lands on the material just assigned.
+			ApplyTaillightColor(rendererLeftTaillight);
 		}
 	}
 
 	private void UpdateRightTaillight() {
 		if (rendererRightTaillight != null) {
 			rendererRightTaillight.material = GetTaillightMaterial(CarIndicatorsState.Right);
-			rendererRightTaillight.material.color = GetTaillightColor();
+			ApplyTaillightColor(rendererRightTaillight);
 		}
+	}
+
+	private void ApplyTaillightColor(Renderer taillightRenderer) {
+		MaterialPropertyBlock block = new MaterialPropertyBlock();
+		taillightRenderer.GetPropertyBlock(block);
+		block.SetColor("_Color", GetTaillightColor());
+		taillightRenderer.SetPropertyBlock(block);
 	}
 
 	/// <summary>

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: Material (colour, shader and named colour properties as data) and Shader.
+// Stand-in for the Unity engine: Material (colour, shader and named colour properties as data), Shader and
+// MaterialPropertyBlock.
 using System;
 using System.Collections.Generic;
 
@@ -102,6 +103,17 @@ namespace UnityEngine
 				shaders[name] = s;
 			}
 			return s;
+		}
+	}
+
+	// Colour properties that a renderer draws over its materials' own, without copying them.
+	public sealed class MaterialPropertyBlock
+	{
+		internal Dictionary<string, Color> colors = new Dictionary<string, Color>();
+
+		public void SetColor(string name, Color value)
+		{
+			colors[name] = value;
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Renderer (per-instance materials, world bounds), MeshRenderer, SpriteRenderer
+// Stand-in for the Unity engine: Renderer (per-instance materials, property block, world bounds), MeshRenderer, SpriteRenderer
 // and the rendering enums (ShadowCastingMode).
 using System;
 using System.Collections.Generic;
@@ -13,6 +13,7 @@ namespace UnityEngine
 		// so its first .material makes its own copy.
 		[NonSerialized] List<Material> instances = new List<Material>();
 		bool rendererEnabled = true;
+		Dictionary<string, Color> blockColors = new Dictionary<string, Color>();
 
 		public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
 
@@ -92,6 +93,16 @@ namespace UnityEngine
 				return result;
 			}
 			set { sharedMats = value != null ? (Material[])value.Clone() : new Material[0]; }
+		}
+
+		public void GetPropertyBlock(MaterialPropertyBlock properties)
+		{
+			properties.colors = new Dictionary<string, Color>(blockColors);
+		}
+
+		public void SetPropertyBlock(MaterialPropertyBlock properties)
+		{
+			blockColors = new Dictionary<string, Color>(properties.colors);
 		}
 
 		// The world-space box around what the renderer draws.
