@@ -153,6 +153,7 @@ namespace Game.TrafficSimulator
 
 		void Start()
 		{
+			state = requestedState;
 			ApplyState();
 		}
 
