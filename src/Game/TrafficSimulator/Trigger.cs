@@ -162,7 +162,7 @@ public class Trigger : MonoBehaviour
 		if (values.ContainsKey("EdgeId") && values.ContainsKey("EdgeDistance"))
 		{
             int edgeId = int.Parse(values["EdgeId"]);
-			float edgeDistance = float.Parse(values["EdgeDistance"]);
+			float edgeDistance = float.Parse(values["EdgeDistance"], System.Globalization.CultureInfo.InvariantCulture);
 
 			// GetEdgeById may return null for an unknown id, and that value is passed on
 			// unchecked.
@@ -178,7 +178,7 @@ public class Trigger : MonoBehaviour
 		if (values.ContainsKey("EdgeId") && values.ContainsKey("EdgeDistance"))
 		{
             int edgeId = int.Parse(values["EdgeId"]);
-			float edgeDistance = float.Parse(values["EdgeDistance"]);
+			float edgeDistance = float.Parse(values["EdgeDistance"], System.Globalization.CultureInfo.InvariantCulture);
 
 			Game.Traffic.Edge edge = simulator.TrafficModel.Graph.GetEdgeById(edgeId);
             
@@ -250,7 +250,7 @@ public class Trigger : MonoBehaviour
 		{
 			// The value is given in km/h and stored in m/s: 0.2777778 is 1000/3600, so 50 km/h
 			// becomes about 13.89 m/s.
-			aiCar.carMovement.maxSpeed =  float.Parse(values["MaxSpeed"]) * 0.2777778f;
+			aiCar.carMovement.maxSpeed =  float.Parse(values["MaxSpeed"], System.Globalization.CultureInfo.InvariantCulture) * 0.2777778f;
 		}
 	}
 
