@@ -120,7 +120,7 @@ namespace Game.Tutorial
 			CoreControllerProxy.PresetAsGameplay();
 			// The one-second wait matches the fade-out length, so the city loads only once the
 			// screen is dark.
-			Invoke("LoadCity", 1.0f);
+			ScheduleInvoke("LoadCity", 1.0f);
 		}
 
 		private void LoadCity()
