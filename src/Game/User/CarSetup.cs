@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Game.TrafficSimulator;
 using SimpleJSON;
 using UnityEngine;
@@ -37,8 +38,8 @@ public class CarSetup {
 	// }
 	public static string Serialize(CarSetup CarConfiguration) {
 		// Alpha is never written, so a parsed setup always comes back opaque; components use the
-		// culture's float format.
-		string bodyColor = "[" + CarConfiguration.BodyColor.r + "," + CarConfiguration.BodyColor.g + "," + CarConfiguration.BodyColor.b + "]";
+		// invariant float format.
+		string bodyColor = "[" + CarConfiguration.BodyColor.r.ToString(CultureInfo.InvariantCulture) + "," + CarConfiguration.BodyColor.g.ToString(CultureInfo.InvariantCulture) + "," + CarConfiguration.BodyColor.b.ToString(CultureInfo.InvariantCulture) + "]";
 		return "{\"CarType\":\"" + CarConfiguration.CarType.ToString() +"\",\"BodyColor\":" + bodyColor + "}";
 	}
 
