@@ -14,9 +14,9 @@ public class SEFloat {
     /// <param name="number">Number.</param>
     public static int NumberDecimalPlaces(float number)
     {
-        // Uses the current culture, so with a decimal comma the '.' is not found and 0 is
-        // returned; exponent forms count wrongly too.
-        string s = System.Convert.ToString(number);
+        // Uses the invariant culture, so the decimal separator is always '.'; exponent forms
+        // count wrongly.
+        string s = System.Convert.ToString(number, System.Globalization.CultureInfo.InvariantCulture);
         int pointIndex = s.IndexOf(".") + 1;
         if (pointIndex == 0)
         {
