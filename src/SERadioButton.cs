@@ -7,6 +7,8 @@ public class SERadioButton : SEButton
 	
 	public event OnSelectedDel OnSelected;
 	
+	private bool isSelected;
+	
 	public override void Initialize()
 	{
 		base.Initialize();
@@ -14,11 +16,13 @@ public class SERadioButton : SEButton
 	
 	public void Select()
 	{
+		isSelected = true;
 		SetupDownState();
 	}
 	
 	public void Unselect()
 	{
+		isSelected = false;
 		SetupUpState();
 	}
 
@@ -38,7 +42,8 @@ public class SERadioButton : SEButton
 	
 	public override void OnTouchCanceled(SETouch touch)
 	{
-		SetupUpState();
+		if(!isSelected)
+			SetupUpState();
 	}
 	
 	public override void OnTouchOver(SETouch touch)
@@ -48,7 +53,8 @@ public class SERadioButton : SEButton
 	
 	public override void OnTouchOut(SETouch touch)
 	{
-		SetupUpState();
+		if(!isSelected)
+			SetupUpState();
 	}	
 	
 	void OnSelectedWrapper()
