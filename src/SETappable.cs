@@ -125,9 +125,10 @@ public class SETappable : MonoBehaviour {
 			
 			lastTouch = touch;
 			
-			// The delta is converted as if it were a screen point, so the world result includes
-			// the camera's offset and not only finger travel.
-			Vector3 delta = GetCamera().ScreenToWorldPoint(new Vector3(touch.deltaPosition.x, touch.deltaPosition.y, 0));
+			// The delta is converted as the difference of two screen points, so the world result
+			// reflects only finger travel and not the camera's offset.
+			Camera cam = GetCamera();
+			Vector3 delta = cam.ScreenToWorldPoint(new Vector3(touch.deltaPosition.x, touch.deltaPosition.y, 0)) - cam.ScreenToWorldPoint(Vector3.zero);
 			Vector2 delta2d = new Vector2(delta.x, delta.y);
 			touchMoveDelta += delta2d;
 			
