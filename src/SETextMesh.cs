@@ -355,7 +355,7 @@ public class SETextMesh : MonoBehaviour {
 		textMesh.fontSize = size;
 		Vector3 textSize = textMesh.GetComponent<Renderer>().bounds.size;	
 		// Shrinks one font size step at a time until the width fits; the height is not checked.
-		while(textSize.x > fixedWidth)
+		while(textSize.x > fixedWidth && size > 1)
 		{
 			size--;
 			textMesh.fontSize = size;
@@ -383,7 +383,7 @@ public class SETextMesh : MonoBehaviour {
 		WrapLines(false);
 
 		Vector3 textSize = textMesh.GetComponent<Renderer>().bounds.size;	
-		while(textSize.y > fixedHeight)
+		while(textSize.y > fixedHeight && size > 1)
 		{
 			size--;
 			textMesh.fontSize = size;
