@@ -90,6 +90,7 @@ namespace Game.Situations
 		
 		public override void Release()
 		{
+			CancelInvoke();
 			CoreController.Instance.simulator.RemoveAllCars();
 			carA = null;
 			carB = null;

@@ -70,6 +70,7 @@ namespace Game.Situations
 		
 		public override void Release()
 		{
+			CancelInvoke();
 			CoreController.Instance.simulator.RemoveAllCars();
 			carA = null;
 			
