@@ -32,7 +32,7 @@ namespace Game
         {
             // Multiplying by 3.6 converts metres per second to km/h, so 10 m/s shows as 36 km/h.
             // Abs keeps reversing speed positive.
-            float speed = Mathf.Round(Mathf.Abs(playerCar.ComputedSpeed) * 3.6f);
+            float speed = Mathf.Round(Mathf.Abs(playerCar.ComputedSpeed) * PlayerCar.MsToKmh);
             speedText.text = speed + " km/h";
         }
 

@@ -44,7 +44,7 @@ namespace Game.Core
 			{
 				// ComputedSpeed is treated as m/s; the factor 3.6 converts it to km/h, and Abs
 				// makes reversing read as positive.
-				float speed = Mathf.Round(Mathf.Abs(playerCar.ComputedSpeed) * 3.6f);
+				float speed = Mathf.Round(Mathf.Abs(playerCar.ComputedSpeed) * PlayerCar.MsToKmh);
 				speedText.text = speed + "";
 
 				Quaternion rotation = pointer.rotation;

@@ -129,7 +129,7 @@ namespace Game.Situations
 			} else {
 				this.carA.WarpTo (edge, 19);
 			} 
-			this.carA.carMovement.SetInstantSpeed (50 / 3.6f);
+			this.carA.carMovement.SetInstantSpeed (50 / PlayerCar.MsToKmh);
 			this.carA.carMovement.speedFactor = 1;
 			this.carA.carLights.LightsQuality = CarLightsQuality.High;
 			this.carA.carLights.StopLightsOn = false;
@@ -145,7 +145,7 @@ namespace Game.Situations
 			} else {
 				this.carB.WarpTo (edge, 5);
 			}
-			this.carB.carMovement.SetInstantSpeed (50 / 3.6f);
+			this.carB.carMovement.SetInstantSpeed (50 / PlayerCar.MsToKmh);
 			this.carB.carMovement.speedFactor = 1;
 			this.carB.carLights.LightsQuality = CarLightsQuality.High;
 			this.carB.carLights.StopLightsOn = false;

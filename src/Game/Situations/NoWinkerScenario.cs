@@ -138,7 +138,7 @@ namespace Game.Situations
 			} else {
 				this.carB.WarpTo (edge, 14);
 			}
-			this.carB.carMovement.SetInstantSpeed (30 / 3.6f);
+			this.carB.carMovement.SetInstantSpeed (30 / PlayerCar.MsToKmh);
 			this.carB.carMovement.speedFactor = 1;
 			this.carB.carLights.LightsQuality = CarLightsQuality.High;
 			this.carB.carLights.StopLightsOn = false;

@@ -174,7 +174,7 @@ namespace Game.Situations
 			carA.carMovement.SetInstantSpeed(0f);
 			carA.carMovement.speedFactor = 1f;
 			// Speeds are given in km/h and divided by 3.6 to get m/s: 30 km/h is about 8.33 m/s.
-			carA.carMovement.maxSpeed = 30f/3.6f;
+			carA.carMovement.maxSpeed = 30f/PlayerCar.MsToKmh;
 			
 			carA.carLights.LightsQuality = CarLightsQuality.High;
 			carA.carLights.StopLightsOn = false;
@@ -198,12 +198,12 @@ namespace Game.Situations
 	        	carB.WarpTo(startEdge, 17f);
         	}
 
-			carB.carMovement.SetInstantSpeed(5f/3.6f);
+			carB.carMovement.SetInstantSpeed(5f/PlayerCar.MsToKmh);
 			carB.carMovement.speedFactor = 1f;
 			carB.carLights.LightsQuality = CarLightsQuality.High;
 			carB.carLights.StopLightsOn = false;
-			carB.carMovement.maxSpeed = 35f/3.6f;
-			carB.carMovement.targetSpeed = 35f/3.6f;
+			carB.carMovement.maxSpeed = 35f/PlayerCar.MsToKmh;
+			carB.carMovement.targetSpeed = 35f/PlayerCar.MsToKmh;
 			
 			carB.Kinematic = false;
 			carB.LockDetectors(0);
@@ -224,12 +224,12 @@ namespace Game.Situations
 
 			// carC starts at rest and only reaches its 55 km/h target, about 15.3 m/s, after
 			// StartSituation.
-			carC.carMovement.SetInstantSpeed(0f/3.6f);
+			carC.carMovement.SetInstantSpeed(0f/PlayerCar.MsToKmh);
 			carC.carMovement.speedFactor = 1f;
 			carC.carLights.LightsQuality = CarLightsQuality.High;
 			carC.carLights.StopLightsOn = false;
-			carC.carMovement.maxSpeed = 55f/3.6f;
-			carC.carMovement.targetSpeed = 55f/3.6f;
+			carC.carMovement.maxSpeed = 55f/PlayerCar.MsToKmh;
+			carC.carMovement.targetSpeed = 55f/PlayerCar.MsToKmh;
 			
 			carC.Kinematic = false;
 			carC.LockDetectors(0);

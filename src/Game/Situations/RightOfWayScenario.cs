@@ -136,7 +136,7 @@ namespace Game.Situations
 	        	carA.WarpTo(startEdge, 0f);
         	}
 
-			carA.carMovement.SetInstantSpeed(40f/3.6f);
+			carA.carMovement.SetInstantSpeed(40f/PlayerCar.MsToKmh);
 			carA.carMovement.speedFactor = 1f;
 			carA.carLights.LightsQuality = CarLightsQuality.High;
 			carA.carLights.StopLightsOn = false;
@@ -158,7 +158,7 @@ namespace Game.Situations
 	        	carB.WarpTo(startEdge, 23f);
         	}
 
-			carB.carMovement.SetInstantSpeed(50f/3.6f);
+			carB.carMovement.SetInstantSpeed(50f/PlayerCar.MsToKmh);
 			carB.carMovement.speedFactor = 1f;
 			carB.carLights.LightsQuality = CarLightsQuality.High;
 			carB.carLights.StopLightsOn = false;

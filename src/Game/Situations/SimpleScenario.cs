@@ -28,7 +28,7 @@ namespace Game.Situations
 			Edge startEdge= CoreController.Instance.simulator.TrafficModel.Graph.GetEdgeById(0);
 	        // The car is added on every Init, and Release does not remove it.
 	        car = CoreController.Instance.simulator.AddCar(0, startEdge, 8f, true);
-			car.carMovement.SetInstantSpeed(50f/3.6f);
+			car.carMovement.SetInstantSpeed(50f/PlayerCar.MsToKmh);
 			
 			CoreController.Instance.gameplay.requestedCarCameraPoints = car.carCameraPoints;
 			CoreController.Instance.gameplay.Init();

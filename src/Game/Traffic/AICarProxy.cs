@@ -203,7 +203,7 @@ namespace Game.Traffic
 			// below leaves maxSpeed unchanged.
 			if (this.Edge.ComputedSpeedLimit > 0.0f)
 			{
-				aiCar.carMovement.maxSpeed = this.Edge.ComputedSpeedLimit * 0.2777778f;
+				aiCar.carMovement.maxSpeed = this.Edge.ComputedSpeedLimit * TrafficSimulator.AICarMovement.KmhToMs;
 			}
 		}
 
@@ -349,7 +349,7 @@ namespace Game.Traffic
 
 					if (this.Edge.ComputedSpeedLimit > 0.0f)
 					{
-						aiCar.carMovement.maxSpeed = this.Edge.ComputedSpeedLimit * 0.2777778f;
+						aiCar.carMovement.maxSpeed = this.Edge.ComputedSpeedLimit * TrafficSimulator.AICarMovement.KmhToMs;
 					}
 				}
 				

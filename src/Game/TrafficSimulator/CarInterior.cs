@@ -240,7 +240,7 @@ namespace Game.TrafficSimulator
 		private void UpdateTachometer ()
 		{
 			//calculate speed
-			float speed = this.playerCar.ComputedSpeed * 3.6f;
+			float speed = this.playerCar.ComputedSpeed * PlayerCar.MsToKmh;
 
 			// calculate engine force
 			float rpm = this.playerCar.VehicleAudio.simulatedEngineRpm;

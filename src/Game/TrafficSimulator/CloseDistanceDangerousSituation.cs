@@ -95,7 +95,7 @@ namespace Game.TrafficSimulator
                         collidingAICar.DoPanicBreaking();
                         // ComputedSpeed is in metres per second; times 3.6 gives whole km/h, e.g.
                         // 13.9 m/s gives 50.
-                        float playerSpeedKmh = Mathf.Floor(playerCar.ComputedSpeed * 3.6f);
+                        float playerSpeedKmh = Mathf.Floor(playerCar.ComputedSpeed * PlayerCar.MsToKmh);
                         Game.Core.CoreController.Instance.gameplay.trafficViolationsController.DangerousDistance(playerCar.transform.position, playerSpeedKmh, collidingAICar);
                     }
                     else Lock(6f);

@@ -120,7 +120,7 @@ namespace Game.TrafficSimulator
             situations.Add(new RightOfWayDangerousSituation(playerCar, rightOfWayProb, 50f));
             // Oncoming cars between 30 and 70 m ahead, moving at 30 km/h or more (converted to
             // m/s).
-            situations.Add(new DrivingInTheOppositeDangerousSituation(playerCar, drivingOppProb, 30f, 70f, 30f / 3.6f));
+            situations.Add(new DrivingInTheOppositeDangerousSituation(playerCar, drivingOppProb, 30f, 70f, 30f / PlayerCar.MsToKmh));
             situations.Add(new OvertakingDangerousSituation(playerCar, overtakingProb));
             situations.Add(new NoWinkerDangerousSituation(playerCar, noWinkerProb));
             situations.Add(new PedestrianDangerousSituation(playerCar, pedestrianProb));

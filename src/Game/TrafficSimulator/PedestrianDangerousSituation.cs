@@ -73,7 +73,7 @@ namespace Game.TrafficSimulator
         {
             if (probability == 0) return;
             // Below 20 km/h there is no hazard to stage.
-            if (playerCar.ComputedSpeed * 3.6f < 20f) return;
+            if (playerCar.ComputedSpeed * PlayerCar.MsToKmh < 20f) return;
 
             // A 1.5-second look-ahead, at least 15 m: at 20 m/s the point is 30 m ahead and 3 m
             // right.

@@ -73,7 +73,7 @@ namespace Game.TrafficSimulator
                 float speed = aiCarEdge.ApproachSpeed;
                 if (speed <= 0) speed = aiCarEdge.ComputedSpeedLimit;
                 if (speed <= 0) speed = 30;
-                speed *= 0.2777778f;
+                speed *= AICarMovement.KmhToMs;
                 // Time to cross the edge with 30% margin: a 20 m edge at 36 km/h gives 20*1.3/10 =
                 // 2.6 s.
                 float time = aiCarEdge.Length*1.3f / speed;

@@ -840,7 +840,7 @@ namespace Game.TrafficSimulator
             {
                 // Converts km/h to m/s (1/3.6). For example, 50 km/h gives about 13.9 m/s. A limit
                 // of zero or less keeps the prefab's speed.
-                aiCar.carMovement.maxSpeed = edge.ComputedSpeedLimit * 0.2777778f;
+                aiCar.carMovement.maxSpeed = edge.ComputedSpeedLimit * AICarMovement.KmhToMs;
             }
             return aiCar;
         }
@@ -875,7 +875,7 @@ namespace Game.TrafficSimulator
             aiCar.Kinematic = carsKinematic;
             if (edge.ComputedSpeedLimit > 0)
             {
-                aiCar.carMovement.maxSpeed = edge.ComputedSpeedLimit * 0.2777778f;
+                aiCar.carMovement.maxSpeed = edge.ComputedSpeedLimit * AICarMovement.KmhToMs;
             }
             return aiCar;
         }

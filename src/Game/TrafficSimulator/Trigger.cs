@@ -250,7 +250,7 @@ public class Trigger : MonoBehaviour
 		{
 			// The value is given in km/h and stored in m/s: 0.2777778 is 1000/3600, so 50 km/h
 			// becomes about 13.89 m/s.
-			aiCar.carMovement.maxSpeed =  float.Parse(values["MaxSpeed"], System.Globalization.CultureInfo.InvariantCulture) * 0.2777778f;
+			aiCar.carMovement.maxSpeed =  float.Parse(values["MaxSpeed"], System.Globalization.CultureInfo.InvariantCulture) * AICarMovement.KmhToMs;
 		}
 	}
 
