@@ -1,4 +1,4 @@
-// Test scenes of the SE touch and UI framework (job 23), each named after its component: `scene SEDraggable`.
+// Test scenes of the SE touch and UI framework, each named after its component: `scene SEDraggable`.
 // They use the framework's 2D camera (one world unit a pixel), so the mouse at the screen point (x, y) is over
 // the world point (x, y).
 using UnityEngine;

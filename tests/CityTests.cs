@@ -1,4 +1,4 @@
-// Jobs 6, 7, 8, 18, 21 and 22: the game scenes reached by their presets, the traffic, the walkers, the
+// The game scenes reached by their presets, the traffic, the walkers, the
 // developer console, daytime and render settings, and sound, driven through the player's commands.
 using System;
 using System.Collections.Generic;

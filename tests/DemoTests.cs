@@ -1,4 +1,4 @@
-// Jobs 23 and 24: the SE touch and UI framework and the demo components, each in the scene the player
+// The SE touch and UI framework and the demo components, each in the scene the player
 // builds for it, then the framework's rules (touch focus, drag plane, pinch, taps, radio groups,
 // localisation, resolution buckets, app data).
 using System;

@@ -1,4 +1,4 @@
-// Jobs 9, 10 and 16: driving and traffic violations, missions, and the pause menu, driven through the player's
+// Driving and traffic violations, missions, and the pause menu, driven through the player's
 // commands; then the rules they rest on: each speeding level, red light, stop sign, priority, leaving the road,
 // fines against the score, the mission reward and the missions XML round trip.
 using System;

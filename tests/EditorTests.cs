@@ -1,4 +1,4 @@
-// Job 17: the traffic editor of the editor preset, driven with the keys, the mouse and its IMGUI windows as a
+// The traffic editor of the editor preset, driven with the keys, the mouse and its IMGUI windows as a
 // user drives it; then the rules it rests on: grid snapping, ids, dragging in the model, merging, the windows.
 using System;
 using System.Globalization;

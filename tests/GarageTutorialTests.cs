@@ -1,4 +1,4 @@
-// Jobs 5 and 11: the garage (browse, buy, recolour, choose) and the tutorial, driven through the menu as a user
+// The garage (browse, buy, recolour, choose) and the tutorial, driven through the menu as a user
 // drives them against the server stand-in; then the garage's rules: buying with too little money, selling the
 // selected car, and the first new game going on to the tutorial.
 using System;

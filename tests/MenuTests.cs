@@ -1,4 +1,4 @@
-// Jobs 1-4: the start, the main menu and its settings, accounts, the version check, online missions and the
+// The start, the main menu and its settings, accounts, the version check, online missions and the
 // bug report, driven through the menu as a user drives it, against the server stand-in.
 using System.IO;
 using System.Net;

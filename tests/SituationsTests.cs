@@ -1,4 +1,4 @@
-// Jobs 12, 13, 14, 15, 19 and 20: dangerous situations while driving, their replay from the menu, the quiz and
+// Dangerous situations while driving, their replay from the menu, the quiz and
 // the exam converter, the cinema, the car configurator, the cameras and walking; then the rules they rest on.
 using System;
 using System.Collections.Generic;
