@@ -20,15 +20,6 @@ namespace Tests
 			Play.Do("wait 2");
 		}
 
-		// The files the console saves and loads live on the desktop: a folder of this run's own.
-		static string Desktop()
-		{
-			string desktop = Path.Combine(global::Player.Host.DataFolder, "Desktop");
-			Directory.CreateDirectory(desktop);
-			Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", desktop);
-			return desktop;
-		}
-
 		static void Menu(string group, string button)
 		{
 			Play.Do("click Canvas/" + group, "wait 1.5", "click Canvas/MenuPanel/" + button, "wait 6");

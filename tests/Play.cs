@@ -107,5 +107,14 @@ namespace Tests
 		{
 			get { return Game.Core.CoreController.Instance.gameplay.carController.PlayerCar; }
 		}
+
+		// The files the console saves and loads live on the desktop: a folder of this run's own.
+		protected static string Desktop()
+		{
+			string desktop = Path.Combine(Host.DataFolder, "Desktop");
+			Directory.CreateDirectory(desktop);
+			Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", desktop);
+			return desktop;
+		}
 	}
 }

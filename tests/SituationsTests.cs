@@ -37,14 +37,6 @@ namespace Tests
 			Play.Do("wait 2");
 		}
 
-		static string Desktop()
-		{
-			string desktop = Path.Combine(global::Player.Host.DataFolder, "Desktop");
-			Directory.CreateDirectory(desktop);
-			Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", desktop);
-			return desktop;
-		}
-
 		// An AI car of the simulator on an edge of Level.xml, driving at a steady speed (m/s).
 		static AICar Car(int edge, float at, float speed)
 		{
