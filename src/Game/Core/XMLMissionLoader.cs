@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using System.Collections.Generic;
-using System.Globalization;
 using UnityEngine;
 
 namespace Game.Core
@@ -151,18 +150,10 @@ namespace Game.Core
         {
             // Values are read with the invariant culture first, falling back to the current
             // culture for files written with a locale-specific decimal separator.
-            float x = ParseFloat(vector3Node.SelectSingleNode("./X").InnerText);
-            float y = ParseFloat(vector3Node.SelectSingleNode("./Y").InnerText);
-            float z = ParseFloat(vector3Node.SelectSingleNode("./Z").InnerText);
+            float x = Utils.XmlUtils.ParseFloat(vector3Node.SelectSingleNode("./X").InnerText);
+            float y = Utils.XmlUtils.ParseFloat(vector3Node.SelectSingleNode("./Y").InnerText);
+            float z = Utils.XmlUtils.ParseFloat(vector3Node.SelectSingleNode("./Z").InnerText);
             return new Vector3(x, y, z);
-        }
-
-        private static float ParseFloat(string text)
-        {
-            float value;
-            if (float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
-                return value;
-            return float.Parse(text, CultureInfo.CurrentCulture);
         }
 
     }

@@ -104,18 +104,10 @@ namespace Game.TrafficSimulator
             Vector3 vector = new Vector3();
             // Values are read with the invariant culture, as the saver writes them, falling back to
             // the current culture for older files.
-            vector.x = ParseFloat(vector3Node.SelectSingleNode("./X").InnerText);
-            vector.y = ParseFloat(vector3Node.SelectSingleNode("./Y").InnerText);
-            vector.z = ParseFloat(vector3Node.SelectSingleNode("./Z").InnerText);
+            vector.x = Utils.XmlUtils.ParseFloat(vector3Node.SelectSingleNode("./X").InnerText);
+            vector.y = Utils.XmlUtils.ParseFloat(vector3Node.SelectSingleNode("./Y").InnerText);
+            vector.z = Utils.XmlUtils.ParseFloat(vector3Node.SelectSingleNode("./Z").InnerText);
             return vector;
-        }
-
-        private static float ParseFloat(string text)
-        {
-            float value;
-            if (float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
-                return value;
-            return float.Parse(text);
         }
     }
 

@@ -1,9 +1,10 @@
+using System.Globalization;
 using System.Text;
 
 namespace Game.Utils {
 /// <summary>
 /// The XML writing helpers the savers keep private copies of: an element on one line, indented
-/// by spaces.
+/// by spaces; and the number reading the loaders share.
 /// </summary>
 public static class XmlUtils {
 
@@ -29,6 +30,17 @@ public static class XmlUtils {
 	public static void GenerateSpaces(StringBuilder xmlText, int spacesCount) {
 		for (int i = 0; i < spacesCount; i++)
 			xmlText.Append(' ');
+	}
+
+	/// <summary>
+	/// Reads a number written in the invariant culture, falling back to the current culture for
+	/// files written with a locale-specific decimal separator.
+	/// </summary>
+	public static float ParseFloat(string text) {
+		float value;
+		if (float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+			return value;
+		return float.Parse(text, CultureInfo.CurrentCulture);
 	}
 }
 }
