@@ -16,7 +16,8 @@ namespace Tests
 		// Free ride in the city, as the menu's free ride reaches it once a car is chosen.
 		static void FreeRide()
 		{
-			Play.Start(scene: "city-v-03", setup: () => CoreControllerProxy.PresetAsFreeRide());
+			// The Bootloader has preloaded the walkers' areas.
+			Play.Start(scene: "city-v-03", setup: () => { CoreControllerProxy.PresetAsFreeRide(); PedestrianAreasController.PreloadFromTextAsset("Config/Areas"); });
 			Play.Do("wait 2");
 		}
 
@@ -144,9 +145,13 @@ namespace Tests
 			Assert.Contains("DefaultMalePedestrianAnimation", animations);
 
 			// Generated points join an area only along the pavement: area 0 stays on the west pavement of Zapadni.
+			int preloadedPoints = PedestrianAreasController.PreloadedPedestrianAreas.Sum(a => a.Points.Count);
 			Play.Do("console add area points; count 100", "wait 2");
 			Assert.True(Sim.pedestriansController.pedestrianAreasController.PedestrianAreas.Count > 8);
 			Assert.All(Sim.pedestriansController.pedestrianAreasController.PedestrianAreas[0].Points, p => Assert.InRange(p.x, -339.5f, -336.5f));
+			// The preloaded areas that the next game starts from stay as loaded.
+			Assert.Equal(8, PedestrianAreasController.PreloadedPedestrianAreas.Count);
+			Assert.Equal(preloadedPoints, PedestrianAreasController.PreloadedPedestrianAreas.Sum(a => a.Points.Count));
 
 			// Parked against the traffic on Hlavni: the next car stops in front of the player's car, which then
 			// drives into it; the walkers near the accident run to it.

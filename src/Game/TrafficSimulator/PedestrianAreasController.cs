@@ -423,6 +423,12 @@ namespace Game.TrafficSimulator
         /// <param name="numberOfPointsToGenerate"></param>
         public void GenerateAdditionalRandomPoints(int numberOfPointsToGenerate)
         {
+            // Generation adds points and areas, so areas shared with the preloaded asset are first
+            // copied for this controller, and the preloaded areas and tree stay as loaded.
+            if (pedestrianAreas == PreloadedPedestrianAreas)
+            {
+                pedestrianAreas = pedestrianAreas.ConvertAll(area => { PedestrianArea copy = new PedestrianArea(); copy.SetPoints(new List<Vector3>(area.Points), true); return copy; });
+            }
             // The target is relative to the current count, so repeated calls grow the area set
             // further.
             maxRandomPoints = randomPointsCounter + numberOfPointsToGenerate;
