@@ -292,10 +292,13 @@ namespace Tests
 			Assert.Equal(new[] { first }, edge.HigherPriorityEdges);
 			Assert.Equal(new[] { 1 }, edge.TrafficLights.Select(l => l.id));
 
-			// A field that is not a number stops Apply before anything is written.
+			// A field that is not a number stops Apply before anything is written; an id that is not a number is dropped.
 			Play.Do(Field("type", "TextField", 200, 0, "rychle"), Field("type", "TextField", 200, 3, "70"), Gui("click", "Apply"));
 			Assert.Equal(50f, edge.SpeedLimit);
 			Assert.Equal(20f, edge.ApproachSpeed);
+			Play.Do(Field("type", "TextField", 200, 0, "20"), Field("type", "TextField", 200, 4, "x"), Gui("click", "Apply"), "wait 0.1");
+			Assert.Equal(70f, edge.SpeedLimit);
+			Assert.Empty(edge.HigherPriorityEdges);
 		}
 
 		[Fact]

@@ -278,14 +278,18 @@ namespace Game.TrafficEditor
         }
 
         /// <summary>
-        /// float.Parse throws on an empty or non-numeric field, which aborts the rest of Apply.
-        /// Fields parsed before the failing one are already written, and the id lists are not.
+        /// An empty or non-numeric field stops Apply before anything is written.
         /// </summary>
         private void Apply() {
-            sourceEdge.ApproachSpeed = float.Parse(approachSpeed);
-            sourceEdge.ApproachSpeedResetTime = float.Parse(approachSpeedResetTime);
-            sourceEdge.SpeedLimit = float.Parse(speedLimit);
-            sourceEdge.LockTolerance = float.Parse(lockTolerance);
+            float newApproachSpeed, newApproachSpeedResetTime, newSpeedLimit, newLockTolerance;
+            if (!float.TryParse(approachSpeed, out newApproachSpeed) || !float.TryParse(approachSpeedResetTime, out newApproachSpeedResetTime)
+                || !float.TryParse(speedLimit, out newSpeedLimit) || !float.TryParse(lockTolerance, out newLockTolerance)) {
+                return;
+            }
+            sourceEdge.ApproachSpeed = newApproachSpeed;
+            sourceEdge.ApproachSpeedResetTime = newApproachSpeedResetTime;
+            sourceEdge.SpeedLimit = newSpeedLimit;
+            sourceEdge.LockTolerance = newLockTolerance;
             // Runs after SpeedLimit is written so the inherited and computed limits shown in the
             // window come from the new value.
             graphEditor.trafficEditor.trafficModel.Graph.UpdateSpeedLimits();
@@ -296,12 +300,13 @@ namespace Game.TrafficEditor
 
         private void ApplyHigherPriorityEdges() {
             // RemoveEmptyEntries skips blanks between commas, so "3,,7" yields two ids and an
-            // empty field yields an empty list. int.Parse still throws on spaces or other
-            // non-numeric text.
+            // empty field yields an empty list. Non-numeric text is dropped like an id with no
+            // matching edge.
             String[] splitPriorityEdges = higherPriorityEdges.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             List<Edge> newHigherPriorityEdges = new List<Edge>();
             for (int i = 0; i < splitPriorityEdges.Length; i++) {
-                Edge edge = graphEditor.trafficEditor.trafficModel.Graph.GetEdgeById(int.Parse(splitPriorityEdges[i]));
+                int id;
+                Edge edge = int.TryParse(splitPriorityEdges[i], out id) ? graphEditor.trafficEditor.trafficModel.Graph.GetEdgeById(id) : null;
                 // Ids with no matching edge are dropped silently. The list is replaced as a whole,
                 // not merged with the old one.
                 if (edge != null) {
@@ -319,7 +324,8 @@ namespace Game.TrafficEditor
             String[] splitTrafficLights = trafficLights.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             List<TrafficLights> newTrafficLights = new List<TrafficLights>();
             for (int i = 0; i < splitTrafficLights.Length; i++) {
-                TrafficLights trafficLight = FindTrifficLightsById(int.Parse(splitTrafficLights[i]));
+                int id;
+                TrafficLights trafficLight = int.TryParse(splitTrafficLights[i], out id) ? FindTrifficLightsById(id) : null;
                 if (trafficLight != null) {
                     newTrafficLights.Add(trafficLight);
                 }
