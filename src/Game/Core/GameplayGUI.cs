@@ -436,13 +436,15 @@ namespace Game.Core
 
         menuButton.gameObject.SetActive(true);
 
-        // The caller's callback runs before focus is released, so it can open another window.
-        acceptedDelegate(accepted);
         DeactivateFocus();
         stopWatch.Pause = false;
 
         CursorController.Locked = cursorLocked;
         CursorController.Type = cursorType;
+
+        // The caller's callback runs after focus, stopwatch and cursor are restored, so it can open
+        // another window.
+        acceptedDelegate(accepted);
       });
     }
 
